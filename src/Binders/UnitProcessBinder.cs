@@ -1,0 +1,23 @@
+#region
+
+using System;
+using System.Web.Mvc;
+using Eltatra.Models;
+using Eltatra.Utility;
+
+#endregion
+
+namespace Eltatra.Binders {
+    public class UnitProcessBinder : DefaultModelBinder {
+        protected override object CreateModel(ControllerContext controllerContext, ModelBindingContext bindingContext, Type modelType) {
+            if (modelType.IsInterface || modelType.IsAbstract) {
+				if (SessionUtility.CurrentUser.IsAgencyUser()){
+                    modelType = typeof(AgencyUnitProcess);}
+				else{
+                    modelType = typeof(PublicUnitProcess);}
+            }			
+			
+            return base.CreateModel(controllerContext, bindingContext, modelType);
+        }
+    }
+}

@@ -1,0 +1,23 @@
+#region
+
+using System;
+using System.Web.Mvc;
+using Eltatra.Models;
+using Eltatra.Utility;
+
+#endregion
+
+namespace Eltatra.Binders {
+    public class UnitProcessControlApproachBinder : DefaultModelBinder {
+        protected override object CreateModel(ControllerContext controllerContext, ModelBindingContext bindingContext, Type modelType) {
+            if (modelType.IsInterface || modelType.IsAbstract) {
+				if (SessionUtility.CurrentUser.IsAgencyUser()){
+                    modelType = typeof(AgencyUnitProcessControlApproach);}
+				else{
+                    modelType = typeof(PublicUnitProcessControlApproach);}
+            }			
+			
+            return base.CreateModel(controllerContext, bindingContext, modelType);
+        }
+    }
+}

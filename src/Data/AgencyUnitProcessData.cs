@@ -1,0 +1,184 @@
+using System.Collections.Generic;
+using System.Linq;
+using NHibernate.Linq;
+using Eltatra.Models;
+
+namespace Eltatra.Data
+{
+    /// <summary>
+    /// Data access for agency-level unit processes, exposed through IUnitProcessData as the shared
+    /// UnitProcess type.
+    /// </summary>
+    public class AgencyUnitProcessData : BaseData<AgencyUnitProcess>, IUnitProcessData
+    {
+        #region IUnitProcessData Members
+
+        /// <summary>
+        /// Get specific agency unit process by id
+        /// </summary>
+        /// <param name="id">
+        /// The id.
+        /// </param>
+        /// <returns>
+        /// specific agency unit process
+        /// </returns>
+        public UnitProcess GetUnitProcess(int id)
+        {
+            using (var session = GetSession())
+            {
+                // FirstOrDefault yields null when no row has this id, so callers must handle a
+                // null process.
+                return session.Query<AgencyUnitProcess>().Where(d => d.Id == id).FirstOrDefault().As<UnitProcess>();
+            }
+        }
+
+        /// <summary>
+        /// Obtiene los diferentes identificadores de proceso para una unidad de emisión
+        /// </summary>
+        /// <param name="emissionUnitId">
+        /// The emission Unit Id.
+        /// </param>
+        /// <returns>
+        /// The list of identifiers
+        /// </returns>
+        public List<string> GetUnitProcessIdentifiers(int emissionUnitId)
+        {
+            // This session is not disposed here, unlike the others in this class. Distinct
+            // collapses repeated identifiers within the unit into one entry.
+            return
+                GetSession().Query<AgencyUnitProcess>().Where(d => d.EmissionUnitId == emissionUnitId).Select(
+                    d => d.Identifier).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// Get a collection of process in base of a specific emission unit
+        /// </summary>
+        /// <param name="emissionUnitId">
+        /// The emission Unit Id.
+        /// </param>
+        /// <returns>
+        /// Collection of processes
+        /// </returns>
+        public List<UnitProcess> GetUnitProcessesByEmissionUnit(int emissionUnitId)
+        {
+            // The result is copied into a List of the base type UnitProcess, so callers see agency
+            // processes only through that type.
+            return
+                GetSession().Query<AgencyUnitProcess>().Where(d => d.EmissionUnitId == emissionUnitId).Distinct().
+                    ToList<UnitProcess>();
+        }
+
+        /// <summary>
+        /// Obtains a process in particular by its identifier and the emission unit identifier
+        /// </summary>
+        /// <param name="identifier">
+        /// The identifier to search for
+        /// </param>
+        /// <param name="emissionUnitIdentifier">
+        /// The emission Unit id to search within
+        /// </param>
+        /// <param name="agencyReportId">Id of the Agency report</param>
+        /// <returns>
+        /// Collection of processes
+        /// </returns>
+        public UnitProcess GetByIdentifierAndEmissionUnitIdentifier(string identifier, string emissionUnitIdentifier, int agencyReportId)
+        {
+            using (var session = GetSession())
+            {
+                // The join on M_RPT_PRD limits matches to processes that have a reporting period
+                // in this report.
+                var query =
+                    session.CreateSQLQuery(
+                        @"SELECT up.UNIT_PROC_ID
+                                                                  ,up.EMIS_UNIT_ID
+                                                                  ,up.UNIT_PROC_IDEN
+                                                                  ,up.E_SRC_CLASS_CD
+                                                                  ,up.PROC_DESC
+                                                                  ,up.PROC_CMNT                                                            
+                                                            FROM
+                                                                M_UNIT_PROC up
+                                                                INNER JOIN M_EMIS_UNIT eu ON up.EMIS_UNIT_ID = eu.EMIS_UNIT_ID
+                                                                INNER JOIN M_FAC_SITE fs ON eu.FAC_SITE_ID = fs.FAC_SITE_ID
+                                                                INNER JOIN M_AGN_RPT ar ON fs.AGN_RPT_ID = ar.AGN_RPT_ID
+                                                                INNER JOIN M_RPT_PRD rp ON up.UNIT_PROC_ID = rp.UNIT_PROC_ID
+                                                            WHERE
+                                                                eu.EMIS_UNIT_IDEN = :emissionUnitIdentifier AND up.UNIT_PROC_IDEN = :unitProcessIden AND rp.REPORT_ID = :reportId");
+                query.SetString("emissionUnitIdentifier", emissionUnitIdentifier);
+                query.SetString("unitProcessIden", identifier);
+                query.SetInt32("reportId", agencyReportId);
+                query.AddEntity(typeof(AgencyUnitProcess));
+                // UniqueResult expects at most one row. If the process has several
+                // reporting-period rows for the report, the join repeats it and this call fails.
+                return query.UniqueResult<UnitProcess>();
+            }
+        }
+
+        /// <summary>
+        /// Gets the collection of process in an emission unit
+        /// </summary>
+        /// <param name="facilityId">
+        /// The facility id.
+        /// </param>
+        /// <returns>
+        /// Collection of <see cref="UnitProcess"/>.
+        /// </returns>
+        public List<UnitProcess> GetUnitProcessesByFacility(int facilityId)
+        {
+            using (var session = GetSession())
+            {
+                // Emission units are joined to processes on the unit id so that processes can be
+                // filtered by the facility of their unit.
+                var joint =
+                    session.Query<AgencyEmissionUnit>().Join(
+                        session.Query<AgencyUnitProcess>(),
+                        d => d.Id,
+                        r => r.EmissionUnitId,
+                        (d, r) => new { d, r });
+
+                // Distinct removes processes repeated by the join before they are returned as
+                // UnitProcess.
+                return joint.Where(h => h.d.FacilityId == facilityId).Select(h => h.r).Distinct().ToList<UnitProcess>();
+            }
+        }
+
+        /// <summary>
+        /// Checks whether the process can be deleted
+        /// </summary>
+        /// <param name="id">agency process to check</param>
+        /// <returns>returns true if can be deleted, false otherwise</returns>
+        public bool CanDelete(int id)
+        {
+            // A process counts as referenced when any P_UNIT_PROC or M_UNIT_PROC row names it as
+            // its master. Any such row blocks deletion.
+            string query = @"SELECT COUNT(*)
+                            FROM M_UNIT_PROC
+                            WHERE
+                            UNIT_PROC_ID IN (SELECT UNIT_PROC_ID FROM P_UNIT_PROC WHERE MSTR_UNIT_PROC_ID = {0})
+                            OR UNIT_PROC_ID IN (SELECT UNIT_PROC_ID FROM M_UNIT_PROC WHERE MSTR_UNIT_PROC_ID = {0})";
+            // Both {0} slots receive the same provider-specific parameter name, so one bound value
+            // serves both subqueries.
+            query = string.Format(query, CreateParameterName("unit_process_id"));
+            var parameters = AdoTemplate.CreateDbParameters();
+            parameters.Add("unit_process_id", System.Data.DbType.Int32).Value = id;
+            // Deletion is allowed only when the count is exactly zero.
+            return System.Convert.ToInt32(AdoTemplate.ExecuteScalar(System.Data.CommandType.Text, query, parameters)) == 0;
+        }
+
+        /// <summary>
+        /// Check if a process identifier is unique
+        /// </summary>
+        /// <param name="unitProcess">unit process</param>
+        /// <returns>true if is unique</returns>
+        public bool IsIdentifierUnique(UnitProcess unitProcess)
+        {
+            using (var session = GetSession())
+            {
+                // The process's own id is excluded so that saving an existing record does not
+                // clash with itself. Uniqueness is checked only within the same emission unit.
+                return session.Query<AgencyUnitProcess>().Where(up => up.Identifier == unitProcess.Identifier && up.Id != unitProcess.Id && up.EmissionUnitId == unitProcess.EmissionUnitId).Count() == 0;
+            }
+        }
+
+        #endregion  
+    }
+}

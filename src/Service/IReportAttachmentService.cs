@@ -1,0 +1,15 @@
+using Eltatra.Data;
+using Eltatra.Models;
+using Eltatra.Manager;
+
+namespace Eltatra.Service {
+	/// <summary>
+	/// Saves report attachments through the injected data objects.
+	/// </summary>
+	public interface IReportAttachmentService {
+		void Init();
+		IReportAttachmentData ReportAttachmentData { get; set; }
+		IReportAttachmentDetailData ReportAttachmentDetailData { get; set; }
+		void Save(IReportAttachmentDetail model);
+	}
+}
