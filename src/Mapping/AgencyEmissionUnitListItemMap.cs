@@ -16,8 +16,8 @@ namespace Eltatra.Mapping
             Map(x => x.Description).Column("UNIT_DESC");
             Map(x => x.FacilityId).Column("FAC_SITE_ID");
             // FAC_SITE_ID is mapped twice, as FacilityId and as Facility, which loads eagerly to
-            // avoid per-row lazy loads.
-            References<AgencyFacilityModel>(x => x.Facility, "FAC_SITE_ID").Not.LazyLoad();
+            // avoid per-row lazy loads; only FacilityId writes it.
+            References<AgencyFacilityModel>(x => x.Facility, "FAC_SITE_ID").Not.LazyLoad().ReadOnly();
             Map(x => x.StatusCode).Column("E_UNIT_STAT_CD");
             Map(x => x.StatusEffectiveDate).Column("UNIT_STAT_CD_DATE");
             Map(x => x.TypeCode).Column("E_UNIT_TYPE_CD");

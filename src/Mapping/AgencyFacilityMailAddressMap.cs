@@ -5,15 +5,14 @@ using Eltatra.Models;
 namespace Eltatra.Mapping
 {
     /// <summary>
-    /// One mail address per facility: the id is the facility key itself.
+    /// One mail address per facility, linked through FacilityId.
     /// </summary>
     public class AgencyFacilityMailAddressMap : ClassMap<AgencyFacilityMailAddress>
     {
         public AgencyFacilityMailAddressMap()
         {
             Table("M_FAC_MAIL_ADDR");
-            Id(x => x.Id).Column("FAC_SITE_ID");
-            // FAC_SITE_ID is mapped as both Id and FacilityId; both must stay equal.
+            Id(x => x.Id).Column("FAC_MAIL_ADDR_ID");
             Map(x => x.FacilityId).Column("FAC_SITE_ID");
             Map(x => x.StreetLine1).Column("MAIL_ADDR_TXT");
             Map(x => x.StreetLine2).Column("MAIL_SUPP_ADDR_TXT");

@@ -58,7 +58,7 @@ namespace Eltatra.Mapping
             Map(x => x.Comment).Column("RPT_PRD_CMNT");
             // Inverse with no cascade: each emission owns its RPT_PRD_ID, and saving a period
             // never saves or deletes its emissions. They are loaded eagerly with the period.
-            HasMany(x => x.Emissions)
+            HasMany<AgencyEmission>(x => x.Emissions)
                 .KeyColumn("RPT_PRD_ID")
                 .ForeignKeyConstraintName("RPT_PRD_ID")
                 .Inverse().Cascade.None().Not.LazyLoad();

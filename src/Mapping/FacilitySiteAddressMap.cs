@@ -9,10 +9,7 @@ namespace Eltatra.Mapping
         public FacilitySiteAddressMap()
         {
             Table("P_FAC_SITE_ADDR");
-            // The facility id serves both as key and as FacilityId, so each facility has at most
-            // one site address here.
-            Id(x => x.Id).Column("FAC_SITE_ID");
-            // Both properties read one column; they must always hold the same value.
+            Id(x => x.Id).Column("FAC_SITE_ADDR_ID");
             Map(x => x.FacilityId).Column("FAC_SITE_ID");
             Map(x => x.StreetLine1).Column("LOC_ADDR_TXT");
             Map(x => x.StreetLine2).Column("LOC_SUPP_ADDR_TXT");

@@ -12,7 +12,7 @@ namespace Eltatra.Mapping
         {
             Table("P_RPT_PRD");
             Id(x => x.Id).Column("RPT_PRD_ID");
-            References(x => x.UnitProcess, "UNIT_PROC_ID").Not.LazyLoad();
+            References<PublicUnitProcessListItem>(x => x.UnitProcess, "UNIT_PROC_ID").Not.LazyLoad();
             // Code columns are mapped as references, so each code must exist in its lookup table.
             References(x => x.ParameterType, "E_CALC_PARM_TYPE_CD").Not.LazyLoad();
             References(x => x.MaterialType, "E_CALC_MTRL_TYPE_CD").Not.LazyLoad();

@@ -74,7 +74,7 @@ namespace Eltatra.Mapping
             // Inverse means the emission rows own the RPT_PRD_ID key, so adding to this list alone
             // does not set it. With no cascade, each emission must be saved on its own.
             // Not.LazyLoad fetches them together with the period.
-            HasMany(x => x.Emissions).
+            HasMany<PublicEmission>(x => x.Emissions).
                 KeyColumn("RPT_PRD_ID").
                 ForeignKeyConstraintName("RPT_PRD_ID").
                 Inverse().

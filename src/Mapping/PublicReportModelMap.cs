@@ -15,6 +15,8 @@ namespace Eltatra.Mapping
             // Ready and submitted are two separate indicator columns and may differ.
             this.Map(x => x.ReadyIndicator).Column("RPT_RDY_SUBM_IND");
             this.Map(x => x.SubmittedIndicator).Column("RPT_SUBM_IND");
+            // Read-only view of the ready indicator, so queries can filter on IsReady.
+            this.Map(x => x.IsReady).Formula("(RPT_RDY_SUBM_IND = 1)").Access.ReadOnly();
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Eltatra.Mapping
             Map(x => x.Identifier).Column("UNIT_PROC_IDEN");
             Map(x => x.Description).Column("PROC_DESC");
             Map(x => x.LastEmissionsYear).Column("FINAL_EMIS_YEAR");
-            References(x => x.EmissionUnit, "EMIS_UNIT_ID").Not.LazyLoad();
+            References<PublicEmissionUnitListItem>(x => x.EmissionUnit, "EMIS_UNIT_ID").Not.LazyLoad();
             // E_SRC_CLASS_CD is the same column the agency map exposes as UnitProcessClassCode.
             References(x => x.Scc, "E_SRC_CLASS_CD").Not.LazyLoad();
         }

@@ -13,9 +13,10 @@ namespace Eltatra.Mapping
         {
             ReadOnly();
 
-            // CODE serves as both id and a mapped property so Code is readable either way.
+            // CODE serves as both id and a mapped property so Code is readable either way; only
+            // the id writes it.
             Id(x => x.Code).Column("CODE");
-            Map(x => x.Code).Column("CODE");
+            Map(x => x.Code).Column("CODE").Not.Insert().Not.Update();
             Map(x => x.Value).Column("VALUE");
             Map(x => x.Year).Column("LAST_INV_YEAR");
         }

@@ -1,0 +1,9 @@
+namespace Eltatra.Models
+{
+    /// <summary>
+    /// Pollutant emission of a facility report's process (P_RPT_PRD_EMIS).
+    /// </summary>
+    public class PublicEmission : Emission
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Eltatra.Models
+{
+    /// <summary>
+    /// Facility contact in a facility report.
+    /// </summary>
+    public class PublicFacilityContactModel : FacilityContactModel
+    {
+    }
+}

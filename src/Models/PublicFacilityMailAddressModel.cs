@@ -1,0 +1,9 @@
+namespace Eltatra.Models
+{
+    /// <summary>
+    /// Mailing address of a facility in a facility report.
+    /// </summary>
+    public class PublicFacilityMailAddressModel : FacilityAddressModel
+    {
+    }
+}

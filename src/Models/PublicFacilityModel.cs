@@ -1,0 +1,9 @@
+namespace Eltatra.Models
+{
+    /// <summary>
+    /// Facility copy that belongs to one facility report (P_FAC_SITE).
+    /// </summary>
+    public class PublicFacilityModel : FacilityModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Eltatra.Models
+{
+    /// <summary>
+    /// NAICS code of a facility in a facility report.
+    /// </summary>
+    public class PublicFacilityNaicsModel : FacilityNaicsModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Eltatra.Models
+{
+    /// <summary>
+    /// Attachment of a facility report, without its content.
+    /// </summary>
+    public class PublicReportAttachment : ReportAttachment
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Eltatra.Models
+{
+    /// <summary>
+    /// Submitted reports summary.
+    /// </summary>
+    public class SubmittedReports : BaseIdentityModel
+    {
+    }
+}
