@@ -21,9 +21,9 @@ namespace Eltatra.Pdf
     {
         internal static ILog LOG = LogManager.GetLogger(typeof(PdfMaker));
 
-        private static readonly Font COVER_PAGE_LABEL_FONT = new Font(Font.FontFamily.TIMES_ROMAN, 10, Font.BOLD);
-        private static readonly Font COVER_PAGE_VALUE_FONT = new Font(Font.FontFamily.TIMES_ROMAN, 10, Font.NORMAL);
-        private static readonly Font COVER_PAGE_HD_FONT = new Font(Font.FontFamily.TIMES_ROMAN, 14, Font.BOLD);
+        private static readonly Font COVER_PAGE_LABEL_FONT = new Font(Font.TIMES_ROMAN, 10, Font.BOLD);
+        private static readonly Font COVER_PAGE_VALUE_FONT = new Font(Font.TIMES_ROMAN, 10, Font.NORMAL);
+        private static readonly Font COVER_PAGE_HD_FONT = new Font(Font.TIMES_ROMAN, 14, Font.BOLD);
 
         public X509Certificate[] Chain;
 
@@ -72,26 +72,28 @@ namespace Eltatra.Pdf
             LOG.Debug("Result: " + fileName);
 
             // Landscape Letter with 5pt margins on every side.
-            Document pdf = new Document(PageSize.LETTER_LANDSCAPE, 5, 5, 5, 5);
+            Document pdf = new Document(PageSize.Letter.Rotate(), 5, 5, 5, 5);
 
             // step 2
-            PdfWriter.GetInstance(pdf, File.OpenWrite(fileName));
+            var os = File.OpenWrite(fileName);
+            PdfWriter.GetInstance(pdf, os);
 
             LOG.Debug("Openning...");
             // step 3
             pdf.Open();
 
             // step 4
-            List<IElement> parsed = HTMLWorker.ParseToList(new StringReader(html), null);
+            List<IElement> parsed = HtmlWorker.ParseToList(new StringReader(html), null);
             // Parsed elements are added in the order HTMLWorker returns them.
             for (int i = 0; i < parsed.Count; i++)
                 pdf.Add(parsed[i]);
             
             // step 5
             LOG.Debug("Closing...");
-            // Close finalizes the PDF and closes the file stream, so the bytes must be read only
+            // Close finalizes the PDF, then the file stream is closed, so the bytes must be read only
             // after this.
             pdf.Close();
+            os.Close();
 
             // return bytes
             byte[] ret = File.ReadAllBytes(fileName);
@@ -115,7 +117,7 @@ namespace Eltatra.Pdf
             LOG.Debug("Result: " + fileName);
 
             // Rotating Letter gives the landscape size for the first page.
-            Rectangle pageRect = PageSize.LETTER.Rotate();
+            Rectangle pageRect = PageSize.Letter.Rotate();
 
             Document pdf = new Document(pageRect, 20, 20, 20, 20);
             pdf.SetPageSize(pageRect);
@@ -125,7 +127,8 @@ namespace Eltatra.Pdf
             pdf.AddAuthor(this.SignatureArgs.Author);
             pdf.AddCreator(this.SignatureArgs.Creator);
 
-            PdfWriter writer = PdfWriter.GetInstance(pdf, File.OpenWrite(fileName));
+            var os = File.OpenWrite(fileName);
+            PdfWriter writer = PdfWriter.GetInstance(pdf, os);
             // Attached before Open so the helper receives the events for the first page.
             writer.PageEvent = new PageEventHelper();
 
@@ -142,6 +145,7 @@ namespace Eltatra.Pdf
             LOG.Debug("Closing...");
             // The file is complete only after Close, so it must come before ReadAllBytes.
             pdf.Close();
+            os.Close();
 
             // return bytes
             byte[] ret = File.ReadAllBytes(fileName);
@@ -216,14 +220,15 @@ namespace Eltatra.Pdf
             pdf.AddCreator(this.SignatureArgs.Creator);
 
             // step 2
-            PdfWriter.GetInstance(pdf, File.OpenWrite(fileName));
+            var os = File.OpenWrite(fileName);
+            PdfWriter.GetInstance(pdf, os);
 
             LOG.Debug("Openning...");
             // step 3
             pdf.Open();
 
             // lets make a paragraph
-            Paragraph p1 = new Paragraph("Signature Page", new Font(Font.FontFamily.TIMES_ROMAN, 24, Font.BOLD));
+            Paragraph p1 = new Paragraph("Signature Page", new Font(Font.TIMES_ROMAN, 24, Font.BOLD));
 
             pdf.Add(p1);
 
@@ -237,6 +242,7 @@ namespace Eltatra.Pdf
             // step 5
             LOG.Debug("Closing...");
             pdf.Close();
+            os.Close();
 
             return fileName;
         }
@@ -261,10 +267,11 @@ namespace Eltatra.Pdf
             string fileName = this.GetTempFilePath();
 
             int pageOffset = 0;
-            List<Dictionary<string, object>> master = new List<Dictionary<string, object>>();
+            var master = new List<System.util.INullValueDictionary<string, object>>();
             int i = 0;
             Document document = null;
             PdfCopy writer = null;
+            FileStream os = null;
             while (i < fileNames.Length)
             {
                 PdfReader reader = new PdfReader(fileNames[i]);
@@ -273,7 +280,7 @@ namespace Eltatra.Pdf
                 reader.ConsolidateNamedDestinations();
 
                 int i2 = reader.NumberOfPages;
-                IList<Dictionary<string, object>> bookmarks = SimpleBookmark.GetBookmark(reader);
+                var bookmarks = SimpleBookmark.GetBookmark(reader);
                 if (bookmarks != null)
                 {
                     // The first file's bookmarks already start at page one and need no shift.
@@ -290,7 +297,7 @@ namespace Eltatra.Pdf
                 if (i == 0)
                 {
                     document = new Document(reader.GetPageSizeWithRotation(1));
-                    writer = new PdfCopy(document, new FileStream(fileName, FileMode.Create));
+                    writer = new PdfCopy(document, os = new FileStream(fileName, FileMode.Create));
                     document.Open();
                 }
                 int i3 = 0;
@@ -305,7 +312,7 @@ namespace Eltatra.Pdf
                         writer.AddPage(page);
                     }
                 }
-                PRAcroForm form = reader.AcroForm;
+                PrAcroForm form = reader.AcroForm;
                 if (form != null && writer != null)
                 {
                     writer.CopyAcroForm(reader);
@@ -320,6 +327,7 @@ namespace Eltatra.Pdf
             if (document != null)
             {
                 document.Close();
+                os.Close();
             }
 
             return fileName;

@@ -113,7 +113,7 @@ namespace Eltatra.Pdf {
       //see http://itextsharp.epibyte.com/html/f4e3f6a3-3bd3-d2e7-4ead-9c52d8356e68.htm
       public byte[] GetStreamedArgs() {
          MemoryStream os = new MemoryStream();
-         XmpWriter xmp = new XmpWriter(os, GetAllArgs());
+         XmpWriter xmp = new XmpWriter(os, new System.util.NullValueDictionary<string, string>(GetAllArgs()));
          // Closing the writer finishes the XMP packet in the stream. Reading the bytes before this
          // would give an incomplete block.
          xmp.Close();

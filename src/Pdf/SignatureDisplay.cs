@@ -1,6 +1,5 @@
 using System.Drawing;
 using Spring.Core.IO;
-using iTextSharp.xmp;
 using iTextSharp.text.pdf;
 using iTextSharp.text.xml.xmp;
 

@@ -27,7 +27,7 @@ namespace Eltatra.Pdf
 
             var istr = new FileStream(res.File.FullName, FileMode.Open, FileAccess.Read);
 
-            var ks = new Pkcs12Store(istr, password.ToCharArray());
+            var ks = new Pkcs12StoreBuilder().Build(); ks.Load(istr, password.ToCharArray());
             
             // we just take the first private key entry in the keystore
             String alias = null;

@@ -149,7 +149,7 @@ namespace Eltatra.Service
                 X509Certificate[] chain = this.PdfMaker.SignatureMaker.Cert.Chain;
                 PdfReader reader = new PdfReader(pdfFile);
                 AcroFields af = reader.AcroFields;
-                List<string> names = af.GetSignatureNames();
+                IList<string> names = af.GetSignatureNames();
 
                 if (names.Count == 0)
                 {
@@ -165,7 +165,7 @@ namespace Eltatra.Service
                         throw new InvalidOperationException(string.Format("The signature: {0} does not covers the whole document.", name));
                     }
 
-                    PdfPKCS7 pk = af.VerifySignature(name);
+                    PdfPkcs7 pk = af.VerifySignature(name);
                     DateTime signDate = pk.SignDate;
                     X509Certificate[] _certificates = pk.Certificates;
 
@@ -176,7 +176,7 @@ namespace Eltatra.Service
 
                     // Certificates are checked against the chain at the signing date, not the
                     // current date; a non-null result means at least one failure.
-                    Object[] fails = PdfPKCS7.VerifyCertificates(_certificates, new List<X509Certificate>(chain), null, signDate);
+                    Object[] fails = PdfPkcs7.VerifyCertificates(_certificates, new List<X509Certificate>(chain), null, signDate);
 
                     if (fails != null)
                     {

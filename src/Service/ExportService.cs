@@ -52,7 +52,7 @@ namespace Eltatra.Service
                     		this.DataSetData.GetDataSetByAgencyReportId(group.Queries[c], mAgencyReportId ) :
                     		this.DataSetData.GetDataSetByFacilityId(group.Queries[c], facilityId )
 						));
-                    zip.AddFileStream(string.Format("{0}.csv", c), "", stream);
+                    zip.AddEntry(string.Format("{0}.csv", c), stream);
                 }
 
                 zip.Save(outputStream);

@@ -23,8 +23,6 @@ using Spring.Data.Generic;
 using Spring.Data.NHibernate.Generic;
 using Spring.Data.NHibernate;
 using log4net;
-using Windsor.Commons.Compressor;
-using Windsor.Commons.Compressor.Impl;
 
 namespace Eltatra.Service {
 	/// <summary>

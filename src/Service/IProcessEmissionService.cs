@@ -6,7 +6,6 @@ using Eltatra.Models.ErrorHandling;
 using Spring.Validation;
 using log4net;
 using System.IO;
-using Windsor.Commons.Compressor;
 using Eltatra.ViewModels;
 using Eltatra.Validation.Spring;
 

@@ -456,9 +456,9 @@ namespace Eltatra.Service
                     // add the streams to the zip
                     using (var zip = new ZipFile())
                     {
-                        zip.AddFileStream("Processes.csv", "", processesCsv);
-                        zip.AddFileStream("ProcessEmissions.csv", "", processEmissionsCsv);
-                        zip.AddFileStream("ReferenceDataValues.csv", "", referenceValuesCsv);
+                        zip.AddEntry("Processes.csv", processesCsv);
+                        zip.AddEntry("ProcessEmissions.csv", processEmissionsCsv);
+                        zip.AddEntry("ReferenceDataValues.csv", referenceValuesCsv);
                         zip.Save(outputStream);
                     }
                 }

@@ -27,10 +27,10 @@ namespace Eltatra.Data.CustomTypes
             return x.GetHashCode();
         }
 
-        public object NullSafeGet(IDataReader rs, string[] names, object owner)
+        public object NullSafeGet(System.Data.Common.DbDataReader rs, string[] names, NHibernate.Engine.ISessionImplementor session, object owner)
         {
             // Reads only the first column name; a database null comes back as null and stays null.
-            object obj = NHibernateUtil.Decimal.NullSafeGet(rs, names[0]);
+            object obj = NHibernateUtil.Decimal.NullSafeGet(rs, names[0], session);
             decimal? val = null;
             if (obj != null)
             {
@@ -39,11 +39,11 @@ namespace Eltatra.Data.CustomTypes
             return val;
         }
 
-        public void NullSafeSet(IDbCommand cmd, object value, int index)
+        public void NullSafeSet(System.Data.Common.DbCommand cmd, object value, int index, NHibernate.Engine.ISessionImplementor session)
         {
             if (value == null)
             {
-                NHibernateUtil.Decimal.NullSafeSet(cmd, null, index);
+                NHibernateUtil.Decimal.NullSafeSet(cmd, null, index, session);
                 return;
 
             }
@@ -53,7 +53,7 @@ namespace Eltatra.Data.CustomTypes
                 decimal? val = (decimal?)value;
                 // Writes the value as text with any comma turned into a dot, so 12,5 under a comma
                 // culture is sent as 12.5.
-                NHibernateUtil.Decimal.NullSafeSet(cmd, val.Value.ToString().Replace(',', '.'), index);
+                NHibernateUtil.Decimal.NullSafeSet(cmd, val.Value.ToString().Replace(',', '.'), index, session);
 
             }
         }
