@@ -99,11 +99,11 @@ namespace Eltatra.Controllers
 			ListView<ControlDeviceModel> devices = new ListView<ControlDeviceModel>();
             if( reportId > 0 )
             {
-                devices.List = this.ControlDeviceService.GetControlDeviceListByReport( reportId, page );
+                devices.List = this.ControlDeviceService.GetControlDeviceListByReport( reportId, page, 0 );
             }
             else
             {
-                devices.List = this.ControlDeviceService.GetControlDeviceListByFacility(facilityId, page);
+                devices.List = this.ControlDeviceService.GetControlDeviceListByFacility(facilityId, page, 0);
             }
             return Json(devices, JsonRequestBehavior.AllowGet);
         }

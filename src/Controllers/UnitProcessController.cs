@@ -10,7 +10,7 @@ namespace Eltatra.Controllers
 	using Service;
 	using Utility;
 	using ViewModels;
-	using Validation.Attribute;
+	using Eltatra.Validation.Attribute;
 
 	[HandleError]
 	public class UnitProcessController : BaseController
@@ -87,11 +87,11 @@ namespace Eltatra.Controllers
 
 			if (reportId > 0)
 			{
-				listView.List = UnitProcessService.GetUnitProcessListItemsByReport(reportId, page: page);
+				listView.List = UnitProcessService.GetUnitProcessListItemsByReport(reportId, page, 0);
 			}
 			else
 			{
-				listView.List = UnitProcessService.GetUnitProcessListItemsByFacility(facilityId, page: page);
+				listView.List = UnitProcessService.GetUnitProcessListItemsByFacility(facilityId, page, 0);
 			}
 
 			return Json(listView, JsonRequestBehavior.AllowGet);

@@ -166,7 +166,7 @@ namespace Eltatra.Controllers
         public ActionResult Profile(UserModel profileUser, string returnUrl)
         {
             ActionResult act = null;
-            UserModel user = UserService.GetUser(AppUser.User.Email);
+            UserModel user = UserService.GetUser(AppUser.User.Email, 0);
 
             // update user...
             TryUpdateModel(user, null, null, new[] { "Id" });
@@ -234,7 +234,7 @@ namespace Eltatra.Controllers
                     act = new RedirectResult(returnUrl, false);
                 }
 
-                SessionUtility.SetSessionVar("ReturnUrl", null);
+                SessionUtility.SetSessionVar<string>("ReturnUrl", null);
             }
             else
             {

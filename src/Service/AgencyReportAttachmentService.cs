@@ -11,7 +11,7 @@ namespace Eltatra.Service
     /// </summary>
     public class AgencyReportAttachmentService : ReportAttachmentService, IReportAttachmentService
     {
-        public void Save(IReportAttachmentDetail model)
+        public override void Save(IReportAttachmentDetail model)
         {
             // The cast throws InvalidCastException if the model is not an
             // AgencyReportAttachmentDetail.

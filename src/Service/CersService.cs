@@ -6,7 +6,6 @@ using Eltatra.Data;
 using Eltatra.EIS4Eltatra;
 using Eltatra.EIS4Eltatra.Internal;
 using Eltatra.Models;
-using Eltatra.Models.Cers;
 using Spring.IO;
 using Spring.Transaction.Interceptor;
 
@@ -34,7 +33,7 @@ namespace Eltatra.Service
             string errorMessage = null;
             foreach (var selFacility in selFacilitves)
             {
-                result = CersData.PopulateStagingTables(int.Parse(selFacility), useMasterFacility, emissionYear, userEmail, category, out errorMessage);
+                result = CersData.PopulateStagingTables(int.Parse(selFacility), useMasterFacility, emissionYear, userEmail, category, ref errorMessage);
                 if (result > 0)
                 {
 

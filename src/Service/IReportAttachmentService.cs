@@ -6,7 +6,7 @@ namespace Eltatra.Service {
 	/// <summary>
 	/// Saves report attachments through the injected data objects.
 	/// </summary>
-	public interface IReportAttachmentService {
+	public interface IReportAttachmentService : IBaseService {
 		void Init();
 		IReportAttachmentData ReportAttachmentData { get; set; }
 		IReportAttachmentDetailData ReportAttachmentDetailData { get; set; }

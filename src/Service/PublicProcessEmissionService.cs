@@ -119,7 +119,7 @@ namespace Eltatra.Service
         {
             PublicFacilityModel facility = FacilityData.GetReportFacility<PublicFacilityModel>(reportId);
             if (facility != null && facility.Id > 0)
-                return ProcessEmissionData.Get<PublicProcessEmissionListItem>(p => p.UnitProcess.EmissionUnit.FacilityId == facility.Id && p.IsOperational(reportYear)).ToList();
+                return ProcessEmissionData.Get<PublicProcessEmissionListItem>(p => p.UnitProcess.EmissionUnit.FacilityId == facility.Id && p.IsOperational(reportYear)).ToList<ProcessEmissionListItem>();
             return new List<ProcessEmissionListItem>();
         }
 
@@ -147,7 +147,7 @@ namespace Eltatra.Service
 					(p.UnitProcess.EmissionUnit.StatusCode.ToUpper() == "OP" && p.UnitProcess.EmissionUnit.StatusEffectiveDate.Value.Year < report.Number)) && 
 				(p.UnitProcess.LastEmissionsYear.HasValue == false || p.UnitProcess.LastEmissionsYear.Value >= report.Number), 
                         o=>o.Asc(p=>p.UnitProcess.EmissionUnit.Identifier,d=>d.UnitProcess.Identifier), 
-                        pageNum, pageSize).ToList();
+                        pageNum, pageSize).ToList<ProcessEmissionListItem>();
             }
             return new List<ProcessEmissionListItem>();
         }
@@ -156,7 +156,7 @@ namespace Eltatra.Service
         {
             return
                 ProcessEmissionData.Get<PublicProcessEmissionListItem>(x => x.UnitProcess.EmissionUnit.Id == emissionUnitId).
-                    ToList();
+                    ToList<ProcessEmissionListItem>();
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace Eltatra.Service
                                                                                                                  Description = x.UnitProcess.EmissionUnit.Description
                                                                                                              }
                                                                                                      }
-                                                                                         }).ToList();
+                                                                                         }).ToList<ProcessEmissionListItem>();
         }
         #endregion
        

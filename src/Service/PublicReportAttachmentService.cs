@@ -11,7 +11,7 @@ namespace Eltatra.Service
         /// <summary>
         /// The model must be a PublicReportAttachmentDetail; any other type makes the cast throw.
         /// </summary>
-        public void Save(IReportAttachmentDetail model)
+        public override void Save(IReportAttachmentDetail model)
         {
             ReportAttachmentData.Create((PublicReportAttachmentDetail)model);
         }

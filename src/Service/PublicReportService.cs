@@ -12,6 +12,10 @@ namespace Eltatra.Service
 {
     public class PublicReportService : ReportService, IReportService
     {
+        public override List<int> GetStageableReportingYears()
+        {
+            return ReportData.GetStageableReportingYears();
+        }
 
         public override void DeleteReport(int reportId)
         {

@@ -58,6 +58,13 @@ namespace Eltatra.Service {
             return UnitProcessData.Get<PublicUnitProcessListItem>(x => x.EmissionUnit.FacilityId == facilityId, o => o.Asc(p => p.EmissionUnit.Identifier, d => d.Identifier), pageNum, pageSize).ToList<UnitProcessListItem>();
         }
 
+        public override List<SimpleEmissionUnit> GetEmissionUnitsByFacility(int facilityId) {
+            return EmissionUnitData
+                .Get<PublicEmissionUnit>(e => e.FacilityId == facilityId)
+                .Select(d => new SimpleEmissionUnit() { Id = d.Id, Identifier = d.Identifier, Description = d.Description })
+                .ToList();
+        }
+
         public override int CountUnitProcessesByFacility(int facilityId) {
             return UnitProcessData.Count<PublicUnitProcessListItem>(x => x.EmissionUnit.FacilityId == facilityId);
         }

@@ -11,22 +11,6 @@ using Eltatra.ViewModels;
 
 namespace Eltatra.Service
 {
-    public interface IReleasePointService : IBaseService
-    {
-        List<ReleasePoint> GetReleasePoints(int reportId);
-        List<ReleasePoint> GetReleasePoints(int reportId, int pageNum, int pageSize);
-        List<ReleasePoint> GetReleasePointsByUnitProcess(int unitProcessId);
-        List<ReleasePoint> GetReleasePointsByEmissionUnit(int emissionUnitId);
-        List<ReleasePoint> GetMasterReleasePoints(int facilityId);
-        List<ReleasePoint> GetReleasePointsByFacility(int facilityId, int pageNum, int pageSize);
-        ReleasePoint GetReleasePoint(int reportId, int id);
-        void AddReleasePoint(ReleasePoint releasePoint, List<CustomFieldView> customFields);
-        bool UpdateReleasePoint(ReleasePoint releasePoint, List<CustomFieldView> customFields);
-        int CountReleasePointsByFacility(int facilityId);
-        int CountReleasePointsByReport(int reportId);
-        void DeleteReleasePoint(int id, List<CustomFieldView> customFields);
-    }
-
     public abstract class ReleasePointService : BaseService, IReleasePointService
     {
         //********************************************************

@@ -4,11 +4,7 @@ using Eltatra.Utility;
 
 namespace Eltatra.Service
 {
-    public interface IReportAttachmentService : IBaseService
-    {
-    }
-
-    public class ReportAttachmentService : BaseService, IReportAttachmentService
+    public abstract class ReportAttachmentService : BaseService, IReportAttachmentService
     {
         //********************************************************
         // Dependency Injections
@@ -28,5 +24,7 @@ namespace Eltatra.Service
             ArgumentValidationUtility.ThrowOnNull(this.ReportAttachmentData, "ReportAttachmentData");
             ArgumentValidationUtility.ThrowOnNull(this.ReportAttachmentDetailData, "ReportAttachmentDetailData");
         }
+
+        public abstract void Save(IReportAttachmentDetail model);
     }
 }
