@@ -1,0 +1,9 @@
+namespace Eltatra.Data
+{
+    /// <summary>
+    /// Data interface for the NAICS codes of a facility.
+    /// </summary>
+    public interface IFacilityNaicsData : INaicsData
+    {
+    }
+}
