@@ -1,5 +1,4 @@
 using FluentNHibernate.Mapping;
-using Eltatra.Core.DAO.MappingConventions;
 
 
 namespace Eltatra.Models

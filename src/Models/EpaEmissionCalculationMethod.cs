@@ -1,0 +1,9 @@
+namespace Eltatra.Models
+{
+    /// <summary>
+    /// reference list model. Emission calculation methods.
+    /// </summary>
+    public class EpaEmissionCalculationMethod : EpaBaseObject
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Eltatra.Models
+{
+    /// <summary>
+    /// reference list model. Emission operating types.
+    /// </summary>
+    public class EpaEmissionOperatingType : EpaBaseObject
+    {
+    }
+}

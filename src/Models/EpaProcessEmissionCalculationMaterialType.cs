@@ -1,0 +1,9 @@
+namespace Eltatra.Models
+{
+    /// <summary>
+    /// reference list model. Calculation material types.
+    /// </summary>
+    public class EpaProcessEmissionCalculationMaterialType : EpaBaseObject
+    {
+    }
+}

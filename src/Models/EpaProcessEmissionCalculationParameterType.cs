@@ -1,0 +1,9 @@
+namespace Eltatra.Models
+{
+    /// <summary>
+    /// reference list model. Calculation parameter types.
+    /// </summary>
+    public class EpaProcessEmissionCalculationParameterType : EpaBaseObject
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace Eltatra.Models
+{
+    /// <summary>
+    /// reference list model. Units of measure of a release point's gas velocity.
+    /// </summary>
+    public class EpaReleasePointGasVel : EpaBaseObject
+    {
+        public virtual decimal? ConversionFactor { get; set; }
+        public virtual string Note { get; set; }
+        public virtual string MapTo { get; set; }
+    }
+}
