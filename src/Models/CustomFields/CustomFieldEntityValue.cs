@@ -1,3 +1,5 @@
+using System;
+
 namespace Eltatra.Models.CustomFields
 {
     /// <summary>
@@ -16,9 +18,9 @@ namespace Eltatra.Models.CustomFields
         /// <summary>
         /// Copies id, record id and value into a new value of the given kind.
         /// </summary>
-        public virtual T Convert<T>() where T : CustomFieldEntityValue, new()
+        public virtual T Convert<T>() where T : CustomFieldEntityValue
         {
-            var value = new T();
+            var value = (T)Activator.CreateInstance(typeof(T));
             value.Id = Id;
             value.EntityId = EntityId;
             value.FieldValue.CustomFieldId = FieldValue.CustomFieldId;
