@@ -51,6 +51,48 @@ namespace Eltatra.Data
             return controlDevices;
         }
 
+
+        /// <summary>
+        /// Identifiers of the devices in the unit process's control approach, each once.
+        /// </summary>
+        public List<string> GetControlDeviceIdentifiersByUnitProcessId(int unitProcessId)
+        {
+            using (var session = GetSession()) {
+                return (from a in session.Query<AgencyUnitProcessControlApproach>()
+                        where a.UnitProcessId == unitProcessId
+                        join e in session.Query<AgencyUnitProcessControlDevice>() on a.Id equals e.ControlApproachId
+                        join d in session.Query<AgencyControlDevice>() on e.ControlDeviceId equals d.Id
+                        select d.Identifier).Distinct().ToList();
+            }
+        }
+
+        /// <summary>
+        /// Devices in the unit process's control approach.
+        /// </summary>
+        public List<ControlDeviceModel> GetControlDevicesByUnitProcess(int unitProcessId)
+        {
+            using (var session = GetSession()) {
+                return (from a in session.Query<AgencyUnitProcessControlApproach>()
+                        where a.UnitProcessId == unitProcessId
+                        join e in session.Query<AgencyUnitProcessControlDevice>() on a.Id equals e.ControlApproachId
+                        join d in session.Query<AgencyControlDevice>() on e.ControlDeviceId equals d.Id
+                        select d).Distinct().ToList<ControlDeviceModel>();
+            }
+        }
+
+        /// <summary>
+        /// Devices in the emission unit's control approach.
+        /// </summary>
+        public List<ControlDeviceModel> GetControlDevicesByEmissionUnit(int emissionUnitId)
+        {
+            using (var session = GetSession()) {
+                return (from a in session.Query<AgencyEmissionUnitControlApproach>()
+                        where a.EmissionUnitId == emissionUnitId
+                        join e in session.Query<AgencyEmissionUnitControlDevice>() on a.Id equals e.ControlApproachId
+                        join d in session.Query<AgencyControlDevice>() on e.ControlDeviceId equals d.Id
+                        select d).Distinct().ToList<ControlDeviceModel>();
+            }
+        }
         #endregion
 
         #region Write Methods

@@ -100,6 +100,38 @@ namespace Eltatra.Data
             }
         }
 
+
+        /// <summary>
+        /// Identifiers of the emission units whose control approach uses the device, each once.
+        /// The device belongs to one facility, so the report adds no further filter.
+        /// </summary>
+        public List<string> GetEmissionUnitIdentifiers(int controlDeviceId, int reportId)
+        {
+            using (var session = GetSession())
+            {
+                return (from e in session.Query<AgencyEmissionUnitControlDevice>()
+                        where e.ControlDeviceId == controlDeviceId
+                        join a in session.Query<AgencyEmissionUnitControlApproach>() on e.ControlApproachId equals a.Id
+                        join u in session.Query<AgencyEmissionUnit>() on a.EmissionUnitId equals u.Id
+                        select u.Identifier).Distinct().ToList();
+            }
+        }
+
+        /// <summary>
+        /// Emission units whose control approach uses the device.
+        /// </summary>
+        public List<EmissionUnit> GetEmissionUnitsByControlDevice(int controlDeviceId)
+        {
+            using (var session = GetSession())
+            {
+                return (from e in session.Query<AgencyEmissionUnitControlDevice>()
+                        where e.ControlDeviceId == controlDeviceId
+                        join a in session.Query<AgencyEmissionUnitControlApproach>() on e.ControlApproachId equals a.Id
+                        join u in session.Query<AgencyEmissionUnit>() on a.EmissionUnitId equals u.Id
+                        select u).Distinct().ToList<EmissionUnit>();
+            }
+        }
+
         #endregion
     }
 }

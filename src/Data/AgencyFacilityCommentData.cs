@@ -9,5 +9,15 @@ namespace Eltatra.Data
     /// </summary>
     public class AgencyFacilityCommentData : BaseData<AgencyFacilityCommentModel>, IFacilityCommentData
     {
+        /// <summary>
+        /// Deletes every comment of the facility in the caller's session.
+        /// </summary>
+        /// <returns>number of deleted rows</returns>
+        public int DeleteAllByFacility(int facilityId, ISession session)
+        {
+            var query = session.CreateSQLQuery("DELETE from M_FAC_SITE_CMNT where FAC_SITE_ID = :facilityId");
+            query.SetInt32("facilityId", facilityId);
+            return query.ExecuteUpdate();
+        }
     }
 }

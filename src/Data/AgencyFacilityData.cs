@@ -231,6 +231,29 @@ namespace Eltatra.Data
             return returnList;
         }
 
+        /// <summary>
+        /// The facility's reports whose status is In Process.
+        /// </summary>
+        public List<AgencyReport> GetReportsReadyForSubmissionList(int facilityId)
+        {
+            return GetAgencyReportList(facilityId).Where(r => r.Status == ReportStatus.InProcess).ToList();
+        }
+
+        /// <summary>
+        /// The facility of the unit process's emission unit; null when there is none.
+        /// </summary>
+        public FacilityModel GetByUnitProcess(int unitProcessId)
+        {
+            using (var session = GetSession())
+            {
+                return (from up in session.Query<AgencyUnitProcess>()
+                        where up.Id == unitProcessId
+                        join eu in session.Query<AgencyEmissionUnit>() on up.EmissionUnitId equals eu.Id
+                        join f in session.Query<AgencyFacilityModel>() on eu.FacilityId equals f.Id
+                        select f).FirstOrDefault();
+            }
+        }
+
         public FacilityAddressModel GetFacilityAddress(int facilityId)
         {
             using (var session = GetSession())

@@ -73,6 +73,21 @@ namespace Eltatra.Data
             }
         }
 
+        /// <summary>
+        /// Release points linked to the unit processes of the emission unit, each once.
+        /// </summary>
+        public List<ReleasePoint> GetReleasePointsByEmissionUnit(int emissionUnitId)
+        {
+            using (var session = this.GetSession())
+            {
+                return (from up in session.Query<AgencyUnitProcess>()
+                        where up.EmissionUnitId == emissionUnitId
+                        join uprp in session.Query<AgencyUnitProcessReleasePoint>() on up.Id equals uprp.UnitProcessId
+                        join rp in session.Query<AgencyReleasePoint>() on uprp.ReleasePointId equals rp.Id
+                        select rp).Distinct().ToList<ReleasePoint>();
+            }
+        }
+
         public bool CanDelete(int id)
         {
             // Counts release points, in either table, whose master points to this id; any such

@@ -179,6 +179,67 @@ namespace Eltatra.Data
             }
         }
 
+
+        /// <summary>
+        /// Identifiers of the unit processes whose control approach uses the device, each once.
+        /// </summary>
+        public List<string> GetRelatedUnitProcessIdentifiers(int controlDeviceId)
+        {
+            using (var session = GetSession())
+            {
+                return (from e in session.Query<AgencyUnitProcessControlDevice>()
+                        where e.ControlDeviceId == controlDeviceId
+                        join a in session.Query<AgencyUnitProcessControlApproach>() on e.ControlApproachId equals a.Id
+                        join up in session.Query<AgencyUnitProcess>() on a.UnitProcessId equals up.Id
+                        select up.Identifier).Distinct().ToList();
+            }
+        }
+
+        /// <summary>
+        /// Unit processes whose control approach uses the device.
+        /// </summary>
+        public List<UnitProcess> GetUnitProcessesByControlDevice(int controlDeviceId)
+        {
+            using (var session = GetSession())
+            {
+                return (from e in session.Query<AgencyUnitProcessControlDevice>()
+                        where e.ControlDeviceId == controlDeviceId
+                        join a in session.Query<AgencyUnitProcessControlApproach>() on e.ControlApproachId equals a.Id
+                        join up in session.Query<AgencyUnitProcess>() on a.UnitProcessId equals up.Id
+                        select up).Distinct().ToList<UnitProcess>();
+            }
+        }
+
+        /// <summary>
+        /// Unit processes linked to the release point. The release point belongs to one facility,
+        /// so the report adds no further filter.
+        /// </summary>
+        public List<UnitProcess> GetReleasePointUnitProcesses(int reportId, int releasePointId)
+        {
+            using (var session = GetSession())
+            {
+                return (from uprp in session.Query<AgencyUnitProcessReleasePoint>()
+                        where uprp.ReleasePointId == releasePointId
+                        join up in session.Query<AgencyUnitProcess>() on uprp.UnitProcessId equals up.Id
+                        select up).Distinct().ToList<UnitProcess>();
+            }
+        }
+
+        /// <summary>
+        /// Unit processes of the facility that belongs to the report.
+        /// </summary>
+        public List<UnitProcess> GetUnitProcessesByAgencyReport(int reportId)
+        {
+            using (var session = GetSession())
+            {
+                return (from up in session.Query<AgencyUnitProcess>()
+                        join eu in session.Query<AgencyEmissionUnit>() on up.EmissionUnitId equals eu.Id
+                        join f in session.Query<AgencyFacilityModel>() on eu.FacilityId equals f.Id
+                        where f.ReportId == reportId
+                        select up).ToList<UnitProcess>();
+            }
+        }
+
         #endregion  
     }
 }

@@ -51,6 +51,57 @@ namespace Eltatra.Data
             }
         }
 
+
+        /// <summary>
+        /// Devices of the facility that belongs to the report.
+        /// </summary>
+        public List<ControlDeviceModel> GetControlDevicesByReport(int reportId)
+        {
+            using (ISession session = GetSession())
+            {
+                return (from d in session.Query<PublicControlDevice>()
+                        join f in session.Query<PublicFacilityModel>() on d.FacilityId equals f.Id
+                        join r in session.Query<PublicReportModel>() on f.ReportId equals r.Id
+                        where r.ReportId == reportId
+                        select d).ToList<ControlDeviceModel>();
+            }
+        }
+
+        public List<ControlDeviceModel> GetControlDevicesByUnitProcess(int unitProcessId)
+        {
+            using (ISession session = GetSession())
+            {
+                return (from a in session.Query<PublicUnitProcessControlApproach>()
+                        where a.UnitProcessId == unitProcessId
+                        join e in session.Query<PublicUnitProcessControlDevice>() on a.Id equals e.ControlApproachId
+                        join d in session.Query<PublicControlDevice>() on e.ControlDeviceId equals d.Id
+                        select d).Distinct().ToList<ControlDeviceModel>();
+            }
+        }
+
+        public List<ControlDeviceModel> GetControlDevicesByEmissionUnit(int emissionUnitId)
+        {
+            using (ISession session = GetSession())
+            {
+                return (from a in session.Query<PublicEmissionUnitControlApproach>()
+                        where a.EmissionUnitId == emissionUnitId
+                        join e in session.Query<PublicEmissionUnitControlDevice>() on a.Id equals e.ControlApproachId
+                        join d in session.Query<PublicControlDevice>() on e.ControlDeviceId equals d.Id
+                        select d).Distinct().ToList<ControlDeviceModel>();
+            }
+        }
+
+        /// <summary>
+        /// True when no unit process or emission unit control approach uses the device.
+        /// </summary>
+        public bool CanDelete(int id)
+        {
+            using (ISession session = GetSession())
+            {
+                return !session.Query<PublicUnitProcessControlDevice>().Any(d => d.ControlDeviceId == id)
+                    && !session.Query<PublicEmissionUnitControlDevice>().Any(d => d.ControlDeviceId == id);
+            }
+        }
     }
 
     public class PublicControlDevicePollutantData : BaseData<ControlDevicePollutant>, IControlDevicePollutantData

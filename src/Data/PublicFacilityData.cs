@@ -243,6 +243,21 @@ namespace Eltatra.Data
             return models;
         }
 
+        /// <summary>
+        /// The facility of the unit process's emission unit; null when there is none.
+        /// </summary>
+        public FacilityModel GetByUnitProcess(int unitProcessId)
+        {
+            using (ISession session = GetSession())
+            {
+                return (from up in session.Query<PublicUnitProcess>()
+                        where up.Id == unitProcessId
+                        join eu in session.Query<PublicEmissionUnit>() on up.EmissionUnitId equals eu.Id
+                        join f in session.Query<PublicFacilityModel>() on eu.FacilityId equals f.Id
+                        select f).FirstOrDefault();
+            }
+        }
+
         public FacilityAddressModel GetFacilityAddress(int facilityId)
         {
             using (ISession session = GetSession())

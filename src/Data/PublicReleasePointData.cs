@@ -68,6 +68,48 @@ namespace Eltatra.Data
 			}
 		}
 
+
+		/// <summary>
+		/// Release points of the facility that belongs to the report.
+		/// </summary>
+		public List<ReleasePoint> GetReleasePointsByReport(int reportId)
+		{
+			using (var session = GetSession())
+			{
+				return (from rp in session.Query<PublicReleasePoint>()
+						join f in session.Query<PublicFacilityModel>() on rp.FacilityId equals f.Id
+						join r in session.Query<PublicReportModel>() on f.ReportId equals r.Id
+						where r.ReportId == reportId
+						select rp).ToList<ReleasePoint>();
+			}
+		}
+
+		/// <summary>
+		/// Release points linked to the unit processes of the emission unit, each once.
+		/// </summary>
+		public List<ReleasePoint> GetReleasePointsByEmissionUnit(int emissionUnitId)
+		{
+			using (var session = GetSession())
+			{
+				return (from up in session.Query<PublicUnitProcess>()
+						where up.EmissionUnitId == emissionUnitId
+						join uprp in session.Query<PublicUnitProcessReleasePoint>() on up.Id equals uprp.UnitProcessId
+						join rp in session.Query<PublicReleasePoint>() on uprp.ReleasePointId equals rp.Id
+						select rp).Distinct().ToList<ReleasePoint>();
+			}
+		}
+
+		/// <summary>
+		/// True when no unit process is linked to the release point.
+		/// </summary>
+		public bool CanDelete(int id)
+		{
+			using (var session = GetSession())
+			{
+				return !session.Query<PublicUnitProcessReleasePoint>().Any(d => d.ReleasePointId == id);
+			}
+		}
+
 		#endregion
 	}
 }

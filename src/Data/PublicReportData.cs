@@ -228,6 +228,74 @@ namespace Eltatra.Data
 			return newRecordsCount;
 		}
 
+
+		/// <summary>
+		/// Years that have a public report.
+		/// </summary>
+		public List<int> GetStageableReportingYears()
+		{
+			using (var session = GetSession())
+			{
+				return (from a in session.Query<AgencyReport>()
+						join p in session.Query<PublicReportModel>() on a.Id equals p.ReportId
+						select a.Number).Distinct().ToList();
+			}
+		}
+
+		/// <summary>
+		/// Reports received but not yet loaded, the ones LoadSubmittedReports can load.
+		/// </summary>
+		public List<SubmittedReports> GetSubmittedReports()
+		{
+			using (var session = GetSession())
+			{
+				return session.Query<AgencyReport>()
+					.Where(a => a.ReceivedDate != null && a.LoadDate == null)
+					.Select(a => new SubmittedReports { Id = a.Id })
+					.ToList();
+			}
+		}
+
+		/// <summary>
+		/// Promotes the report through P_PROMOTE_RPT; false when the procedure reports an error.
+		/// </summary>
+		public bool CompleteReview(int reportId)
+		{
+			IDbParameters parms = AdoTemplate.CreateDbParameters();
+			parms.Add("p_agn_rpt_id", DbType.Int32).Value = reportId;
+			parms.AddInOut("p_err_code", DbType.Decimal);
+			AdoTemplate.ExecuteNonQuery(CommandType.StoredProcedure, "P_PROMOTE_RPT", parms);
+			return Convert.ToInt32(GetOutParamValue("p_err_code", parms)) == 0;
+		}
+
+		/// <summary>
+		/// Loads each report through P_LOAD_PUB_RPT; returns how many loaded and sets isError when
+		/// any failed.
+		/// </summary>
+		public int LoadSubmittedReports(List<int> SelectedReports, out bool isError)
+		{
+			var countLoads = 0;
+			isError = false;
+
+			foreach (int reportId in SelectedReports)
+			{
+				IDbParameters parms = AdoTemplate.CreateDbParameters();
+				parms.Add("p_agn_rpt_id", DbType.Int32).Value = reportId;
+				parms.AddInOut("p_err_code", DbType.Decimal);
+				AdoTemplate.ExecuteNonQuery(CommandType.StoredProcedure, "P_LOAD_PUB_RPT", parms);
+				if (Convert.ToInt32(GetOutParamValue("p_err_code", parms)) == 0)
+				{
+					countLoads++;
+				}
+				else
+				{
+					isError = true;
+				}
+			}
+
+			return countLoads;
+		}
+
 		#endregion
 	}
 }

@@ -119,5 +119,77 @@ namespace Eltatra.Data
                 return q == 0;
             }
         }
+
+        /// <summary>
+        /// Identifiers of the unit processes whose control approach uses the device, each once.
+        /// </summary>
+        public List<string> GetRelatedUnitProcessIdentifiers(int controlDeviceId)
+        {
+            using (var session = GetSession())
+            {
+                return (from e in session.Query<PublicUnitProcessControlDevice>()
+                        where e.ControlDeviceId == controlDeviceId
+                        join a in session.Query<PublicUnitProcessControlApproach>() on e.ControlApproachId equals a.Id
+                        join up in session.Query<PublicUnitProcess>() on a.UnitProcessId equals up.Id
+                        select up.Identifier).Distinct().ToList();
+            }
+        }
+
+        /// <summary>
+        /// Unit processes whose control approach uses the device.
+        /// </summary>
+        public List<UnitProcess> GetUnitProcessesByControlDevice(int controlDeviceId)
+        {
+            using (var session = GetSession())
+            {
+                return (from e in session.Query<PublicUnitProcessControlDevice>()
+                        where e.ControlDeviceId == controlDeviceId
+                        join a in session.Query<PublicUnitProcessControlApproach>() on e.ControlApproachId equals a.Id
+                        join up in session.Query<PublicUnitProcess>() on a.UnitProcessId equals up.Id
+                        select up).Distinct().ToList<UnitProcess>();
+            }
+        }
+
+        /// <summary>
+        /// Unit processes linked to the release point. The release point belongs to one facility,
+        /// so the report adds no further filter.
+        /// </summary>
+        public List<UnitProcess> GetReleasePointUnitProcesses(int reportId, int releasePointId)
+        {
+            using (var session = GetSession())
+            {
+                return (from uprp in session.Query<PublicUnitProcessReleasePoint>()
+                        where uprp.ReleasePointId == releasePointId
+                        join up in session.Query<PublicUnitProcess>() on uprp.UnitProcessId equals up.Id
+                        select up).Distinct().ToList<UnitProcess>();
+            }
+        }
+
+        /// <summary>
+        /// Unit processes of the facility that belongs to the report.
+        /// </summary>
+        public List<UnitProcess> GetUnitProcessesByAgencyReport(int reportId)
+        {
+            using (var session = GetSession())
+            {
+                return (from up in session.Query<PublicUnitProcess>()
+                        join eu in session.Query<PublicEmissionUnit>() on up.EmissionUnitId equals eu.Id
+                        join f in session.Query<PublicFacilityModel>() on eu.FacilityId equals f.Id
+                        join r in session.Query<PublicReportModel>() on f.ReportId equals r.Id
+                        where r.ReportId == reportId
+                        select up).ToList<UnitProcess>();
+            }
+        }
+
+        /// <summary>
+        /// True when the unit process has no process emissions.
+        /// </summary>
+        public bool CanDelete(int id)
+        {
+            using (var session = GetSession())
+            {
+                return !session.Query<PublicProcessEmission>().Any(pe => pe.UnitProcessId == id);
+            }
+        }
     }
 }

@@ -27,6 +27,20 @@ namespace Eltatra.Data
 			}
 		}
 
+		/// <summary>
+		/// Reports received but not yet loaded, the ones LoadSubmittedReports can load.
+		/// </summary>
+		public List<SubmittedReports> GetSubmittedReports()
+		{
+			using (var session = GetSession())
+			{
+				return session.Query<AgencyReport>()
+					.Where(a => a.ReceivedDate != null && a.LoadDate == null)
+					.Select(a => new SubmittedReports { Id = a.Id })
+					.ToList();
+			}
+		}
+
 		public bool CompleteReview(int reportId)
 		{
 			IDbParameters parameters = AdoTemplate.CreateDbParameters();
