@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using NHibernate;
 using NHibernate.Linq;
@@ -26,6 +27,17 @@ namespace Eltatra.Data
                 // Matches on both the entity and the custom field id. It returns null when the
                 // entity has no value for that field.
                 return session.Query<T>().Where(d => d.EntityId == entityId && d.FieldValue.CustomFieldId == customFieldId).FirstOrDefault();                
+            }
+        }
+
+        /// <summary>
+        /// Every custom field value of the agency release point.
+        /// </summary>
+        public List<AgencyReleasePointCustomFieldValue> GetReleasePointCustomFieldValues(int releasePointId)
+        {
+            using (var session = GetSession())
+            {
+                return session.Query<AgencyReleasePointCustomFieldValue>().Where(d => d.EntityId == releasePointId).ToList();
             }
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Eltatra.Models.CustomFields;
 
 namespace Eltatra.Models
 {
@@ -36,6 +37,11 @@ namespace Eltatra.Models
             get { return _masterRecordComments; }
             set { _masterRecordComments = value; }
         }
+
+        /// <summary>
+        /// Custom field values of the release point; filled by the service, not mapped.
+        /// </summary>
+        public virtual List<AgencyReleasePointCustomFieldValue> CustomFieldValues { get; set; }
 
         /// <summary>
         /// Computed from the facility and has no setter, so it cannot be set on the release point
