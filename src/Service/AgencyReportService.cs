@@ -64,7 +64,7 @@ namespace Eltatra.Service
             model.Facility.Location.ReferencePoint = LookupUtility.Get<EpaFacilityGeoReferencePoint>(model.Facility.Location.ReferencePointCode);
             model.Facility.Location.ReferenceSystem = LookupUtility.Get<EpaFacilityGeodeticRefSystem>(model.Facility.Location.ReferenceSystemCode);
 
-            List<FacilityContactModel> models = FacilityContactData.GetAllFacilityContacts<AgencyFacilityContact>(model.Facility.Id).ToList();
+            List<FacilityContactModel> models = FacilityContactData.GetAllFacilityContacts<AgencyFacilityContact>(model.Facility.Id).ToList<FacilityContactModel>();
             model.Facility.Contacts = new List<FacilityContact>();
 
             FacilityContact contact;
