@@ -1,6 +1,5 @@
 using System.Data.Common;
 using NHibernate;
-using Spring.Data;
 using Spring.Data.Common;
 using Spring.Data.Generic;
 using Eltatra.Models;

@@ -10,7 +10,6 @@ using NHibernate.Type;
 using Eltatra.Models;
 using Eltatra.ViewModels;
 
-using Spring.Data;
 using Spring.Data.Common;
 using Spring.Data.Core;
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using Spring.Transaction.Interceptor;
-using Spring.Transaction;
 using Spring.Data.NHibernate;
 using Eltatra.Models;
 using NHibernate;

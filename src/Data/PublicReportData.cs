@@ -6,7 +6,6 @@ using Eltatra.Models;
 using NHibernate.Linq;
 using Eltatra.Extensions;
 using NHibernate.Transform;
-using Spring.Dao;
 using Spring.Data.Common;
 using Spring.Data.Core;
 using NHibernate.Type;

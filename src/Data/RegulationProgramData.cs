@@ -3,7 +3,6 @@ using NHibernate;
 using NHibernate.Linq;
 using Eltatra.Extensions;
 using Spring.Data.Core;
-using Spring.Dao;
 using EIS.Helpers;
 
 namespace Eltatra.Data

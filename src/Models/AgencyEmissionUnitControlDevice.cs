@@ -1,4 +1,3 @@
-using Spring.DataBinding;
 
 namespace Eltatra.Models
 {

@@ -7,8 +7,6 @@ using Eltatra.EIS4Eltatra;
 using Eltatra.EIS4Eltatra.Internal;
 using Eltatra.Models;
 using Eltatra.Models.Cers;
-using Spring.IO;
-using Spring.Transaction.Interceptor;
 
 namespace Eltatra.Service
 {

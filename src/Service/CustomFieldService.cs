@@ -4,7 +4,6 @@ using Eltatra.Models;
 using Eltatra.Models.CustomFields;
 using Eltatra.ViewModels;
 using Spring.Data.Common;
-using Spring.Transaction.Interceptor;
 
 namespace Eltatra.Service
 {

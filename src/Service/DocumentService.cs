@@ -9,7 +9,6 @@ using Eltatra.Pdf;
 using Eltatra.Utility;
 using Eltatra.ViewModels;
 using Spring.Objects;
-using Spring.Transaction.Interceptor;
 using iTextSharp.text.pdf;
 using System.Dynamic;
 using NHibernate;

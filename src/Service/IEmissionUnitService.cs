@@ -20,7 +20,6 @@ using Spring.Objects;
 using Eltatra.Validation.Spring;
 using System.Resources;
 using Spring.Data.Generic;
-using Spring.Data.NHibernate.Generic;
 using Spring.Data.NHibernate;
 using log4net;
 using Windsor.Commons.Compressor;

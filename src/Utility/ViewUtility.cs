@@ -6,7 +6,6 @@ using System.Web;
 using System.ComponentModel.DataAnnotations;
 using System.Web.Mvc;
 using System.Linq.Expressions;
-using Spring.Collections.Generic;
 using Eltatra.ViewModels;
 using Eltatra.Models;
 
