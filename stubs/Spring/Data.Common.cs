@@ -194,6 +194,8 @@ namespace Spring.Data.Common
             parameter.DbType = parameterType;
             if (size > 0) parameter.Size = size;
             parameter.Direction = direction;
+            // An in-out parameter whose value is not set goes in as null.
+            parameter.Value = DBNull.Value;
             parameters.Add(parameter);
             return parameter;
         }
