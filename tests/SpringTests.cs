@@ -76,15 +76,16 @@ namespace Eltatra.Tests
             Assert.NotSame(first, second);
             Assert.Equal(1, first.InitCount);
             Assert.Equal(SampleKind.Full, first.Kind);
+            Assert.Equal("public", first.Name);
             Assert.Same(context.GetObject("messages"), first.Source);
-            Assert.Equal("A 7", first.Source.GetMessage("a", 7));
+            Assert.Equal("A 7", context.GetObject("greeting"));
             Assert.Equal(new object[] { "x", new TimeSpan(1, 30, 0) }, first.Items);
             Assert.Equal(5, first.Limits["max"]);
             Assert.Equal("inner", first.Child.Name);
 
             Assert.Equal("made", ((Sample)context.GetObject("factory")).Name);
             Assert.Equal(new[] { "Public", "factory" }, context.GetObjectNamesForType(typeof(Sample)));
-            Assert.Equal(4, context.ObjectDefinitionCount);
+            Assert.Equal(6, context.ObjectDefinitionCount);
         }
     }
 }

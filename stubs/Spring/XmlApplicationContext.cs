@@ -16,14 +16,18 @@ namespace Spring.Context.Support
 {
     /// <summary>
     /// The objects of one or more XML files. Object elements (namespace http://www.springframework.net):
-    /// &lt;object id name type singleton init-method&gt; with &lt;property name value|ref&gt; and
+    /// &lt;object id name type singleton init-method abstract parent factory-object factory-method&gt; with
+    /// &lt;property name value|ref&gt; and
     /// &lt;constructor-arg value|ref&gt;, whose value may also be a child &lt;value&gt;, &lt;ref object&gt;, &lt;list&gt;,
     /// &lt;dictionary&gt;&lt;entry key value|value-ref&gt;, &lt;null/&gt; or a nested &lt;object&gt;. Validator elements
     /// (namespace http://www.springframework.net/validation): &lt;group&gt;, &lt;required&gt;, &lt;regex&gt;,
     /// &lt;condition&gt;, &lt;validator type&gt; (attributes id, test, when), &lt;property name value|ref&gt;,
     /// &lt;ref name&gt;, &lt;message id providers&gt; with &lt;param value&gt;.
     /// Names ignore letter case; singletons are made on first use; a later definition of an id replaces an
-    /// earlier one.
+    /// earlier one. A child of a parent definition takes the parent's type, singleton, init-method, factory and
+    /// constructor-args where it gives none, and the parent's properties that it does not set itself. An
+    /// object with factory-object is what that object's factory-method returns (called with the
+    /// constructor-args).
     /// </summary>
     public class XmlApplicationContext : IApplicationContext
     {
@@ -47,6 +51,7 @@ namespace Spring.Context.Support
                     Register(ParseDefinition(element));
                 }
             }
+            foreach (ObjectDefinition definition in definitions) Inherit(definition);
             StartupDate = DateTime.Now;
         }
 
@@ -60,7 +65,7 @@ namespace Spring.Context.Support
         public object GetObject(string name)
         {
             ObjectDefinition definition;
-            if (!byName.TryGetValue(name, out definition)) throw new KeyNotFoundException("No object named '" + name + "' is defined");
+            if (!byName.TryGetValue(name, out definition) || definition.Abstract) throw new KeyNotFoundException("No object named '" + name + "' is defined");
             lock (sync)
             {
                 return Product(GetInstance(definition));
@@ -71,7 +76,7 @@ namespace Spring.Context.Support
         {
             lock (sync)
             {
-                return definitions.Where(d => type.IsAssignableFrom(ProductType(d))).Select(d => d.Id).ToArray();
+                return definitions.Where(d => !d.Abstract && type.IsAssignableFrom(ProductType(d))).Select(d => d.Id).ToArray();
             }
         }
 
@@ -79,6 +84,12 @@ namespace Spring.Context.Support
 
         private Type ProductType(ObjectDefinition definition)
         {
+            if (definition.FactoryObject != null)
+            {
+                ObjectDefinition factory = byName[definition.FactoryObject];
+                return ProductType(factory).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .First(m => m.Name == definition.FactoryMethod).ReturnType;
+            }
             Type type = definition.GetObjectType();
             return typeof(IFactoryObject).IsAssignableFrom(type) ? ((IFactoryObject)GetInstance(definition)).ObjectType : type;
         }
@@ -105,10 +116,20 @@ namespace Spring.Context.Support
 
         private object Create(ObjectDefinition definition)
         {
-            Type type = definition.GetObjectType();
-            object instance = definition.ConstructorArgs.Count == 0
-                ? Activator.CreateInstance(type, true)
-                : Construct(type, definition.ConstructorArgs.Select(Resolve).ToArray());
+            object[] args = definition.ConstructorArgs.Select(Resolve).ToArray();
+            object instance;
+            if (definition.FactoryObject != null)
+            {
+                object factory = GetObject(definition.FactoryObject);
+                instance = Invoke(factory.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Where(m => m.Name == definition.FactoryMethod), args, (m, a) => m.Invoke(factory, a));
+            }
+            else
+            {
+                instance = args.Length == 0 ? Activator.CreateInstance(definition.GetObjectType(), true)
+                    : Invoke(definition.GetObjectType().GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), args, (c, a) => ((ConstructorInfo)c).Invoke(a));
+            }
+            Type type = instance.GetType();
             // Kept before the properties are set, so singletons that refer to each other can be made.
             if (definition.Singleton) singletons[definition] = instance;
 
@@ -132,23 +153,41 @@ namespace Spring.Context.Support
             return instance;
         }
 
-        private static object Construct(Type type, object[] args)
+        /// <summary>
+        /// Calls the first of the constructors or methods whose parameters take the arguments.
+        /// </summary>
+        private static object Invoke(IEnumerable<MethodBase> candidates, object[] args, Func<MethodBase, object[], object> call)
         {
-            foreach (ConstructorInfo constructor in type.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .Where(c => c.GetParameters().Length == args.Length))
+            foreach (MethodBase candidate in candidates.Where(c => c.GetParameters().Length == args.Length))
             {
                 object[] converted;
                 try
                 {
-                    converted = constructor.GetParameters().Select((p, i) => TypeConversionUtils.ConvertValueIfNecessary(p.ParameterType, args[i])).ToArray();
+                    converted = candidate.GetParameters().Select((p, i) => TypeConversionUtils.ConvertValueIfNecessary(p.ParameterType, args[i])).ToArray();
                 }
                 catch (Exception)
                 {
                     continue;
                 }
-                return constructor.Invoke(converted);
+                return call(candidate, converted);
             }
-            throw new MissingMethodException(type.FullName + " has no constructor for " + args.Length + " argument(s) given");
+            throw new MissingMethodException("No constructor or factory method takes the " + args.Length + " argument(s) given");
+        }
+
+        private void Inherit(ObjectDefinition definition)
+        {
+            if (definition.Parent == null || definition.Inherited) return;
+            definition.Inherited = true;
+            ObjectDefinition parent = byName[definition.Parent];
+            Inherit(parent);
+            definition.TypeName = definition.TypeName ?? parent.TypeName;
+            definition.ObjectType = definition.ObjectType ?? (definition.TypeName == parent.TypeName ? parent.ObjectType : null);
+            definition.SingletonAttribute = definition.SingletonAttribute ?? parent.SingletonAttribute;
+            definition.InitMethod = definition.InitMethod ?? parent.InitMethod;
+            definition.FactoryObject = definition.FactoryObject ?? parent.FactoryObject;
+            definition.FactoryMethod = definition.FactoryMethod ?? parent.FactoryMethod;
+            if (definition.ConstructorArgs.Count == 0) definition.ConstructorArgs.AddRange(parent.ConstructorArgs);
+            definition.Properties.InsertRange(0, parent.Properties.Where(p => !definition.Properties.Any(c => c.Key == p.Key)));
         }
 
         private object Resolve(object value)
@@ -188,8 +227,12 @@ namespace Spring.Context.Support
             {
                 Id = (string)element.Attribute("id"),
                 TypeName = (string)element.Attribute("type"),
-                Singleton = (string)element.Attribute("singleton") != "false",
+                SingletonAttribute = element.Attribute("singleton") == null ? (bool?)null : (string)element.Attribute("singleton") != "false",
                 InitMethod = (string)element.Attribute("init-method"),
+                Abstract = (string)element.Attribute("abstract") == "true",
+                Parent = (string)element.Attribute("parent"),
+                FactoryObject = (string)element.Attribute("factory-object"),
+                FactoryMethod = (string)element.Attribute("factory-method"),
             };
             string names = (string)element.Attribute("name");
             if (names != null) definition.Aliases.AddRange(names.Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries));
@@ -291,11 +334,21 @@ namespace Spring.Context.Support
             public string Id;
             public string TypeName;
             public Type ObjectType;
-            public bool Singleton = true;
+            public bool? SingletonAttribute;
             public string InitMethod;
+            public bool Abstract;
+            public string Parent;
+            public bool Inherited;
+            public string FactoryObject;
+            public string FactoryMethod;
             public readonly List<string> Aliases = new List<string>();
             public readonly List<object> ConstructorArgs = new List<object>();
             public readonly List<KeyValuePair<string, object>> Properties = new List<KeyValuePair<string, object>>();
+
+            public bool Singleton
+            {
+                get { return SingletonAttribute ?? true; }
+            }
 
             public Type GetObjectType()
             {
