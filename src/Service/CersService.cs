@@ -6,8 +6,6 @@ using Eltatra.Data;
 using Eltatra.EIS4Eltatra;
 using Eltatra.EIS4Eltatra.Internal;
 using Eltatra.Models;
-using Spring.IO;
-using Spring.Transaction.Interceptor;
 
 namespace Eltatra.Service
 {
