@@ -151,7 +151,8 @@ namespace Spring.Validation
     }
 
     /// <summary>
-    /// Fails for null, blank text, DateTime.MinValue and a value type's default (0 for numbers).
+    /// Fails for null, blank text, an empty collection, DateTime.MinValue and a value type's default (0 for
+    /// numbers, false).
     /// </summary>
     public class RequiredValidator : BaseSimpleValidator
     {
@@ -159,6 +160,7 @@ namespace Spring.Validation
         {
             if (objectToValidate == null) return false;
             if (objectToValidate is string text) return text.Trim().Length > 0;
+            if (objectToValidate is ICollection collection) return collection.Count > 0;
             Type type = objectToValidate.GetType();
             return !type.IsValueType || !objectToValidate.Equals(Activator.CreateInstance(type));
         }
