@@ -65,7 +65,7 @@ namespace Eltatra.Data
             {
                 // SingleOrDefault returns null when no facility has this report and throws when
                 // more than one matches.
-                return session.Query<AgencyFacilityModel>().SingleOrDefault(f => f.AgencyReportId == reportId);
+                return session.Query<AgencyFacilityModel>().SingleOrDefault(f => f.ReportId == reportId);
             }
         }
 

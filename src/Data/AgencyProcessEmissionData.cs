@@ -298,8 +298,8 @@ namespace Eltatra.Data
                                                                 ar.AGN_RPT_ID = :reportId");
     // A report with no linked reporting-period rows yields an empty list.
     query.SetInt32("reportId", reportId);
-    // This is mapped as ProcessEmission directly, unlike the control-device query.
-    query.AddEntity(typeof(ProcessEmission));
+    // Mapped as the agency entity, unlike the control-device query.
+    query.AddEntity(typeof(AgencyProcessEmission));
     return query.List<ProcessEmission>().ToList<ProcessEmission>();
    }
   }
@@ -362,7 +362,7 @@ namespace Eltatra.Data
                                                                 ar.AGN_RPT_ID = :reportId AND up.UNIT_PROC_ID = :unitProcessId");
     query.SetInt32("reportId", reportId);
     query.SetInt32("unitProcessId", unitProcessId);
-    query.AddEntity(typeof(ProcessEmission));
+    query.AddEntity(typeof(AgencyProcessEmission));
     // UniqueResult returns null when no row matches and throws when more than one row does. The
     // query therefore relies on one M_RPT_PRD row per unit process within a report.
     return query.UniqueResult<ProcessEmission>();

@@ -306,7 +306,7 @@ namespace Eltatra.Data
             // The inner join on identifiers drops facilities that have no identifier rows. The
             // left join on reports keeps facilities without reports, so the null-Number filter can
             // still find them.
-            query.CreateAlias("FacilityAgencyIdentifiers", "identifiers", NHibernate.SqlCommand.JoinType.InnerJoin);
+            query.CreateAlias("Identifiers", "identifiers", NHibernate.SqlCommand.JoinType.InnerJoin);
             query.CreateAlias("AgencyReports", "reports", NHibernate.SqlCommand.JoinType.LeftOuterJoin);
 
             AddValidFacilityQuery(query);
@@ -328,7 +328,7 @@ namespace Eltatra.Data
         {
             DetachedCriteria identifiers = null;
             //basic facility validity checks
-            identifiers = query.GetCriteriaByPath("FacilityAgencyIdentifiers");
+            identifiers = query.GetCriteriaByPath("Identifiers");
             // An identifier counts only if it has not ended: the end date is empty or falls today
             // or later.
             identifiers.Add(

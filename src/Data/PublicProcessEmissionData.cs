@@ -300,9 +300,8 @@ namespace Eltatra.Data
                                                             WHERE
                                                                 ar.AGN_RPT_ID = :reportId");
                 sqlQuery.SetInt32("reportId", reportId);
-                // This query maps onto ProcessEmission, not PublicProcessEmission as the other
-                // queries do, and its column list omits ACTL_SUMMER_SEAS_DAYS.
-                sqlQuery.AddEntity(typeof(ProcessEmission));
+                // Its column list omits ACTL_SUMMER_SEAS_DAYS.
+                sqlQuery.AddEntity(typeof(PublicProcessEmission));
 
                 return sqlQuery.List<ProcessEmission>().ToList<ProcessEmission>();
             }
