@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Web.Mvc;
-using Eltatra.Web;
 using Eltatra.Validation;
 using Eltatra.Export;
-using Eltatra.Export.Writer;
-using Eltatra.Helper;
 using Eltatra.Models;
 using Eltatra.Service;
 using Eltatra.Validation.Attribute;

@@ -3,7 +3,6 @@ using NHibernate;
 using Spring.Data.Common;
 using Spring.Data.Generic;
 using Eltatra.Models;
-using Eltatra.Models.Report;
 using System.Linq.Expressions;
 using Eltatra.Utility;
 

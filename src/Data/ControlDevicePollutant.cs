@@ -4,7 +4,6 @@ using System.Linq;
 using NHibernate;
 using NHibernate.Linq;
 using Eltatra.Models;
-using Eltatra.EntityFramework.DAO;
 using System.Data.SqlClient;
 
 namespace Eltatra.Data

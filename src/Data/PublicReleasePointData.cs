@@ -4,8 +4,6 @@ using System.Linq;
 using NHibernate;
 using NHibernate.Linq;
 using Eltatra.Models;
-using Eltatra.Extensions;
-using EIS.Helpers;
 
 namespace Eltatra.Data
 {

@@ -1,7 +1,6 @@
 using Eltatra.Models;
 using System.Linq;
 using NHibernate.Linq;
-using NVelocity;
 using System.Data;
 using NHibernate;
 

@@ -4,15 +4,12 @@ using System.Linq;
 using NHibernate;
 using Eltatra.Models;
 using NHibernate.Linq;
-using Eltatra.Extensions;
 using NHibernate.Transform;
 using Spring.Data.Common;
 using Spring.Data.Core;
 using NHibernate.Type;
 using System.Data;
 using NHibernate.Impl;
-using EIS.AERR.DataAccess;
-using EIS.Helpers;
 
 namespace Eltatra.Data
 {

@@ -1,9 +1,7 @@
 using Eltatra.Models;
 using NHibernate;
 using NHibernate.Linq;
-using Eltatra.Extensions;
 using Spring.Data.Core;
-using EIS.Helpers;
 
 namespace Eltatra.Data
 {

@@ -4,7 +4,6 @@ using System.Web;
 using Eltatra.Models;
 using FluentNHibernate.Utils;
 using NHibernate.Linq;
-using Microsoft.VisualBasic.CompilerServices;
 using NHibernate.SqlCommand;
 using FluentNHibernate.Data;
 using NHibernate;

@@ -6,7 +6,6 @@ using NHibernate;
 using Eltatra.Data;
 using Eltatra.Models;
 using Eltatra.Models.CustomFields;
-using Eltatra.Tools;
 using Eltatra.Utility;
 using Eltatra.ViewModels;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Eltatra.Data;
 using Eltatra.Models;
-using Eltatra.Models.SearchableModels;
 using Eltatra.Utility;
 using Eltatra.ViewModels;
 using Eltatra.Service;

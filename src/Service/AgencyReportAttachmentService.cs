@@ -1,4 +1,3 @@
-using Eltatra.Repository;
 using Eltatra.Models;
 using Eltatra.Utility;
 using Eltatra.Data;

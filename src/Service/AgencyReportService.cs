@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Eltatra.Repository;
 using Eltatra.Models;
 using Eltatra.ViewModels;
 using Eltatra.Utility;

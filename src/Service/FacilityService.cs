@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using NHibernate;
 using Eltatra.Models;
-using Eltatra.Tools;
 using Eltatra.Utility;
 using Eltatra.Data;
 using Eltatra.ViewModels;

@@ -4,7 +4,6 @@ using Eltatra.Models;
 using Spring.Validation;
 using System.Linq.Expressions;
 using NHibernate.Criterion;
-using Eltatra.Models.Utility;
 using Eltatra.Data;
 using Eltatra.ViewModels;
 

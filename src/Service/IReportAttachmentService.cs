@@ -1,6 +1,5 @@
 using Eltatra.Data;
 using Eltatra.Models;
-using Eltatra.Manager;
 
 namespace Eltatra.Service {
 	/// <summary>

@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Eltatra.Data;
-using Eltatra.Manager;
 using Eltatra.Models;
 using Eltatra.ViewModels;
 using EltatraSecurity = Eltatra.Security;
 using MailMessage = System.Net.Mail.MailMessage;
 using Eltatra.Validation.Spring;
 using NHibernate;
-using Eltatra.Jobs;
 
 namespace Eltatra.Service {
 	/// <summary>

@@ -2,19 +2,13 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using NHibernate.Criterion;
 using Eltatra.Data;
-using Eltatra.Manager;
 using Eltatra.Models;
-using Eltatra.Models.Utility;
 using Spring.Validation;
 using Eltatra.Security;
-using Eltatra.Jobs;
-using Eltatra.Model.Log;
 using Eltatra.Models.ErrorHandling;
 using Eltatra.Utility;
 using Eltatra.Validation.Spring;
 using System.Resources;
-using NVelocity;
-using NVelocity.App;
 
 namespace Eltatra.Service {
 	/// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using System.Transactions;
-using Microsoft.VisualBasic.FileIO;
 using Ionic.Zip;
 
 using NHibernate;

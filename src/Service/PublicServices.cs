@@ -1,8 +1,6 @@
 using Eltatra.Data;
 using log4net;
-using Eltatra.Entity;
 using Eltatra.Utility;
-using Eltatra.Factory;
 
 namespace Eltatra.Service
 {

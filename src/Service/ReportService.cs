@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Eltatra.Repository;
 using Eltatra.Models;
 using Eltatra.ViewModels;
 using Eltatra.Utility;

@@ -1,5 +1,4 @@
 using System.Web.Mvc;
-using Eltatra.Web;
 
 namespace Eltatra.Controllers.Validation
 {
