@@ -78,10 +78,13 @@ namespace Eltatra.Data
         {
             Log.Debug("Getting Session...");
 
-            // Every call opens a new session, and the caller owns it and must dispose it.
+            // Every call opens a new session, and the caller owns it and must dispose it. The last
+            // one is also held here: a query made on GetSession() without keeping the session
+            // would otherwise lose it to the garbage collector before it runs.
             if (SessionFactory != null)
             {
-                return SessionFactory.OpenSession();
+                _currentSession = SessionFactory.OpenSession();
+                return _currentSession;
             }
             // Thrown when SessionFactory was never injected.
             throw new ArgumentNullException("Session is null.");
