@@ -1,13 +1,13 @@
 using System;
-using System.Web.Mvc;
-using Eltatra.Controllers;
 using Eltatra.Models;
+using Eltatra.ViewModels;
 
 namespace Eltatra.Validation.Attribute
 {
 	/// <summary>
-	/// Like AppRoleValidation, for actions on one facility: the facility named by the request's
-	/// facilityId becomes the selected facility first, so its roles are the ones checked.
+	/// Like AppRoleValidation, for actions on one facility: only the roles on the selected facility
+	/// count (the user's roles on it and at agency level, as SelectedFacilityView holds them), so a
+	/// user with no facility selected is turned away.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Method, Inherited = true, AllowMultiple = true)]
 	public class AppFacilityRoleValidationAttribute : AppRoleValidationAttribute
@@ -17,14 +17,9 @@ namespace Eltatra.Validation.Attribute
 		{
 		}
 
-		public override void OnAuthorization(AuthorizationContext filterContext)
+		protected override bool HasRole(UserView user)
 		{
-			var controller = filterContext.Controller as BaseController;
-			int facilityId;
-			if (controller != null && controller.AppUser != null && int.TryParse(filterContext.HttpContext.Request["facilityId"], out facilityId) && facilityId > 0)
-				controller.SetSelectedFacility(facilityId);
-
-			base.OnAuthorization(filterContext);
+			return user.SelectedFacility != null && user.SelectedFacility.HasAnyRole(AllowedRoles);
 		}
 	}
 }

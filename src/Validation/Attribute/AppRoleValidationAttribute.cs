@@ -26,9 +26,14 @@ namespace Eltatra.Validation.Attribute
 		protected override bool AuthorizeCore(HttpContextBase httpContext)
 		{
 			UserView user = GetUserView(httpContext);
-			if (user == null || user.User == null)
-				return false;
+			return user != null && user.User != null && HasRole(user);
+		}
 
+		/// <summary>
+		/// True when the user's own roles or the roles on the selected facility include an allowed one.
+		/// </summary>
+		protected virtual bool HasRole(UserView user)
+		{
 			if (user.User.Roles != null && user.User.Roles.Any(r => AllowedRoles.Contains(r)))
 				return true;
 
