@@ -1,6 +1,7 @@
 using System.IO;
 using System.Text;
-using Eltatra.Utility;
+using Eltatra.Models.ErrorHandling;
+using Eltatra.Service;
 using Xunit;
 
 namespace Eltatra.Tests
@@ -8,27 +9,28 @@ namespace Eltatra.Tests
     public class CsvImportTests
     {
         [Fact]
-        public void RowsAreReadByHeaderNameWithQuotedFields()
+        public void EmissionsAreReadByHeaderNameWithQuotedFields()
         {
-            var csv = "EmissionUnitId,ProcessId,ThroughputQuantity,IsReported,Comments\r\n" +
-                      "EU-1,P1,12.5,true,\"dust, \"\"fine\"\"\nsecond line\"\r\n" +
+            var csv = "ProcessId,EmissionUnitId,PollutantCode,CalculationMethod,EmissionFactor,EmissionFactorUnit,EmissionQty,Comments\r\n" +
+                      "P1,EU-1,CO,2,1.5,LB,\"12.5\",\"dust, \"\"fine\"\"\nsecond line\"\r\n" +
                       "\r\n" +
-                      "EU-2,P2,,,\r\n";
-            using (var parser = new EltatraCsvParser(new MemoryStream(Encoding.UTF8.GetBytes(csv))))
-            {
-                Assert.Equal(1, parser.LineNumber);
-                Assert.True(parser.NextLine());
-                Assert.Equal("EU-1", parser.GetValue<string>("EmissionUnitId"));
-                Assert.Equal(12.5m, parser.GetValue<decimal?>("ThroughputQuantity"));
-                Assert.True(parser.GetValue<bool?>("IsReported"));
-                Assert.Equal("dust, \"fine\"\nsecond line", parser.GetValue<string>("Comments"));
-                Assert.Null(parser.GetValue<string>("NoSuchColumn"));
-                Assert.True(parser.NextLine());
-                Assert.Equal(5, parser.LineNumber);
-                Assert.Equal("P2", parser.GetValue<string>("ProcessId"));
-                Assert.Null(parser.GetValue<decimal?>("ThroughputQuantity"));
-                Assert.False(parser.NextLine());
-            }
+                      "P2,EU-2,NOX,,,,,\r\n";
+            var errors = new CsvParserError("ProcessEmissions");
+            long lines;
+            var emissions = new PublicProcessEmissionService().ImportProcessEmissionsFromCsv(
+                new MemoryStream(Encoding.UTF8.GetBytes(csv)), errors, out lines);
+
+            Assert.False(errors.HasErrors);
+            Assert.Equal(2, emissions.Count);
+            Assert.Equal(2, lines);
+            Assert.Equal("P1", emissions[0].UnitProcessIdentifier);
+            Assert.Equal("EU-1", emissions[0].EmissionUnitIdentifier);
+            Assert.Equal("CO", emissions[0].PollutantCode);
+            Assert.Equal(1.5m, emissions[0].Factor);
+            Assert.Equal(12.5m, emissions[0].TotalEmissions);
+            Assert.Equal("dust, \"fine\"\nsecond line", emissions[0].Comment);
+            Assert.Equal("NOX", emissions[1].PollutantCode);
+            Assert.Null(emissions[1].TotalEmissions);
         }
     }
 }
