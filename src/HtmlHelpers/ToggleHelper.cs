@@ -1,8 +1,10 @@
+extern alias webpages;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
 using Eltatra.Utility;
 using Eltatra.ViewModels;
+using TagBuilder = webpages::System.Web.Mvc.TagBuilder;
 
 
 namespace Eltatra.HtmlHelpers
