@@ -5,7 +5,6 @@ using Spring.Context;
 using Spring.Context.Support;
 using Eltatra.Utility;
 using Eltatra.Models;
-using Eltatra.Managers;
 using Eltatra.Validation.Spring;
 using System.ComponentModel.DataAnnotations;
 

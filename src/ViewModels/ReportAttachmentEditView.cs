@@ -1,7 +1,6 @@
 using System.Web.Mvc;
 using Eltatra.Models;
 using Eltatra.Utility;
-using Eltatra.Services.Search;
 
 namespace Eltatra.ViewModels
 {
