@@ -116,7 +116,7 @@ namespace Eltatra.Service
         /// stored is skipped.
         /// </summary>
         public void SaveCustomFields<T>(List<CustomFieldView> customFields, int entityId, ISession session)
-            where T : CustomFieldEntityValue, new()
+            where T : CustomFieldEntityValue
         {
             if (customFields == null)
             {
