@@ -12,7 +12,9 @@
 
 CREATE FUNCTION eltatra_map_reset() RETURNS void LANGUAGE plpgsql AS $$
 BEGIN
-    CREATE TEMP TABLE IF NOT EXISTS eltatra_id_map (kind text, old_id integer, new_id integer);
+    IF to_regclass('pg_temp.eltatra_id_map') IS NULL THEN
+        CREATE TEMP TABLE eltatra_id_map (kind text, old_id integer, new_id integer);
+    END IF;
     TRUNCATE eltatra_id_map;
 END $$;
 
@@ -222,7 +224,7 @@ BEGIN
         ELSIF EXISTS (SELECT 1 FROM P_FAC_SITE WHERE FAC_EMIS_RPT_ID = v_pub) THEN
             RETURN 0;
         END IF;
-        v_new := eltatra_copy_facility('M', 'P', r.FAC_SITE_ID, ARRAY['FAC_EMIS_RPT_ID=' || v_pub], true, '0');
+        v_new := eltatra_copy_facility('M', 'P', r.FAC_SITE_ID, ARRAY['FAC_EMIS_RPT_ID=' || v_pub], true, '''0''');
     ELSE
         IF EXISTS (SELECT 1 FROM M_FAC_SITE WHERE AGN_RPT_ID = p_agn_rpt_id AND NOT FAC_SITE_MSTR_IND) THEN
             RETURN 0;
@@ -482,7 +484,7 @@ BEGIN
             p_total_emis := p_throughput * v_factor * v_tons;
             IF m.CTRL_IND THEN
                 p_overall_ctrl_pct := p_get_overall_ctrl_pct(p_report_year, CASE WHEN p_public_ind THEN 1 ELSE 0 END,
-                                                             p_unit_proc_id, p_pollutant_cd, CASE WHEN p_up_ind THEN 1 ELSE 0 END);
+                                                             p_unit_proc_id, p_pollutant_cd, CASE WHEN p_up_ind THEN 1 ELSE 0 END, NULL);
                 p_total_emis := p_total_emis * (1 - p_overall_ctrl_pct / 100);
             END IF;
         END IF;
