@@ -117,6 +117,6 @@ INSERT INTO SEC_USER_ROLE (FAC_SITE_ID, SEC_USER_ID, ROLE_NAME)
 SELECT NULL, u.SEC_USER_ID, r.ROLE_NAME FROM SEC_USER u,
        (VALUES ('AgencyAdmin'), ('AgencyEditor'), ('AgencyAcceptor'), ('AgencySubmitter'), ('AgencyViewer')) r (ROLE_NAME)
  WHERE u.USER_NAME = 'admin@eltatra.local';
--- The password is Eltatra-Admin1; the value is EncryptionUtility.OneWayHash of it.
+-- The password is Eltatra-Admin1; the value is EncryptionUtility.OneWayHash of it (hex SHA-256).
 INSERT INTO SEC_USER_PW (SEC_USER_ID, SEC_USER_PW_TXT, END_DATE)
-SELECT SEC_USER_ID, 'PLACEHOLDER-OneWayHash(Eltatra-Admin1)', NULL FROM SEC_USER WHERE USER_NAME = 'admin@eltatra.local';
+SELECT SEC_USER_ID, '1768e0b4479750d2061f5d518fbf6a3f575ddf101ee839228f6f9a457870b669', NULL FROM SEC_USER WHERE USER_NAME = 'admin@eltatra.local';
