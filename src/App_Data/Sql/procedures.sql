@@ -147,7 +147,8 @@ $$;
 
 -- Copies facility p_fac with everything below it from the p_from tables to the p_to tables
 -- (prefix M or P); p_fac_set sets columns of the new facility row. p_link: the copied entities link
--- to the rows they were copied from (MSTR_*_ID); p_add: value for IS_ADD_IND where the table has it.
+-- to the rows they were copied from (MSTR_*_ID); p_add: SQL value for IS_ADD_IND where the table
+-- has it (rows copied from the master were not added in the report).
 -- Returns the new facility id.
 CREATE FUNCTION eltatra_copy_facility(p_from text, p_to text, p_fac integer, p_fac_set text[],
                                       p_link boolean, p_add text) RETURNS integer LANGUAGE plpgsql AS $$
