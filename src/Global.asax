@@ -1,0 +1,1 @@
+<%@ Application Codebehind="MvcApplication.cs" Inherits="Eltatra.MvcApplication" Language="C#" %>
