@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Configuration;
+using System.Net.Configuration;
 using System.Net.Mail;
 
 namespace Eltatra.Utility
@@ -45,6 +47,16 @@ namespace Eltatra.Utility
 
 				using (var client = new SmtpClient())
 				{
+					// Mono's SmtpClient reads only the host from the configuration, not the
+					// delivery method, pickup directory or sender, so they are applied here.
+					var settings = ConfigurationManager.GetSection("system.net/mailSettings/smtp") as SmtpSection;
+					if (settings != null && settings.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+					{
+						client.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;
+						client.PickupDirectoryLocation = settings.SpecifiedPickupDirectory.PickupDirectoryLocation;
+					}
+					if (message.From == null && settings != null && !string.IsNullOrEmpty(settings.From))
+						message.From = new MailAddress(settings.From);
 					client.Send(message);
 				}
 			}
