@@ -5,7 +5,8 @@ namespace Eltatra.Utility
 {
 	/// <summary>
 	/// The identity of a visit: anonymous when built empty, or the signed-in user of a forms
-	/// ticket, whose user data holds the user's id (see AccountController.Login).
+	/// ticket, whose user data holds the user's id (see AccountController.Login); a ticket that
+	/// has run out is not authenticated.
 	/// </summary>
 	public class EltatraVisit : IIdentity
 	{
@@ -24,7 +25,7 @@ namespace Eltatra.Utility
 			Id = id;
 			Name = ticket.Name;
 			Expired = ticket.Expired;
-			IsAuthenticated = id > 0;
+			IsAuthenticated = id > 0 && !ticket.Expired;
 		}
 
 		/// <summary>
