@@ -202,10 +202,7 @@ namespace Eltatra.Data
         /// <returns></returns>
         public virtual IQueryable<T> Query<T>() where T :  BaseIdentityModel
         {
-            using (ISession session = GetSession())
-            {
-                return session.Query<T>();
-            }
+            return GetSession().Query<T>();
         }
 
         /// <summary>
