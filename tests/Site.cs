@@ -74,5 +74,32 @@ namespace Eltatra.Tests
                 }
             }
         }
+
+        /// <summary>A new master facility; returns its id.</summary>
+        public static int NewFacility(string name)
+        {
+            return (int)Sql("INSERT INTO m_fac_site (fac_site_iden, fac_site_mstr_ind, fac_site_name) VALUES (@p0, true, @p1) RETURNING fac_site_id",
+                Guid.NewGuid().ToString("N").Substring(0, 12), name);
+        }
+
+        /// <summary>A new active user (type "Agency" or "Facility") with the admin's password and the given roles,
+        /// on the facility when one is given; returns the e-mail to sign in with.</summary>
+        public static string NewUser(string type, int? facilityId, params string[] roles)
+        {
+            string email = Guid.NewGuid().ToString("N").Substring(0, 10) + "@eltatra.local";
+            var id = (int)Sql("INSERT INTO sec_user (user_name, user_stat, user_type, user_full_name, verf_elec_sig_ind, failed_pw_count, failed_sec_ans_count) VALUES (@p0, 'Active', @p1, @p0, false, 0, 0) RETURNING sec_user_id", email, type);
+            Sql("INSERT INTO sec_user_pw (sec_user_id, sec_user_pw_txt) SELECT @p0, sec_user_pw_txt FROM sec_user_pw p JOIN sec_user u USING (sec_user_id) WHERE u.user_name = @p1 AND p.end_date IS NULL", id, Admin);
+            Sql("INSERT INTO sec_user_cntct (sec_user_id, cntct_mthd_type, cntct_val, seq_num) VALUES (@p0, 'Email', @p1, 0)", id, email);
+            foreach (var role in roles)
+                Sql("INSERT INTO sec_user_role (fac_site_id, sec_user_id, role_name) VALUES (@p0, @p1, @p2)", facilityId, id, role);
+            return email;
+        }
+
+        /// <summary>A new published agency report of the facility for the year; returns its id.</summary>
+        public static int NewReport(int facilityId, int year)
+        {
+            return (int)Sql("INSERT INTO m_agn_rpt (rpt_year, fac_site_id, published_ind, rpt_prd_start_date, rpt_prd_end_date, rpt_due_date) VALUES (@p0, @p1, 1, @p2, @p3, @p4) RETURNING agn_rpt_id",
+                year, facilityId, new DateTime(year, 1, 1), new DateTime(year, 12, 31), new DateTime(year + 1, 4, 15));
+        }
     }
 }
