@@ -72,6 +72,7 @@ namespace Eltatra.HtmlHelpers
             // to case.
             attributes.Add("selectOnly", selectOnly);
             attributes.Add("data-autocomplete-target", targetName);
+            attributes.Add("data-autocomplete-type", type);
             attributes.Add("data-autocomplete-type-year", typeYear);
             attributes.Add("data-autocomplete-size", size);
             attributes.Add("data-autocomplete-min-len", minLength);

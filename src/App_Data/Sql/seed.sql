@@ -96,6 +96,10 @@ INSERT INTO E_HORZ_REF_DATUM (E_HORZ_REF_DATUM_CD, HORZ_REF_DATUM_DESC, EPA_CD) 
     ('003', 'World Geodetic System of 1984', '003');
 INSERT INTO E_GEO_REF_PT (E_GEO_REF_PT_CD, GEO_REF_PT_DESC, EPA_CD) VALUES
     ('101', 'Entrance Point of a Facility or Station', '101'), ('102', 'Center of a Facility or Station', '102');
+INSERT INTO E_ST_CNTY_FIPS (E_ST_CNTY_FIPS_CD, FIPS_ST_CD, FIPS_CNTY_CD, CNTY_NAME, CNTY_TYPE, POST_ST_CD, EPA_CD) VALUES
+    ('01001', '01', '001', 'Autauga', 'County', 'AL', '01001'), ('01003', '01', '003', 'Baldwin', 'County', 'AL', '01003'),
+    ('01073', '01', '073', 'Jefferson', 'County', 'AL', '01073'), ('01097', '01', '097', 'Mobile', 'County', 'AL', '01097'),
+    ('01101', '01', '101', 'Montgomery', 'County', 'AL', '01101');
 INSERT INTO A_ST_CD (A_ST_CD, ST_NAME) VALUES
     ('AL', 'Alabama'), ('AK', 'Alaska'), ('AZ', 'Arizona'), ('AR', 'Arkansas'), ('CA', 'California'), ('CO', 'Colorado'),
     ('CT', 'Connecticut'), ('DE', 'Delaware'), ('DC', 'District of Columbia'), ('FL', 'Florida'), ('GA', 'Georgia'),
