@@ -242,6 +242,7 @@ namespace Eltatra.Controllers {
 		
 		protected override void OnActionExecuted(ActionExecutedContext filterContext) {
 			if (!String.IsNullOrWhiteSpace(PageKey)) {
+				ViewData["PageKey"] = PageKey;
 				TempData["PageFields"] = PageService.GetPageFields(PageKey);
 			}
 

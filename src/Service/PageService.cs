@@ -86,9 +86,13 @@ namespace Eltatra.Service
             PageData.Update(page);
         }
 
+        /// <summary>
+        /// Does nothing when there is no such field (none was chosen).
+        /// </summary>
         public void UpdateFieldHelp(int fieldId, string helpText)
         {
             var field = PageFieldData.GetById(fieldId);
+            if (field == null) return;
             field.HelpText = helpText;
             PageFieldData.Update(field);
         }
