@@ -89,7 +89,6 @@ namespace Eltatra.Controllers {
             Session.Remove(UserModel.SESSION_USER_KEY);
             Session.Add(UserModel.SESSION_USER_KEY, AppUser);
 			
-			TempData["GlobalErrorMessage"] = ErrorOnSave;
 			ViewData["PageKey"] = PageKey;
 
             return AppUser;
