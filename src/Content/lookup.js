@@ -1,7 +1,8 @@
 // Autocomplete text boxes (Html.Autocomplete/AutocompleteFor): suggestions come from /Lookup/Get when
 // data-autocomplete-type names an EPA code list (Epa...), else from /Lookup/GetCustomQuery with that query
-// name and the page's facilityId and reportId. The chosen code goes to the hidden field data-autocomplete-target;
-// with selectOnly="True" only a suggested code is kept.
+// name and the page's facilityId (not its reportId: a nonzero reportId fails every query that does not declare
+// :reportId, so pages with report-wide queries call GetCustomQuery themselves). The chosen code goes to the
+// hidden field data-autocomplete-target; with selectOnly="True" only a suggested code is kept.
 // SCC drop-downs: <select data-scc="sccLevelTwo" data-scc-parents="levelOneId" data-value="current">
 // are filled from /Lookup/GetScc with the values of the parent selects (levelOne, levelTwo, levelThree).
 document.addEventListener('DOMContentLoaded', function () {
@@ -30,7 +31,6 @@ document.addEventListener('DOMContentLoaded', function () {
                 params.year = box.getAttribute('data-autocomplete-type-year') || 0;
             } else {
                 params.facilityId = page.get('facilityId') || 0;
-                params.reportId = page.get('reportId') || 0;
             }
             get(url, params, function (items) {
                 list.innerHTML = '';
