@@ -67,6 +67,15 @@ namespace Eltatra.Tests
             Assert.Contains(admin, page);
             Assert.Contains(viewer, page);
             Assert.DoesNotContain(stranger, page);
+
+            // the facility's administrator reaches it from the facility list; its viewer may not
+            string link = $"/Facility/FacilityUser/{facility}?facilityId={facility}";
+            var facilityAdmin = Site.SignedIn(admin);
+            Assert.Contains(link, facilityAdmin.Get("/Facility/List"));
+            Assert.Contains(viewer, facilityAdmin.Get(link));
+            var facilityViewer = Site.SignedIn(viewer);
+            facilityViewer.Get(link);
+            Assert.Equal("/Errors/AccessDenied", facilityViewer.Path);
         }
     }
 }

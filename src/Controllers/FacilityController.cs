@@ -60,10 +60,11 @@ namespace Eltatra.Controllers
         }
 
         /// <summary>
-        /// The users of a facility (id).
+        /// The users of a facility (id); the roles checked are those on the selected facility, which
+        /// links select with facilityId.
         /// </summary>
         [Authorize]
-        [AppRoleValidation(AppUserRoleType.FacilityAdmin, AppUserRoleType.AgencyAdmin)]
+        [AppFacilityRoleValidation(AppUserRoleType.FacilityAdmin, AppUserRoleType.AgencyAdmin)]
         public ActionResult FacilityUser(int id)
         {
             SetSelectedFacility(id);
