@@ -51,7 +51,6 @@ namespace Eltatra.Controllers
         public ActionResult Report(int facilityId, int id = 0, int reportId = 0)
         {
             if (id == 0) id = reportId;
-            SetSelectedFacility(facilityId);
 
             var vm = new FacilityView();
             vm.Report = FacilityService.GetFacilityEmissionReport(facilityId, id);
