@@ -1,8 +1,6 @@
 using System;
 using System.Web.Mvc;
 using Eltatra.Models;
-using Eltatra.Models.ErrorHandling;
-using Eltatra.Utility;
 using Eltatra.Validation.Attribute;
 using Eltatra.ViewModels;
 
