@@ -200,7 +200,7 @@ namespace Eltatra.Data
    // This is the same test as in CalculateControlEfficiency, sent as a Boolean. It is true only
    // when the setting is exactly "false".
    parms.Add("p_up_ind", DbType.Boolean).Value = (Properties.Get("app.use.emission.unit.control.approach") == "false");
-   parms.Add("p_public_ind", DbType.Boolean).Value = (0);
+   parms.Add("p_public_ind", DbType.Boolean).Value = false;
    // This is in/out. The caller's current total, or DB null when absent, goes in, and the
    // procedure's value replaces it after the call.
    parms.AddInOut("p_total_emis", DbType.Double).Value = GetNullableDbParam(emission.TotalEmissions);

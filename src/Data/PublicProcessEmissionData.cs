@@ -191,11 +191,9 @@ namespace Eltatra.Data
             // The same setting drives this flag as in CalculateControlEfficiency, but here it is
             // sent as a boolean, true only when the setting is exactly "false"; keep both calls in
             // step if the setting changes.
-            parameters.Add("P_up_ind", DbType.Boolean).Value = (Properties.Get("app.use.emission.unit.control.approach") == "false");
-            // The value 1 is assigned to a Boolean parameter, so the provider converts it and the
-            // procedure receives true; this marks the calculation as running against the public
-            // tables.
-            parameters.Add("p_public_ind", DbType.Boolean).Value = 1;
+            parameters.Add("p_up_ind", DbType.Boolean).Value = (Properties.Get("app.use.emission.unit.control.approach") == "false");
+            // True marks the calculation as running against the public tables.
+            parameters.Add("p_public_ind", DbType.Boolean).Value = true;
             // Total emissions go in and come back out: a value supplied by the caller is passed to
             // the procedure, and whatever the procedure leaves there replaces
             // emission.TotalEmissions below.
@@ -256,7 +254,7 @@ namespace Eltatra.Data
                                                                 ,rp.E_EMIS_OPER_TYPE_CD
                                                                 ,rp.UNIT_PROC_REPORTED_IND
                                                                 ,rp.UNIT_PROC_CBI_IND
-                                                                ,rp.[START_DATE]
+                                                                ,rp.START_DATE
                                                                 ,rp.END_DATE
                                                                 ,rp.E_CALC_PARM_TYPE_CD
                                                                 ,rp.CALC_PARM_VAL
@@ -283,6 +281,7 @@ namespace Eltatra.Data
                                                                 ,rp.PCT_SUMMER_ACT
                                                                 ,rp.PCT_FALL_ACT
                                                                 ,rp.ACTL_OZONE_SEAS_DAYS
+                                                                ,rp.ACTL_SUMMER_SEAS_DAYS
                                                                 ,rp.ACTL_CO_SEAS_DAYS
                                                                 ,rp.PCT_ASH_CONT
                                                                 ,rp.PCT_SULFUR_CONT
@@ -300,7 +299,6 @@ namespace Eltatra.Data
                                                             WHERE
                                                                 ar.AGN_RPT_ID = :reportId");
                 sqlQuery.SetInt32("reportId", reportId);
-                // Its column list omits ACTL_SUMMER_SEAS_DAYS.
                 sqlQuery.AddEntity(typeof(PublicProcessEmission));
 
                 return sqlQuery.List<ProcessEmission>().ToList<ProcessEmission>();
