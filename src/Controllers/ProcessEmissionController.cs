@@ -191,7 +191,7 @@ namespace Eltatra.Controllers
                 }
             }
             
-            TempData["GlobalMessage"] = new SimpleMessage(ErrorOnSave, true);
+            if (!ModelState.IsValid) TempData["GlobalMessage"] = new SimpleMessage(ErrorOnSave, true);
             model.Fields = PageService.GetPageFields(GetPageContext("ProcessEmission", "Edit"));
             model.Report = FacilityService.GetFacilityEmissionReport(facilityId, reportId);
 
@@ -299,7 +299,7 @@ namespace Eltatra.Controllers
                 if (model.Errors.Count > 0)
                     CreateCsvFromErrors(model.Errors, model.Report.Number, AppUser.SelectedFacility.Facility.FacilityIdentifier);
             }
-            return model.Errors.Count == 0 ? RedirectToAction("Report", "Facility", new { reportId = reportId, facilityId = facilityId }) : (ActionResult)View("ImportSummary", model);
+            return model.Errors.Count == 0 ? RedirectToAction("Report", "Facility", new { id = reportId, facilityId = facilityId }) : (ActionResult)View("ImportSummary", model);
         }
 
         public ActionResult GetValidationReportDocument(int facilityId, int reportId)

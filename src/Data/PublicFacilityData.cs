@@ -62,8 +62,9 @@ namespace Eltatra.Data
         {
             // Matches the facility's ReportId to the public report's Id, then filters on the
             // public report's ReportId. Returns the first match, or null if there is none.
-            return GetSession().Query<T>()
-                    .Join(GetSession().Query<PublicReportModel>(),
+            var session = GetSession();
+            return session.Query<T>()
+                    .Join(session.Query<PublicReportModel>(),
                     d => d.ReportId,
                     pRpt => pRpt.Id,
                     (d, pRpt) => new { d, pRpt })

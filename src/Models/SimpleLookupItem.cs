@@ -11,6 +11,11 @@ namespace Eltatra.Models
         public virtual string Value { get; set; }
         public virtual int Year { get; set; }
 
+        /// <summary>
+        /// The code and its value, as the select lists show them.
+        /// </summary>
+        public virtual string CodeDescription { get { return Code + " - " + Value; } }
+
         public SimpleLookupItem()
         {
         }
