@@ -18,9 +18,9 @@ namespace Eltatra.ViewModels
 
         public AgencyReport Report { get; set; }
 
-        public List<ProcessEmission> ProcessEmissions { get; set; }
+        public List<ProcessEmission> ProcessEmissions { get; set; } = new List<ProcessEmission>();
 
-        public List<Emission> Emissions { get; set; }
+        public List<Emission> Emissions { get; set; } = new List<Emission>();
 
         public int NumOfProcessesImported { get; set; }
 
