@@ -82,7 +82,7 @@ namespace Eltatra.Controllers
                 TempData["GlobalMessage"] = new SimpleMessage("Error while deleting data. Please see logs for details", true);
             }
 
-            return RedirectToAction("List", "ReportAttachment", new { ReportId = reportId, FacilityId = facilityId });
+            return RedirectToAction("List", "ReportAttachment", new { id = reportId, FacilityId = facilityId });
         } 
 
         #endregion
@@ -127,7 +127,7 @@ namespace Eltatra.Controllers
                 {                    
                     ReportAttachmentService.ReportAttachmentData.Update(item);
                     TempData["GlobalMessage"] = new SimpleMessage("The report attachment was saved successfully.");
-                    return RedirectToAction("List", "ReportAttachment", new { ReportId = model.ReportId, FacilityId = model.FacilityId });
+                    return RedirectToAction("List", "ReportAttachment", new { id = model.ReportId, FacilityId = model.FacilityId });
                 }
                 catch (Exception ex)
                 {
@@ -156,7 +156,7 @@ namespace Eltatra.Controllers
             {
                 Log.Error("Download Report Attachment", ex);
                 TempData["GlobalMessage"] = new SimpleMessage("Error while downloading Report Attachment. Please see logs for details", true);
-                return RedirectToAction("List", new { ReportId = reportId, FacilityId = facilityId });
+                return RedirectToAction("List", new { id = reportId, FacilityId = facilityId });
             }
         }
 
@@ -186,7 +186,7 @@ namespace Eltatra.Controllers
 
             if (ModelState.IsValid)
             {
-                var returnData = RedirectToAction("List", new { ReportId = model.ReportId, FacilityId = model.FacilityId });
+                var returnData = RedirectToAction("List", new { id = model.ReportId, FacilityId = model.FacilityId });
 
                 try
                 {

@@ -19,7 +19,7 @@ namespace Eltatra.Data
                 // The join links a public report copy to attachments stored under its own id, not
                 // the agency report id passed in.
                 var results = from d in session.Query<PublicReportModel>()
-                              join r in session.Query<ReportAttachment>()
+                              join r in session.Query<PublicReportAttachment>()
                                 on d.Id equals r.Attachment.ReportId
                               where d.ReportId == reportId
                               select new
@@ -31,7 +31,7 @@ namespace Eltatra.Data
 
                 // Distinct drops repeats when several public report rows share one attachment; no
                 // match gives an empty list.
-                return results.Select(x => x.r).Distinct().ToList();
+                return results.Select(x => x.r).Distinct().ToList<ReportAttachment>();
             }
         }
 

@@ -15,10 +15,10 @@ namespace Eltatra.Utility
 		/// <returns>Name of the content type of a that file extenstion</returns>
 		public static string GetContentTypeByExtenstion(string ext)
 		{
-			// The content type comes from the Windows registry under HKEY_CLASSES_ROOT, so results
-			// depend on the server. Pass the extension with its leading dot, for example ".pdf"; a
-			// null extension throws.
-			string strResult = "application/unknown";
+			// The content type comes from the Windows registry under HKEY_CLASSES_ROOT, else (a
+			// server without it) from the framework's own mapping. Pass the extension with its
+			// leading dot, for example ".pdf"; a null extension throws.
+			string strResult = System.Web.MimeMapping.GetMimeMapping(ext);
 			ext = ext.ToLower();
 			RegistryKey regKey = Registry.ClassesRoot.OpenSubKey(ext);
 			if (regKey != null && regKey.GetValue("Content Type") != null)
