@@ -203,7 +203,7 @@ namespace Eltatra.Data
    parms.Add("p_public_ind", DbType.Boolean).Value = false;
    // This is in/out. The caller's current total, or DB null when absent, goes in, and the
    // procedure's value replaces it after the call.
-   parms.AddInOut("p_total_emis", DbType.Double).Value = GetNullableDbParam(emission.TotalEmissions);
+   parms.AddInOut("p_total_emis", DbType.Double).Value = GetNullableDbParam((double?)emission.TotalEmissions);
    parms.AddOut("p_overall_ctrl_pct", DbType.Decimal);
    parms.AddOut("p_summer_day_emis", DbType.Double);
    parms.AddOut("p_ozone_season_emis", DbType.Double);

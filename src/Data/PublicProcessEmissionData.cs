@@ -197,7 +197,7 @@ namespace Eltatra.Data
             // Total emissions go in and come back out: a value supplied by the caller is passed to
             // the procedure, and whatever the procedure leaves there replaces
             // emission.TotalEmissions below.
-            parameters.AddInOut("p_total_emis", DbType.Double).Value = GetNullableDbParam(emission.TotalEmissions);
+            parameters.AddInOut("p_total_emis", DbType.Double).Value = GetNullableDbParam((double?)emission.TotalEmissions);
             parameters.AddOut("p_overall_ctrl_pct", DbType.Decimal);
             parameters.AddOut("p_summer_day_emis", DbType.Double);
             parameters.AddOut("p_ozone_season_emis", DbType.Double);
