@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -8,6 +7,7 @@ using Xunit;
 
 namespace Eltatra.Tests
 {
+    [Collection("Report data")]
     public class ProcessEmissionTests
     {
         /// <summary>A facility editor's started report: unit EU-1 with process P1 (SCC 10200602, NOX controlled

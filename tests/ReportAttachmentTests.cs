@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Eltatra.Tests
 {
+    [Collection("Report data")]
     public class ReportAttachmentTests
     {
         static string Upload(Site site, int fac, int rpt, string name, byte[] bytes)
