@@ -78,12 +78,15 @@ namespace Eltatra.Data
         {
             Log.Debug("Getting Session...");
 
-            // Every call opens a new session, and the caller owns it and must dispose it. The last
-            // one is also held here: a query made on GetSession() without keeping the session
-            // would otherwise lose it to the garbage collector before it runs.
+            // Every call opens a new session, and the caller owns it and must dispose it. It is also
+            // held for the rest of the request (or, outside one, until the next call): a query made
+            // on GetSession() without keeping the session would otherwise lose it to the garbage
+            // collector before it runs.
             if (SessionFactory != null)
             {
                 _currentSession = SessionFactory.OpenSession();
+                if (System.Web.HttpContext.Current != null)
+                    System.Web.HttpContext.Current.Items[_currentSession] = _currentSession;
                 return _currentSession;
             }
             // Thrown when SessionFactory was never injected.
