@@ -132,6 +132,7 @@ namespace Eltatra.Service
                         {
                             // Devices are replaced as a whole set: all old rows are deleted above,
                             // then each row is written again with the current approach id.
+                            d.Id = 0;
                             d.ControlApproachId = emissionUnit.ControlApproach.Id;
 
                             // A row with no chosen device (ControlDeviceId 0 or less) is dropped
@@ -153,6 +154,7 @@ namespace Eltatra.Service
                         foreach (PublicEmissionUnitRegulationProgram regProgram in emissionUnit.RegulationPrograms)
                         {
                             // this needs to be the updated emission unit's id, and needs to be set here because all the saving of reg programs happens here and not somewhere else like on the Regulatory Program tab like other entities
+                            regProgram.Id = 0;
                             regProgram.EmissionUnitId = emissionUnit.Id; 
 
                             // Blank rows from the form are skipped, so removing a program on the
