@@ -1,9 +1,9 @@
-// Previous/Next from record to record: a click on a Details or Edit link in a <table data-toggle="/X/Toggle"
+// Previous/Next from record to record: a click on a Details link in a <table data-toggle="/X/Toggle"
 // data-facility-id=".." data-report-id=".."> posts the ids of the list's records to that address
 // (BaseController.Toggle), which opens the record with the list behind it.
 document.addEventListener('click', function (e) {
     var a = e.target.closest && e.target.closest('table[data-toggle] a');
-    var m = a && /\/(Details|Edit)\/(\d+)/.exec(a.getAttribute('href'));
+    var m = a && /\/(Details)\/(\d+)/.exec(a.getAttribute('href'));
     if (!m) return;
     var table = a.closest('table[data-toggle]'), ids = [];
     table.querySelectorAll('a').forEach(function (l) {

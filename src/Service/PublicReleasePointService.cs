@@ -141,7 +141,7 @@ namespace Eltatra.Service
                     ReleasePointCustomFieldValue value;
                     // Custom field values are written after the release point so that
                     // releasePoint.Id is set for a new record.
-                    foreach (var field in customFields)
+                    foreach (var field in customFields ?? new List<CustomFieldView>())
                     {
                         value = field.Value.Convert<ReleasePointCustomFieldValue>();
                         value.EntityId = releasePoint.Id;
