@@ -87,7 +87,7 @@ namespace Eltatra.Controllers
                 devices.List = this.ControlDeviceService.GetControlDeviceListByFacility(facilityId);
             }
 
-            devices.List.OrderBy(x => x.Identifier); 
+            devices.List = devices.List.OrderBy(x => x.Identifier).ToList();
 
             return Json(devices, JsonRequestBehavior.AllowGet);
         }
@@ -262,7 +262,7 @@ namespace Eltatra.Controllers
     }
 }
 
-            view.CustomFields = GetCustomFields(id, reportId, CustomFieldEntityType.ControlDevice);
+            view.CustomFields = GetCustomFields(id, view.Report == null ? 0 : view.Report.Number, CustomFieldEntityType.ControlDevice);
             view.ReportId = reportId;
             view.FacilityId = facilityId;
             view.Item.Facility = (reportId > 0)? this.FacilityService.GetFacilityByReport(reportId): this.FacilityService.GetFacility(facilityId);

@@ -253,7 +253,7 @@ namespace Eltatra.Controllers
         {
             var rpdv = new ReleasePointDetailView(ReportService.GetAgencyReport(facilityId, reportId), rp);
             rpdv.Fields = PageService.GetPageFields(GetPageContext("ReleasePoint", action));
-            rpdv.CustomFields = GetCustomFields(rp.Id, reportId, CustomFieldEntityType.ReleasePoint);
+            rpdv.CustomFields = GetCustomFields(rp.Id, rpdv.Report == null ? 0 : rpdv.Report.Number, CustomFieldEntityType.ReleasePoint);
             if (action.ToLower() != "details")
             {
                 PrepareView(rpdv);
