@@ -23,18 +23,21 @@ namespace Eltatra.Tests
         {
             var r = StartedReport();
             int device = (int)Site.Sql("INSERT INTO p_ctrl_devc (fac_site_id, ctrl_devc_iden, e_ctrl_meas_cd) VALUES (@p0, 'BAG-9', '017') RETURNING ctrl_devc_id", r.PubFac);
+            int field = (int)Site.Sql("INSERT INTO a_cstm_fld (fld_label, fld_ent_type, fld_ctrl_type, m_fld_style, p_fld_style, seq_num) VALUES ('Permit', 'EmissionUnit', 'String', 'Optional', 'Optional', 9) RETURNING a_cstm_fld_id");
             var site = Site.SignedIn(Site.NewUser("Facility", r.Fac, "FacilityEditor"));
             string q = $"?facilityId={r.Fac}&reportId={r.Rpt}";
+            string permit = "PN-" + field;
 
             site.Post("/EmissionUnit/Add/0" + q, ("Item.Id", "0"), ("ReportId", r.Rpt.ToString()), ("FacilityId", r.Fac.ToString()),
                 ("Item.Identifier", "EU-7"), ("Item.Description", "Boiler"), ("Item.TypeCode", "100"), ("Item.StatusCode", "OP"),
                 ("Item.RegulationPrograms[0].ProgramCode", "NSPS"), ("Item.ControlApproach.Id", "0"), ("Item.ControlApproach.Description", "Bag house"),
-                ("Item.ControlApproach.Efficency", "90"), ("Item.ControlApproach.EntityControlDevices[0].ControlDeviceId", device.ToString()));
+                ("Item.ControlApproach.Efficency", "90"), ("Item.ControlApproach.EntityControlDevices[0].ControlDeviceId", device.ToString()),
+                ("CustomFields[0].Field.Id", field.ToString()), ("CustomFields[0].Value.FieldValue.Value", permit));
             Assert.Equal("/EmissionUnit/List", site.Path);
             Assert.Contains("EU-7", site.Get("/EmissionUnit/GetPagedList" + q));
             int id = (int)Site.Sql("SELECT emis_unit_id FROM p_emis_unit WHERE fac_site_id = @p0", r.PubFac);
             string details = site.Get($"/EmissionUnit/Details/{id}" + q);
-            foreach (var text in new[] { "Boiler", "NSPS", "Bag house", "BAG-9" }) Assert.Contains(text, details);
+            foreach (var text in new[] { "Boiler", "NSPS", "Bag house", "BAG-9", permit }) Assert.Contains(text, details);
 
             int approach = (int)Site.Sql("SELECT emis_unit_ctrl_apch_id FROM p_emis_unit_ctrl_apch WHERE emis_unit_id = @p0", id);
             string saved = site.Post($"/EmissionUnit/Edit/{id}" + q, ("Item.Id", id.ToString()), ("ReportId", r.Rpt.ToString()), ("FacilityId", r.Fac.ToString()),

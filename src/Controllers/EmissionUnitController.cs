@@ -102,7 +102,7 @@ namespace Eltatra.Controllers
             UserService.Audit(new AppEventModel(EventType.Audit, AppUser.User.Email, "Delete control device Emission Report", Request.UserHostAddress));
             try
             {
-                EmissionUnitService.Delete(EmissionUnitService.GetEmissionUnit(id), GetCustomFields(id, reportId, CustomFieldEntityType.EmissionUnit));
+                EmissionUnitService.Delete(EmissionUnitService.GetEmissionUnit(id), GetCustomFields(id, view.Report == null ? 0 : view.Report.Number, CustomFieldEntityType.EmissionUnit));
                 TempData["GlobalMessage"] = new SimpleMessage("The emission unit was successfully deleted.");
                 result = RedirectToAction("List", new { reportId, facilityId });
             }
@@ -167,7 +167,7 @@ namespace Eltatra.Controllers
 
             InitializeView(view);
 
-            view.CustomFields = GetCustomFields(id, reportId, CustomFieldEntityType.EmissionUnit);
+            view.CustomFields = GetCustomFields(id, view.Report == null ? 0 : view.Report.Number, CustomFieldEntityType.EmissionUnit);
             view.ReportId = reportId;
             view.FacilityId = facilityId;
 

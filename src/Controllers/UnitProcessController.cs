@@ -111,7 +111,7 @@ namespace Eltatra.Controllers
 
 			view.Item = UnitProcessService.GetUnitProcess(id);
 			view.Fields = PageService.GetPageFields(GetPageContext(PageDisplayType.UnitProcess.ToString(), "Details"));
-			view.CustomFields = this.GetCustomFields(id, reportId, CustomFieldEntityType.UnitProcess);
+			view.CustomFields = this.GetCustomFields(id, view.Report == null ? 0 : view.Report.Number, CustomFieldEntityType.UnitProcess);
 
 			SetSelectedFacility(facilityId);
 
@@ -316,7 +316,7 @@ namespace Eltatra.Controllers
 				dv.PublicFacility = ReportService.FacilityData.GetReportFacility<PublicFacilityModel>(reportId);
 			}
 
-			dv.CustomFields = this.GetCustomFields(unitProcessId, reportId, CustomFieldEntityType.UnitProcess);
+			dv.CustomFields = this.GetCustomFields(unitProcessId, dv.Report == null ? 0 : dv.Report.Number, CustomFieldEntityType.UnitProcess);
 			dv.ReportId = reportId;
 			dv.FacilityId = facilityId;
 
