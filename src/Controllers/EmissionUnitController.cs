@@ -98,7 +98,7 @@ namespace Eltatra.Controllers
         public ActionResult Delete(int id, int facilityId, int reportId = 0)
         {
             ActionResult result;
-            var view = GetEmissionUnitDetailView(facilityId, reportId);
+            var view = GetEmissionUnitDetailView(facilityId, reportId, id);
             UserService.Audit(new AppEventModel(EventType.Audit, AppUser.User.Email, "Delete control device Emission Report", Request.UserHostAddress));
             try
             {
