@@ -22,7 +22,6 @@ namespace Eltatra.Tests
         public void FacilityEditorAddsEditsAndDeletesAnEmissionUnit()
         {
             var r = StartedReport();
-            int device = (int)Site.Sql("INSERT INTO p_ctrl_devc (fac_site_id, ctrl_devc_iden, e_ctrl_meas_cd) VALUES (@p0, 'BAG-9', '017') RETURNING ctrl_devc_id", r.PubFac);
             int field = (int)Site.Sql("INSERT INTO a_cstm_fld (fld_label, fld_ent_type, fld_ctrl_type, m_fld_style, p_fld_style, seq_num) VALUES ('Permit', 'EmissionUnit', 'String', 'Optional', 'Optional', 9) RETURNING a_cstm_fld_id");
             var site = Site.SignedIn(Site.NewUser("Facility", r.Fac, "FacilityEditor"));
             string q = $"?facilityId={r.Fac}&reportId={r.Rpt}";
@@ -30,19 +29,15 @@ namespace Eltatra.Tests
 
             site.Post("/EmissionUnit/Add/0" + q, ("Item.Id", "0"), ("ReportId", r.Rpt.ToString()), ("FacilityId", r.Fac.ToString()),
                 ("Item.Identifier", "EU-7"), ("Item.Description", "Boiler"), ("Item.TypeCode", "100"), ("Item.StatusCode", "OP"),
-                ("Item.RegulationPrograms[0].ProgramCode", "NSPS"), ("Item.ControlApproach.Id", "0"), ("Item.ControlApproach.Description", "Bag house"),
-                ("Item.ControlApproach.Efficency", "90"), ("Item.ControlApproach.EntityControlDevices[0].ControlDeviceId", device.ToString()),
-                ("CustomFields[0].Field.Id", field.ToString()), ("CustomFields[0].Value.FieldValue.Value", permit));
+                ("Item.DesignCapacity", "12.5"), ("Item.UomCode", "MW"), ("Item.RegulationPrograms[0].ProgramCode", "NSPS"), ("CustomFields[0].Field.Id", field.ToString()), ("CustomFields[0].Value.FieldValue.Value", permit));
             Assert.Equal("/EmissionUnit/List", site.Path);
             Assert.Contains("EU-7", site.Get("/EmissionUnit/GetPagedList" + q));
             int id = (int)Site.Sql("SELECT emis_unit_id FROM p_emis_unit WHERE fac_site_id = @p0", r.PubFac);
             string details = site.Get($"/EmissionUnit/Details/{id}" + q);
-            foreach (var text in new[] { "Boiler", "NSPS", "Bag house", "BAG-9", permit }) Assert.Contains(text, details);
+            foreach (var text in new[] { "Boiler", "12.5 MW", "NSPS", permit }) Assert.Contains(text, details);
 
-            int approach = (int)Site.Sql("SELECT emis_unit_ctrl_apch_id FROM p_emis_unit_ctrl_apch WHERE emis_unit_id = @p0", id);
             string saved = site.Post($"/EmissionUnit/Edit/{id}" + q, ("Item.Id", id.ToString()), ("ReportId", r.Rpt.ToString()), ("FacilityId", r.Fac.ToString()),
-                ("Item.Identifier", "EU-7"), ("Item.Description", "Big boiler"), ("Item.RegulationPrograms[0].ProgramCode", "TITLEV"),
-                ("Item.ControlApproach.Id", approach.ToString()), ("Item.ControlApproach.EntityControlDevices[0].ControlDeviceId", device.ToString()));
+                ("Item.Identifier", "EU-7"), ("Item.Description", "Big boiler"), ("Item.RegulationPrograms[0].ProgramCode", "TITLEV"));
             Assert.Contains("successfully updated", saved);
             details = site.Get($"/EmissionUnit/Details/{id}" + q);
             Assert.Contains("Big boiler", details);
@@ -59,10 +54,9 @@ namespace Eltatra.Tests
             var r = StartedReport();
             var site = Site.SignedIn(Site.NewUser("Agency", null, "AgencyEditor"));
             string page = site.Post($"/EmissionUnit/Add/0?facilityId={r.Fac}&reportId={r.Rpt}", ("Item.Id", "0"), ("ReportId", r.Rpt.ToString()),
-                ("FacilityId", r.Fac.ToString()), ("Item.Identifier", ""), ("Item.TypeCode", "100"), ("Item.StatusCode", "OP"),
-                ("Item.ControlApproach.Id", "0"), ("Item.ControlApproach.Efficency", "150"));
+                ("FacilityId", r.Fac.ToString()), ("Item.Identifier", ""), ("Item.TypeCode", "100"), ("Item.StatusCode", "OP"), ("Item.DesignCapacity", "1.23456"));
             Assert.Contains("The emission unit identifier is required.", page);
-            Assert.Contains("capture efficiency must be a percent between 0 and 100", page);
+            Assert.Contains("The design capacity may have at most 10 digits before and 3 after the decimal point.", page);
             Assert.Equal(0L, Site.Sql("SELECT count(*) FROM m_emis_unit WHERE fac_site_id = @p0", r.AgnFac));
         }
 
@@ -73,13 +67,15 @@ namespace Eltatra.Tests
             int unit = (int)Site.Sql("INSERT INTO m_emis_unit (emis_unit_iden, fac_site_id, e_unit_type_cd, e_unit_stat_cd) VALUES ('EU-1', @p0, '100', 'OP') RETURNING emis_unit_id", r.AgnFac);
             int rp1 = (int)Site.Sql("INSERT INTO m_rel_pt (fac_site_id, rel_pt_iden, e_rel_pt_stat_cd, fac_site_loc_ind) VALUES (@p0, 'STACK-A', 'OP', false) RETURNING rel_pt_id", r.AgnFac);
             int rp2 = (int)Site.Sql("INSERT INTO m_rel_pt (fac_site_id, rel_pt_iden, e_rel_pt_stat_cd, fac_site_loc_ind) VALUES (@p0, 'STACK-B', 'OP', false) RETURNING rel_pt_id", r.AgnFac);
+            int device = (int)Site.Sql("INSERT INTO m_ctrl_devc (fac_site_id, ctrl_devc_iden, e_ctrl_meas_cd) VALUES (@p0, 'SCR-9', '139') RETURNING ctrl_devc_id", r.AgnFac);
             var site = Site.SignedIn(Site.NewUser("Agency", null, "AgencyEditor"));
             string q = $"?facilityId={r.Fac}&reportId={r.Rpt}";
             (string, string)[] Form(int id, string description, string pct1, string pct2) => new[] {
                 ("Item.Id", id.ToString()), ("ReportId", r.Rpt.ToString()), ("FacilityId", r.Fac.ToString()), ("Item.EmissionUnitId", unit.ToString()),
                 ("Item.Identifier", "P-1"), ("Item.Description", description), ("Item.UnitProcessClassCode", "10200602"),
                 ("Item.UnitProcessReleasePoints[0].ReleasePointId", rp1.ToString()), ("Item.UnitProcessReleasePoints[0].AvgPctEmission", pct1),
-                ("Item.UnitProcessReleasePoints[1].ReleasePointId", rp2.ToString()), ("Item.UnitProcessReleasePoints[1].AvgPctEmission", pct2) };
+                ("Item.UnitProcessReleasePoints[1].ReleasePointId", rp2.ToString()), ("Item.UnitProcessReleasePoints[1].AvgPctEmission", pct2),
+                ("Item.ControlApproach.Description", "SCR system"), ("Item.ControlApproach.Efficency", "85"), ("Item.ControlApproach.EntityControlDevices[0].ControlDeviceId", device.ToString()) };
             return (site, q, unit, Form);
         }
 
@@ -92,7 +88,7 @@ namespace Eltatra.Tests
             Assert.Contains("P-1", site.Get("/UnitProcess/GetPagedList" + q));
             int id = (int)Site.Sql("SELECT unit_proc_id FROM m_unit_proc WHERE emis_unit_id = @p0", unit);
             string details = site.Get($"/UnitProcess/Details/{id}" + q);
-            foreach (var text in new[] { "10200602", "<td>STACK-A</td><td>60</td>", "<td>STACK-B</td><td>40</td>" }) Assert.Contains(text, details);
+            foreach (var text in new[] { "10200602", "<td>STACK-A</td><td>60</td>", "<td>STACK-B</td><td>40</td>", "SCR system", "SCR-9" }) Assert.Contains(text, details);
 
             site.Post($"/UnitProcess/Edit/{id}" + q, Form(id, "Oil firing", "25", "75"));
             details = site.Get($"/UnitProcess/Details/{id}" + q);
