@@ -61,8 +61,7 @@ namespace Eltatra.Data
             where T : FacilityModel
         {
             // Matches the facility's ReportId to the public report's Id, then filters on the
-            // public report's ReportId. Returns the first match, or null if there is none. Both
-            // queries run on one session, which the data object holds while the query runs.
+            // public report's ReportId. Returns the first match, or null if there is none.
             var session = GetSession();
             return session.Query<T>()
                     .Join(session.Query<PublicReportModel>(),
