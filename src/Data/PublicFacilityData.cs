@@ -62,13 +62,16 @@ namespace Eltatra.Data
         {
             // Matches the facility's ReportId to the public report's Id, then filters on the
             // public report's ReportId. Returns the first match, or null if there is none.
-            return GetSession().Query<T>()
-                    .Join(GetSession().Query<PublicReportModel>(),
+            using (ISession session = GetSession())
+            {
+            return session.Query<T>()
+                    .Join(session.Query<PublicReportModel>(),
                     d => d.ReportId,
                     pRpt => pRpt.Id,
                     (d, pRpt) => new { d, pRpt })
                     .Where(h => h.pRpt.ReportId == reportId)
                     .Select(h => h.d).FirstOrDefault();
+            }
         }
 
         public List<FacilityModel> GetUserFacilities(int userId)

@@ -1,3 +1,5 @@
+using Eltatra.Models;
+
 namespace Eltatra.ViewModels
 {
     /// <summary>
@@ -7,5 +9,19 @@ namespace Eltatra.ViewModels
     {
         private T item;
         public virtual T Item { get { return item; } set { item = value; } }
+
+        /// <summary>
+        /// The item's context (its own label under the parent's) becomes the view's, as for a release point.
+        /// </summary>
+        public override void SetContext(string parentContext)
+        {
+            base.SetContext(parentContext);
+            BaseModel model = Item as BaseModel;
+            if (model != null)
+            {
+                model.SetContext(parentContext);
+                ValidationContxt = model.ValidationContxt;
+            }
+        }
     }
 }
