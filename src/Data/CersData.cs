@@ -23,9 +23,9 @@ namespace Eltatra.Data
         /// <returns>String representing the document category.</returns>
         public string EisCategoryToString(EISCategory category)
         {
-            // Any category other than Point maps to FacilityInventory.
+            // Point emissions (Point or PointSource) map to Point, any other category to FacilityInventory.
             string str = "FacilityInventory";
-            if (category == EISCategory.Point) str = "Point";
+            if (category == EISCategory.Point || category == EISCategory.PointSource) str = "Point";
             return str;
         }
 

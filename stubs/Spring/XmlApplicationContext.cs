@@ -91,6 +91,7 @@ namespace Spring.Context.Support
                     .First(m => m.Name == definition.FactoryMethod).ReturnType;
             }
             Type type = definition.GetObjectType();
+            if (definition.FactoryMethod != null) return type.GetMethods(BindingFlags.Static | BindingFlags.Public).First(m => m.Name == definition.FactoryMethod).ReturnType;
             return typeof(IFactoryObject).IsAssignableFrom(type) ? ((IFactoryObject)GetInstance(definition)).ObjectType : type;
         }
 
@@ -123,6 +124,12 @@ namespace Spring.Context.Support
                 object factory = GetObject(definition.FactoryObject);
                 instance = Invoke(factory.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                     .Where(m => m.Name == definition.FactoryMethod), args, (m, a) => m.Invoke(factory, a));
+            }
+            else if (definition.FactoryMethod != null)
+            {
+                // A static factory method of the object's type.
+                instance = Invoke(definition.GetObjectType().GetMethods(BindingFlags.Static | BindingFlags.Public)
+                    .Where(m => m.Name == definition.FactoryMethod), args, (m, a) => m.Invoke(null, a));
             }
             else
             {

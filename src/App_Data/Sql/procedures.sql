@@ -503,26 +503,85 @@ END $$;
 -- ---------------------------------------------------------------------------------------------
 -- EIS staging.
 
--- Stages a facility for EPA's EIS: makes (p_cers_id NULL) or reuses the CERS_CERS header of the
--- data category, program system, year and user, and returns its id in p_cers_id. p_err_code 0:
--- staged; 2: no such facility (master, or with p_use_mstr_ind false the agency copy of its report
--- for the year). The EIS staging tables below the header are not part of this schema yet, so only
--- the header is written.
+-- Stages a facility for EPA's EIS: uses the CERS_CERS header p_cers_id, else the one of the data
+-- category and year (made when there is none), and returns its id in p_cers_id; the facility's
+-- earlier rows under it are replaced. The rows come from the master facility (p_use_mstr_ind) or
+-- from the agency copy of its report for the year: units, processes and release points, plus the
+-- release point apportionment (category FacilityInventory) or the reporting periods and their
+-- emissions (category Point). p_err_code 0: staged; 2: no such facility.
 CREATE FUNCTION p_cers_load(p_mstr_fac_site_id integer, p_use_mstr_ind boolean, p_emis_year integer,
     p_user_iden varchar, p_category varchar, INOUT p_cers_id varchar, OUT p_err_code integer)
 LANGUAGE plpgsql AS $$
+DECLARE
+    v_src integer;
+    v_fac integer;
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM M_FAC_SITE f WHERE f.FAC_SITE_ID = p_mstr_fac_site_id AND f.FAC_SITE_MSTR_IND)
-       OR (NOT p_use_mstr_ind AND NOT EXISTS (SELECT 1 FROM M_AGN_RPT r JOIN M_FAC_SITE c ON c.AGN_RPT_ID = r.AGN_RPT_ID AND NOT c.FAC_SITE_MSTR_IND
-                                               WHERE r.FAC_SITE_ID = p_mstr_fac_site_id AND r.RPT_YEAR = p_emis_year)) THEN
+    IF p_use_mstr_ind THEN
+        SELECT f.FAC_SITE_ID INTO v_src FROM M_FAC_SITE f WHERE f.FAC_SITE_ID = p_mstr_fac_site_id AND f.FAC_SITE_MSTR_IND;
+    ELSE
+        SELECT c.FAC_SITE_ID INTO v_src FROM M_AGN_RPT r JOIN M_FAC_SITE c ON c.AGN_RPT_ID = r.AGN_RPT_ID AND NOT c.FAC_SITE_MSTR_IND
+         WHERE r.FAC_SITE_ID = p_mstr_fac_site_id AND r.RPT_YEAR = p_emis_year ORDER BY r.AGN_RPT_ID DESC LIMIT 1;
+    END IF;
+    IF v_src IS NULL THEN
         p_err_code := 2;
         RETURN;
     END IF;
     p_cers_id := nullif(trim(p_cers_id), '');
     IF p_cers_id IS NULL OR NOT EXISTS (SELECT 1 FROM CERS_CERS WHERE CERS_ID = p_cers_id) THEN
-        p_cers_id := coalesce(p_cers_id, replace(gen_random_uuid()::text, '-', ''));
-        INSERT INTO CERS_CERS (CERS_ID, DATA_CATEGORY, USER_IDEN, PROG_SYS_CODE, EMIS_YEAR, EMIS_CRTN_DATE)
-        VALUES (p_cers_id, p_category, p_user_iden, 'ELTATRA', p_emis_year, LOCALTIMESTAMP);
+        p_cers_id := coalesce(p_cers_id, (SELECT CERS_ID FROM CERS_CERS WHERE DATA_CATEGORY = p_category AND EMIS_YEAR = p_emis_year
+                                                   ORDER BY EMIS_CRTN_DATE DESC LIMIT 1));
+        IF p_cers_id IS NULL OR NOT EXISTS (SELECT 1 FROM CERS_CERS WHERE CERS_ID = p_cers_id) THEN
+            p_cers_id := coalesce(p_cers_id, replace(gen_random_uuid()::text, '-', ''));
+            INSERT INTO CERS_CERS (CERS_ID, DATA_CATEGORY, USER_IDEN, PROG_SYS_CODE, EMIS_YEAR, EMIS_CRTN_DATE)
+            VALUES (p_cers_id, p_category, p_user_iden, 'ELTATRA', p_emis_year, LOCALTIMESTAMP);
+        END IF;
+    END IF;
+    UPDATE CERS_CERS SET USER_IDEN = p_user_iden, EMIS_CRTN_DATE = LOCALTIMESTAMP WHERE CERS_ID = p_cers_id;
+
+    -- The facility's earlier rows under this header go first.
+    DELETE FROM CERS_RPT_PRD_EMIS WHERE CERS_RPT_PRD_ID IN (SELECT rp.CERS_RPT_PRD_ID FROM CERS_RPT_PRD rp
+           JOIN CERS_UNIT_EMIS_PRCS p ON p.CERS_PRCS_ID = rp.CERS_PRCS_ID JOIN CERS_EMIS_UNIT u ON u.CERS_EMIS_UNIT_ID = p.CERS_EMIS_UNIT_ID
+           JOIN CERS_FAC_SITE f ON f.CERS_FAC_SITE_ID = u.CERS_FAC_SITE_ID WHERE f.CERS_ID = p_cers_id AND f.MSTR_FAC_SITE_ID = p_mstr_fac_site_id);
+    DELETE FROM CERS_RPT_PRD WHERE CERS_PRCS_ID IN (SELECT p.CERS_PRCS_ID FROM CERS_UNIT_EMIS_PRCS p
+           JOIN CERS_EMIS_UNIT u ON u.CERS_EMIS_UNIT_ID = p.CERS_EMIS_UNIT_ID JOIN CERS_FAC_SITE f ON f.CERS_FAC_SITE_ID = u.CERS_FAC_SITE_ID
+           WHERE f.CERS_ID = p_cers_id AND f.MSTR_FAC_SITE_ID = p_mstr_fac_site_id);
+    DELETE FROM CERS_REL_PT_APPT WHERE CERS_PRCS_ID IN (SELECT p.CERS_PRCS_ID FROM CERS_UNIT_EMIS_PRCS p
+           JOIN CERS_EMIS_UNIT u ON u.CERS_EMIS_UNIT_ID = p.CERS_EMIS_UNIT_ID JOIN CERS_FAC_SITE f ON f.CERS_FAC_SITE_ID = u.CERS_FAC_SITE_ID
+           WHERE f.CERS_ID = p_cers_id AND f.MSTR_FAC_SITE_ID = p_mstr_fac_site_id);
+    DELETE FROM CERS_UNIT_EMIS_PRCS WHERE CERS_EMIS_UNIT_ID IN (SELECT u.CERS_EMIS_UNIT_ID FROM CERS_EMIS_UNIT u
+           JOIN CERS_FAC_SITE f ON f.CERS_FAC_SITE_ID = u.CERS_FAC_SITE_ID WHERE f.CERS_ID = p_cers_id AND f.MSTR_FAC_SITE_ID = p_mstr_fac_site_id);
+    DELETE FROM CERS_EMIS_UNIT WHERE CERS_FAC_SITE_ID IN (SELECT CERS_FAC_SITE_ID FROM CERS_FAC_SITE WHERE CERS_ID = p_cers_id AND MSTR_FAC_SITE_ID = p_mstr_fac_site_id);
+    DELETE FROM CERS_REL_PT WHERE CERS_FAC_SITE_ID IN (SELECT CERS_FAC_SITE_ID FROM CERS_FAC_SITE WHERE CERS_ID = p_cers_id AND MSTR_FAC_SITE_ID = p_mstr_fac_site_id);
+    DELETE FROM CERS_FAC_SITE WHERE CERS_ID = p_cers_id AND MSTR_FAC_SITE_ID = p_mstr_fac_site_id;
+
+    INSERT INTO CERS_FAC_SITE (CERS_ID, MSTR_FAC_SITE_ID, FAC_SITE_IDEN, FAC_SITE_NAME, FAC_SITE_STAT_CD, LAT_MEAS, LONG_MEAS)
+    SELECT p_cers_id, p_mstr_fac_site_id, FAC_SITE_IDEN, FAC_SITE_NAME, E_FAC_SITE_STAT_CD, LAT_MEAS, LONG_MEAS FROM M_FAC_SITE WHERE FAC_SITE_ID = v_src
+    RETURNING CERS_FAC_SITE_ID INTO v_fac;
+    INSERT INTO CERS_REL_PT (CERS_FAC_SITE_ID, SRC_REL_PT_ID, REL_PT_IDEN, REL_PT_DESC, REL_PT_TYPE_CD, REL_PT_STAT_CD)
+    SELECT v_fac, REL_PT_ID, REL_PT_IDEN, REL_PT_DESC, E_REL_PT_TYPE_CD, E_REL_PT_STAT_CD FROM M_REL_PT WHERE FAC_SITE_ID = v_src;
+    INSERT INTO CERS_EMIS_UNIT (CERS_FAC_SITE_ID, SRC_EMIS_UNIT_ID, UNIT_IDEN, UNIT_DESC, UNIT_TYPE_CD, UNIT_STAT_CD)
+    SELECT v_fac, EMIS_UNIT_ID, EMIS_UNIT_IDEN, UNIT_DESC, E_UNIT_TYPE_CD, E_UNIT_STAT_CD FROM M_EMIS_UNIT WHERE FAC_SITE_ID = v_src ORDER BY EMIS_UNIT_ID;
+    INSERT INTO CERS_UNIT_EMIS_PRCS (CERS_EMIS_UNIT_ID, SRC_UNIT_PROC_ID, PRCS_IDEN, PRCS_DESC, SRC_CLASS_CD)
+    SELECT cu.CERS_EMIS_UNIT_ID, up.UNIT_PROC_ID, up.UNIT_PROC_IDEN, up.PROC_DESC, up.E_SRC_CLASS_CD
+      FROM M_UNIT_PROC up JOIN M_EMIS_UNIT eu ON eu.EMIS_UNIT_ID = up.EMIS_UNIT_ID
+      JOIN CERS_EMIS_UNIT cu ON cu.CERS_FAC_SITE_ID = v_fac AND cu.SRC_EMIS_UNIT_ID = eu.EMIS_UNIT_ID
+     WHERE eu.FAC_SITE_ID = v_src AND (up.FINAL_EMIS_YEAR IS NULL OR up.FINAL_EMIS_YEAR >= p_emis_year);
+    IF p_category = 'Point' THEN
+        INSERT INTO CERS_RPT_PRD (CERS_PRCS_ID, SRC_RPT_PRD_ID, RPT_PRD_TYPE_CD, EMIS_OPER_TYPE_CD, CALC_PARM_TYPE_CD, CALC_PARM_VAL, CALC_PARM_UOM_CD, CALC_MTRL_CD)
+        SELECT cp.CERS_PRCS_ID, rp.RPT_PRD_ID, rp.E_RPT_PRD_TYPE_CD, rp.E_EMIS_OPER_TYPE_CD, rp.E_CALC_PARM_TYPE_CD, rp.CALC_PARM_VAL, rp.E_CALC_PARM_UOM_CD, rp.E_CALC_MTRL_TYPE_CD
+          FROM M_RPT_PRD rp JOIN CERS_UNIT_EMIS_PRCS cp ON cp.SRC_UNIT_PROC_ID = rp.UNIT_PROC_ID
+          JOIN CERS_EMIS_UNIT cu ON cu.CERS_EMIS_UNIT_ID = cp.CERS_EMIS_UNIT_ID AND cu.CERS_FAC_SITE_ID = v_fac;
+        INSERT INTO CERS_RPT_PRD_EMIS (CERS_RPT_PRD_ID, POLLUTANT_CD, TOTAL_EMIS, EMIS_UOM_CD, EMIS_CALC_MTHD_CD)
+        SELECT cr.CERS_RPT_PRD_ID, e.E_POLLUTANT_CD, e.TOTAL_EMIS, e.E_EMIS_UOM_CD, e.E_EMIS_CALC_MTHD_CD
+          FROM M_RPT_PRD_EMIS e JOIN CERS_RPT_PRD cr ON cr.SRC_RPT_PRD_ID = e.RPT_PRD_ID
+          JOIN CERS_UNIT_EMIS_PRCS cp ON cp.CERS_PRCS_ID = cr.CERS_PRCS_ID
+          JOIN CERS_EMIS_UNIT cu ON cu.CERS_EMIS_UNIT_ID = cp.CERS_EMIS_UNIT_ID AND cu.CERS_FAC_SITE_ID = v_fac;
+    ELSE
+        INSERT INTO CERS_REL_PT_APPT (CERS_PRCS_ID, CERS_REL_PT_ID, AVG_PCT_EMIS)
+        SELECT cp.CERS_PRCS_ID, cr.CERS_REL_PT_ID, a.AVG_PCT_EMIS
+          FROM M_UNIT_PROC_REL_PT a JOIN CERS_UNIT_EMIS_PRCS cp ON cp.SRC_UNIT_PROC_ID = a.UNIT_PROC_ID
+          JOIN CERS_EMIS_UNIT cu ON cu.CERS_EMIS_UNIT_ID = cp.CERS_EMIS_UNIT_ID AND cu.CERS_FAC_SITE_ID = v_fac
+          JOIN CERS_REL_PT cr ON cr.SRC_REL_PT_ID = a.REL_PT_ID AND cr.CERS_FAC_SITE_ID = v_fac;
     END IF;
     p_err_code := 0;
 EXCEPTION WHEN OTHERS THEN
