@@ -50,7 +50,7 @@ namespace Eltatra.Tests
             Assert.Contains("Validate", site.Get("/Validation/Report" + q));
             string json = site.Get("/Validation/ValidateReport" + q);
             Assert.Contains("\"Message\":\"Unit Type is required\"", json);
-            Assert.Contains("\"Context\":\"", json);
+            Assert.Contains("\"Context\":\"Emission Unit:EU-1\"", json);
             Assert.Contains("Unit Type is required", site.Get("/Validation/GetValidationReportDocument" + q));
 
             var good = NewInventory("100");

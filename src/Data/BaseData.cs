@@ -26,7 +26,8 @@ namespace Eltatra.Data
         /// </summary>
         internal static ILog Log;
         private ISessionFactory _sessionFactory;
-        private ISession _currentSession;
+        [ThreadStatic]
+        private static ISession _currentSession;
 		#endregion Class Members
         #region Properties
 
@@ -79,8 +80,9 @@ namespace Eltatra.Data
             Log.Debug("Getting Session...");
 
             // Every call opens a new session, and the caller owns it and must dispose it. The last
-            // one is also held here: a query made on GetSession() without keeping the session
-            // would otherwise lose it to the garbage collector before it runs.
+            // one of each thread is also held here: a query made on GetSession() without keeping
+            // the session would otherwise lose it to the garbage collector before it runs, also
+            // when another request opens a session meanwhile.
             if (SessionFactory != null)
             {
                 _currentSession = SessionFactory.OpenSession();
