@@ -89,7 +89,6 @@ namespace Eltatra.Controllers {
             Session.Remove(UserModel.SESSION_USER_KEY);
             Session.Add(UserModel.SESSION_USER_KEY, AppUser);
 			
-			TempData["GlobalErrorMessage"] = ErrorOnSave;
 			ViewData["PageKey"] = PageKey;
 
             return AppUser;
@@ -242,6 +241,7 @@ namespace Eltatra.Controllers {
 		
 		protected override void OnActionExecuted(ActionExecutedContext filterContext) {
 			if (!String.IsNullOrWhiteSpace(PageKey)) {
+				ViewData["PageKey"] = PageKey;
 				TempData["PageFields"] = PageService.GetPageFields(PageKey);
 			}
 

@@ -62,8 +62,7 @@ namespace Eltatra.Data
         {
             // Matches the facility's ReportId to the public report's Id, then filters on the
             // public report's ReportId. Returns the first match, or null if there is none.
-            using (ISession session = GetSession())
-            {
+            var session = GetSession();
             return session.Query<T>()
                     .Join(session.Query<PublicReportModel>(),
                     d => d.ReportId,
@@ -71,7 +70,6 @@ namespace Eltatra.Data
                     (d, pRpt) => new { d, pRpt })
                     .Where(h => h.pRpt.ReportId == reportId)
                     .Select(h => h.d).FirstOrDefault();
-            }
         }
 
         public List<FacilityModel> GetUserFacilities(int userId)
