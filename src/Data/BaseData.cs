@@ -26,7 +26,8 @@ namespace Eltatra.Data
         /// </summary>
         internal static ILog Log;
         private ISessionFactory _sessionFactory;
-        private ISession _currentSession;
+        [ThreadStatic]
+        private static ISession _currentSession;
 		#endregion Class Members
         #region Properties
 
