@@ -34,9 +34,10 @@ namespace Eltatra.Data
 		{
 			using (var session = GetSession())
 			{
-				return session.Query<AgencyReport>()
-					.Where(a => a.ReceivedDate != null && a.LoadDate == null)
-					.Select(a => new SubmittedReports { Id = a.Id })
+				return (from a in session.Query<AgencyReport>()
+					join f in session.Query<AgencyFacilityModel>() on a.FacilityId equals f.Id
+					where a.ReceivedDate != null && a.LoadDate == null
+					select new SubmittedReports { Id = a.Id, Number = a.Number, FacilityId = a.FacilityId, FacilityName = f.FacName, ReceivedDate = a.ReceivedDate })
 					.ToList();
 			}
 		}
