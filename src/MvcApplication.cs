@@ -206,6 +206,8 @@ namespace Eltatra
             ModelBinders.Binders.Add(typeof(EntityControlDevice), new EntityControlDeviceBinder());
             ModelBinders.Binders.Add(typeof(UnitProcessControlApproach), new UnitProcessControlApproachBinder());
             ModelBinders.Binders.Add(typeof(Comment), new CommentBinder());
+            ModelBinders.Binders.Add(typeof(FacilityContactModel), new FacilityContactBinder());
+            ModelBinders.Binders.Add(typeof(FacilityAddressModel), new FacilityAddressBinder());
         }
     }
 }
