@@ -42,13 +42,14 @@ namespace Eltatra.ViewModels
         public int Id { get { return Facility == null ? 0 : Facility.Id; } }
 
         /// <summary>
-        /// True when the user holds any of the given roles on this facility or at agency level.
+        /// True when the user holds any of the given roles on this facility or at agency level; a
+        /// group such as Agency stands for each of its roles.
         /// </summary>
         public bool HasAnyRole(IEnumerable<AppUserRoleType> roles)
         {
             foreach (var role in roles)
             {
-                if (FacilityRoles.Contains(role) || AgencyRoles.Contains(role))
+                if (FacilityRoles.Exists(r => (r & role) != 0) || AgencyRoles.Exists(r => (r & role) != 0))
                     return true;
             }
             return false;
