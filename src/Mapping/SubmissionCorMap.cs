@@ -14,7 +14,7 @@ namespace Eltatra.Mapping
             Id(x => x.Id).Column("SER_COR_ID");
             References(x => x.Submission).Column("SER_SUBM_ID").ForeignKey("SER_SUBM_ID");
             // The creator is fetched by join so it loads together with this row.
-            References(x => x.CreatedBy).ForeignKey("CREATED_BY_USER_ID").Column("CREATED_BY_USER_ID").Fetch.Join();
+            References(x => x.CreatedBy).ForeignKey("CREATED_BY_USER_ID").Column("CREATED_BY_USER_ID").Fetch.Join().Not.LazyLoad();
             // Length int.MaxValue so the signed content maps to a large text column and is not cut
             // off.
             Map(x => x.SignedContent).Column("COR_CONT").Length(int.MaxValue).Nullable();

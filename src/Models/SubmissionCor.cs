@@ -1,4 +1,5 @@
 using System;
+using System.Web.Script.Serialization;
 
 namespace Eltatra.Models
 {
@@ -7,7 +8,12 @@ namespace Eltatra.Models
     /// </summary>
     public class SubmissionCor : BaseIdentityModel
     {
+        /// <summary>
+        /// Left out of JSON, as are the signed bytes: the submission holds this copy in turn.
+        /// </summary>
+        [ScriptIgnore]
         public virtual SubmissionDocumentModel Submission { get; set; }
+        [ScriptIgnore]
         public virtual byte[] SignedContent { get; set; }
         public virtual DateTime? DateCreated { get; set; }
         public virtual UserModel CreatedBy { get; set; }
