@@ -27,6 +27,13 @@ namespace Eltatra.Data
         internal static ILog Log;
         private ISessionFactory _sessionFactory;
         private ISession _currentSession;
+
+        /// <summary>
+        /// The last session opened on this thread, so that another request's GetSession on the
+        /// same shared data object does not leave this request's query without its session.
+        /// </summary>
+        [ThreadStatic]
+        private static ISession _threadSession;
 		#endregion Class Members
         #region Properties
 
@@ -83,7 +90,7 @@ namespace Eltatra.Data
             // would otherwise lose it to the garbage collector before it runs.
             if (SessionFactory != null)
             {
-                _currentSession = SessionFactory.OpenSession();
+                _currentSession = _threadSession = SessionFactory.OpenSession();
                 return _currentSession;
             }
             // Thrown when SessionFactory was never injected.
