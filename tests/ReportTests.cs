@@ -14,11 +14,12 @@ namespace Eltatra.Tests
         static int Facility()
         {
             int f = Site.NewFacility("Plant " + Guid.NewGuid().ToString("N").Substring(0, 6));
-            Site.Sql("UPDATE m_fac_site SET lat_meas = 40.1, long_meas = -75.2 WHERE fac_site_id = @p0", f);
-            int rp = (int)Site.Sql("INSERT INTO m_rel_pt (fac_site_id, rel_pt_iden, rel_pt_desc, fac_site_loc_ind) VALUES (@p0, 'RP1', 'Stack', false) RETURNING rel_pt_id", f);
-            int eu = (int)Site.Sql("INSERT INTO m_emis_unit (fac_site_id, emis_unit_iden, unit_desc) VALUES (@p0, 'EU1', 'Boiler') RETURNING emis_unit_id", f);
-            int up = (int)Site.Sql("INSERT INTO m_unit_proc (emis_unit_id, unit_proc_iden) VALUES (@p0, 'UP1') RETURNING unit_proc_id", eu);
+            Site.Sql("UPDATE m_fac_site SET e_fac_site_stat_cd = 'OP', lat_meas = 40.1, long_meas = -75.2 WHERE fac_site_id = @p0", f);
+            int rp = (int)Site.Sql("INSERT INTO m_rel_pt (fac_site_id, rel_pt_iden, rel_pt_desc, e_rel_pt_type_cd, e_rel_pt_stat_cd, fac_site_loc_ind) VALUES (@p0, 'RP1', 'Stack', '2', 'OP', false) RETURNING rel_pt_id", f);
+            int eu = (int)Site.Sql("INSERT INTO m_emis_unit (fac_site_id, emis_unit_iden, unit_desc, e_unit_stat_cd, e_unit_type_cd) VALUES (@p0, 'EU1', 'Boiler', 'OP', (SELECT min(e_unit_type_cd) FROM e_unit_type)) RETURNING emis_unit_id", f);
+            int up = (int)Site.Sql("INSERT INTO m_unit_proc (emis_unit_id, unit_proc_iden, e_src_class_cd) VALUES (@p0, 'UP1', '10200602') RETURNING unit_proc_id", eu);
             Site.Sql("INSERT INTO m_unit_proc_rel_pt (unit_proc_id, rel_pt_id, avg_pct_emis) VALUES (@p0, @p1, 100)", up, rp);
+            Site.Sql("INSERT INTO m_rpt_prd (unit_proc_id, e_rpt_prd_type_cd, e_emis_oper_type_cd, calc_parm_val) VALUES (@p0, 'A', 'R', 50)", up);
             return f;
         }
 
