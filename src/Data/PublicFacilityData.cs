@@ -61,9 +61,11 @@ namespace Eltatra.Data
             where T : FacilityModel
         {
             // Matches the facility's ReportId to the public report's Id, then filters on the
-            // public report's ReportId. Returns the first match, or null if there is none.
-            return GetSession().Query<T>()
-                    .Join(GetSession().Query<PublicReportModel>(),
+            // public report's ReportId. Returns the first match, or null if there is none. Both
+            // queries run on one session, the one GetSession holds.
+            ISession session = GetSession();
+            return session.Query<T>()
+                    .Join(session.Query<PublicReportModel>(),
                     d => d.ReportId,
                     pRpt => pRpt.Id,
                     (d, pRpt) => new { d, pRpt })
