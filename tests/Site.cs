@@ -3,6 +3,11 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using Npgsql;
+using Xunit;
+
+// One test at a time: the tests share one running program, whose host (Mono's System.Web) sets up its
+// sign-in keys in a way that is not safe when the first sign-ins come in at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Eltatra.Tests
 {
