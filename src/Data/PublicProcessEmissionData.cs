@@ -254,7 +254,7 @@ namespace Eltatra.Data
                                                                 ,rp.E_EMIS_OPER_TYPE_CD
                                                                 ,rp.UNIT_PROC_REPORTED_IND
                                                                 ,rp.UNIT_PROC_CBI_IND
-                                                                ,rp.START_DATE
+                                                                ,rp.[START_DATE]
                                                                 ,rp.END_DATE
                                                                 ,rp.E_CALC_PARM_TYPE_CD
                                                                 ,rp.CALC_PARM_VAL
@@ -281,7 +281,6 @@ namespace Eltatra.Data
                                                                 ,rp.PCT_SUMMER_ACT
                                                                 ,rp.PCT_FALL_ACT
                                                                 ,rp.ACTL_OZONE_SEAS_DAYS
-                                                                ,rp.ACTL_SUMMER_SEAS_DAYS
                                                                 ,rp.ACTL_CO_SEAS_DAYS
                                                                 ,rp.PCT_ASH_CONT
                                                                 ,rp.PCT_SULFUR_CONT
@@ -299,7 +298,9 @@ namespace Eltatra.Data
                                                             WHERE
                                                                 ar.AGN_RPT_ID = :reportId");
                 sqlQuery.SetInt32("reportId", reportId);
-                sqlQuery.AddEntity(typeof(PublicProcessEmission));
+                // This query maps onto ProcessEmission, not PublicProcessEmission as the other
+                // queries do, and its column list omits ACTL_SUMMER_SEAS_DAYS.
+                sqlQuery.AddEntity(typeof(ProcessEmission));
 
                 return sqlQuery.List<ProcessEmission>().ToList<ProcessEmission>();
             }
