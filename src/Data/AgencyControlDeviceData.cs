@@ -57,13 +57,7 @@ namespace Eltatra.Data
         /// </summary>
         public List<string> GetControlDeviceIdentifiersByUnitProcessId(int unitProcessId)
         {
-            using (var session = GetSession()) {
-                return (from a in session.Query<AgencyUnitProcessControlApproach>()
-                        where a.UnitProcessId == unitProcessId
-                        join e in session.Query<AgencyUnitProcessControlDevice>() on a.Id equals e.ControlApproachId
-                        join d in session.Query<AgencyControlDevice>() on e.ControlDeviceId equals d.Id
-                        select d.Identifier).Distinct().ToList();
-            }
+            return GetControlDevicesByUnitProcess(unitProcessId).Select(d => d.Identifier).Distinct().ToList();
         }
 
         /// <summary>

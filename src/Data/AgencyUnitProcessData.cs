@@ -185,14 +185,7 @@ namespace Eltatra.Data
         /// </summary>
         public List<string> GetRelatedUnitProcessIdentifiers(int controlDeviceId)
         {
-            using (var session = GetSession())
-            {
-                return (from e in session.Query<AgencyUnitProcessControlDevice>()
-                        where e.ControlDeviceId == controlDeviceId
-                        join a in session.Query<AgencyUnitProcessControlApproach>() on e.ControlApproachId equals a.Id
-                        join up in session.Query<AgencyUnitProcess>() on a.UnitProcessId equals up.Id
-                        select up.Identifier).Distinct().ToList();
-            }
+            return GetUnitProcessesByControlDevice(controlDeviceId).Select(up => up.Identifier).Distinct().ToList();
         }
 
         /// <summary>

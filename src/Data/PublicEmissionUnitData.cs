@@ -37,14 +37,7 @@ namespace Eltatra.Data
         /// </summary>
         public List<string> GetEmissionUnitIdentifiers(int controlDeviceId, int reportId)
         {
-            using (var session = GetSession())
-            {
-                return (from e in session.Query<PublicEmissionUnitControlDevice>()
-                        where e.ControlDeviceId == controlDeviceId
-                        join a in session.Query<PublicEmissionUnitControlApproach>() on e.ControlApproachId equals a.Id
-                        join u in session.Query<PublicEmissionUnit>() on a.EmissionUnitId equals u.Id
-                        select u.Identifier).Distinct().ToList();
-            }
+            return GetEmissionUnitsByControlDevice(controlDeviceId).Select(u => u.Identifier).Distinct().ToList();
         }
 
         /// <summary>

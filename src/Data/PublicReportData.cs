@@ -239,58 +239,27 @@ namespace Eltatra.Data
 		}
 
 		/// <summary>
-		/// Reports received but not yet loaded, the ones LoadSubmittedReports can load.
+		/// The agency copy's data on the same session factory and provider, for the members of
+		/// IReportData that only the agency side uses (received reports, loading and promoting).
 		/// </summary>
+		private ReportData AgencyReportData
+		{
+			get { return new ReportData { SessionFactory = SessionFactory, AdoTemplate = AdoTemplate }; }
+		}
+
 		public List<SubmittedReports> GetSubmittedReports()
 		{
-			using (var session = GetSession())
-			{
-				return (from a in session.Query<AgencyReport>()
-					join f in session.Query<AgencyFacilityModel>() on a.FacilityId equals f.Id
-					where a.ReceivedDate != null && a.LoadDate == null
-					select new SubmittedReports { Id = a.Id, Number = a.Number, FacilityId = a.FacilityId, FacilityName = f.FacName, ReceivedDate = a.ReceivedDate })
-					.ToList();
-			}
+			return AgencyReportData.GetSubmittedReports();
 		}
 
-		/// <summary>
-		/// Promotes the report through P_PROMOTE_RPT; false when the procedure reports an error.
-		/// </summary>
 		public bool CompleteReview(int reportId)
 		{
-			IDbParameters parms = AdoTemplate.CreateDbParameters();
-			parms.Add("p_agn_rpt_id", DbType.Int32).Value = reportId;
-			parms.AddInOut("p_err_code", DbType.Decimal);
-			AdoTemplate.ExecuteNonQuery(CommandType.StoredProcedure, "P_PROMOTE_RPT", parms);
-			return Convert.ToInt32(GetOutParamValue("p_err_code", parms)) == 0;
+			return AgencyReportData.CompleteReview(reportId);
 		}
 
-		/// <summary>
-		/// Loads each report through P_LOAD_PUB_RPT; returns how many loaded and sets isError when
-		/// any failed.
-		/// </summary>
 		public int LoadSubmittedReports(List<int> SelectedReports, out bool isError)
 		{
-			var countLoads = 0;
-			isError = false;
-
-			foreach (int reportId in SelectedReports)
-			{
-				IDbParameters parms = AdoTemplate.CreateDbParameters();
-				parms.Add("p_agn_rpt_id", DbType.Int32).Value = reportId;
-				parms.AddInOut("p_err_code", DbType.Decimal);
-				AdoTemplate.ExecuteNonQuery(CommandType.StoredProcedure, "P_LOAD_PUB_RPT", parms);
-				if (Convert.ToInt32(GetOutParamValue("p_err_code", parms)) == 0)
-				{
-					countLoads++;
-				}
-				else
-				{
-					isError = true;
-				}
-			}
-
-			return countLoads;
+			return AgencyReportData.LoadSubmittedReports(SelectedReports, out isError);
 		}
 
 		#endregion

@@ -124,14 +124,7 @@ namespace Eltatra.Data
         /// </summary>
         public List<string> GetRelatedUnitProcessIdentifiers(int controlDeviceId)
         {
-            using (var session = GetSession())
-            {
-                return (from e in session.Query<PublicUnitProcessControlDevice>()
-                        where e.ControlDeviceId == controlDeviceId
-                        join a in session.Query<PublicUnitProcessControlApproach>() on e.ControlApproachId equals a.Id
-                        join up in session.Query<PublicUnitProcess>() on a.UnitProcessId equals up.Id
-                        select up.Identifier).Distinct().ToList();
-            }
+            return GetUnitProcessesByControlDevice(controlDeviceId).Select(up => up.Identifier).Distinct().ToList();
         }
 
         /// <summary>
