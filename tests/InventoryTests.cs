@@ -1,4 +1,5 @@
 using System;
+using System.Net.Http;
 using Xunit;
 
 namespace Eltatra.Tests
@@ -90,7 +91,12 @@ namespace Eltatra.Tests
             string details = site.Get($"/UnitProcess/Details/{id}" + q);
             foreach (var text in new[] { "10200602", "<td>STACK-A</td><td>60</td>", "<td>STACK-B</td><td>40</td>", "SCR system", "SCR-9" }) Assert.Contains(text, details);
 
-            site.Post($"/UnitProcess/Edit/{id}" + q, Form(id, "Oil firing", "25", "75"));
+            // Saved through the form as the page renders it, with its blank apportionment row.
+            var form = Site.Fields(site.Get($"/UnitProcess/Edit/{id}" + q), "/UnitProcess/Edit/");
+            form["Item.Description"] = "Oil firing";
+            form["Item.UnitProcessReleasePoints[0].AvgPctEmission"] = "25";
+            form["Item.UnitProcessReleasePoints[1].AvgPctEmission"] = "75";
+            site.Post($"/UnitProcess/Edit/{id}" + q, new FormUrlEncodedContent(form));
             details = site.Get($"/UnitProcess/Details/{id}" + q);
             Assert.Contains("Oil firing", details);
             Assert.Contains("<td>STACK-B</td><td>75</td>", details);
@@ -106,6 +112,12 @@ namespace Eltatra.Tests
             string refused = site.Post("/UnitProcess/Add" + q, Form(0, "Short", "70", "20"));
             Assert.Contains("The release point apportionment must add up to 100 percent.", refused);
             Assert.Equal(0L, Site.Sql("SELECT count(*) FROM m_unit_proc WHERE emis_unit_id = @p0", unit));
+
+            // The form shown again, mended, is saved as rendered.
+            var form = Site.Fields(refused, "/UnitProcess/Add");
+            form["Item.UnitProcessReleasePoints[1].AvgPctEmission"] = "30";
+            site.Post("/UnitProcess/Add" + q, new FormUrlEncodedContent(form));
+            Assert.Equal(1L, Site.Sql("SELECT count(*) FROM m_unit_proc WHERE emis_unit_id = @p0", unit));
         }
     }
 }

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using Ionic.Zip;
 using Xunit;
 
@@ -55,6 +56,21 @@ namespace Eltatra.Tests
             string details = site.Get($"/ProcessEmission/Details/{id}{q}");
             Assert.Contains("<td>CO</td>", details);
             Assert.Contains("1.25", details);
+        }
+
+        [Fact]
+        public void AgencyListShowsTheAgencyCopysProcessesAndTheirUnit()
+        {
+            var (_, fac, rpt) = StartedReport();
+            Site.Sql("SELECT p_err_code FROM p_start_agn_rpt(@p0, 0, 0)", rpt);
+            Site.Sql("UPDATE m_rpt_prd SET e_calc_parm_uom_cd = 'E6FT3' WHERE unit_proc_id IN (SELECT unit_proc_id FROM m_unit_proc JOIN m_emis_unit USING (emis_unit_id) JOIN m_fac_site f USING (fac_site_id) WHERE f.agn_rpt_id = @p0)", rpt);
+            var site = Site.SignedIn(Site.NewUser("Agency", null, "AgencyEditor"));
+            string q = $"?reportId={rpt}&facilityId={fac}";
+
+            string unitField = Regex.Match(site.Get("/ProcessEmission/List" + q), "data-field=\"ParameterUom\\.(\\w+)\">Unit<").Groups[1].Value;
+            string json = site.Get("/ProcessEmission/Get" + q);
+            Assert.Contains("\"Identifier\":\"P2\"", json);
+            Assert.Contains($"\"{unitField}\":\"E6FT3\"", json);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using Npgsql;
 using Xunit;
 
@@ -54,6 +55,29 @@ namespace Eltatra.Tests
         {
             Last = client.PostAsync(path, content).Result;
             return Last.Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>The fields that the page's form posting to the given action sends as rendered: inputs (boxes only when
+        /// checked), each select's chosen or first option, text areas; a name's first value wins, as MVC binds it.</summary>
+        public static Dictionary<string, string> Fields(string html, string action)
+        {
+            var fields = new Dictionary<string, string>();
+            string Attr(string tag, string name) => WebUtility.HtmlDecode(Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"").Groups[1].Value);
+            string form = Regex.Match(html, "<form[^>]*action=\"[^\"]*" + Regex.Escape(action) + "[^>]*>.*?</form>", RegexOptions.Singleline).Value;
+            foreach (Match m in Regex.Matches(form, "<input[^>]*>|<select[^>]*>.*?</select>|<textarea[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
+            {
+                string tag = Regex.Match(m.Value, "^<[^>]*>").Value, name = Attr(tag, "name"), type = Attr(tag, "type");
+                if (name == "" || fields.ContainsKey(name) || type == "submit" || (type == "checkbox" || type == "radio") && !tag.Contains("checked")) continue;
+                if (tag.StartsWith("<select"))
+                {
+                    var options = Regex.Matches(m.Value, "<option[^>]*>");
+                    Match chosen = null;
+                    foreach (Match o in options) if (chosen == null && o.Value.Contains("selected")) chosen = o;
+                    fields[name] = Attr((chosen ?? (options.Count > 0 ? options[0] : null))?.Value ?? "", "value");
+                }
+                else fields[name] = tag.StartsWith("<textarea") ? WebUtility.HtmlDecode(m.Groups[1].Value.TrimStart('\r', '\n')) : Attr(tag, "value");
+            }
+            return fields;
         }
 
         /// <summary>The path the last request ended on, after redirects.</summary>

@@ -57,6 +57,11 @@ namespace Eltatra.Tests
             Assert.Contains("The profile was saved.", site.Post("/User/Profile", Profile("(555) 555-1234")));
             Assert.Equal("(555) 555-1234", Site.Sql("SELECT cntct_val FROM sec_user_cntct c JOIN sec_user u USING (sec_user_id) WHERE u.user_name = @p0 AND c.cntct_mthd_type = 'Phone'", email));
             Assert.Equal(5L, Site.Sql("SELECT count(*) FROM sec_user_answer a JOIN sec_user u USING (sec_user_id) WHERE u.user_name = @p0", email));
+
+            // The user list's JSON carries no answers.
+            string users = Site.SignedIn().Get("/User/GetAgencyUsers");
+            Assert.Contains(email, users);
+            Assert.DoesNotContain("Answer 4", users);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Web.Script.Serialization;
 
 namespace Eltatra.Models
 {
@@ -36,6 +37,7 @@ namespace Eltatra.Models
         public virtual List<AppUserRoleType> AllRoles { get; set; }
 
         public virtual List<UserContactModel> ContactPoints { get; set; }
+        [ScriptIgnore]
         public virtual List<UserAnswerModel> ContactSecAnswers { get; set; }
         public virtual List<FacilityModel> Facilities { get; set; }
 

@@ -150,7 +150,7 @@ namespace Eltatra.Service
 
 			var processEmissionListItems = new List<ProcessEmissionListItem>();
 
-			// This uses the same operating filter as GetProcessEmissionList, applied to one page
+			// This uses the operating filter of ProcessEmissionListItem.IsOperational, applied to one page
 			// at a time and ordered by emission unit identifier, then unit process identifier.
 			if (facility != null && facility.Id > 0)
 			{
@@ -158,9 +158,9 @@ namespace Eltatra.Service
 				Expression<Func<AgencyProcessEmissionListItem, bool>> query = pe =>
 							pe.UnitProcess.EmissionUnit.FacilityId == facility.Id
 							   && (pe.UnitProcess.EmissionUnit.Facility.FacilityStatus.ToUpper() == "OP" &&
-								  pe.UnitProcess.EmissionUnit.Facility.FacilityStatusAsOfDate.Value.Year > report.Number
+								  pe.UnitProcess.EmissionUnit.Facility.FacilityStatusAsOfDate.Value.Year < report.Number
 								||
-								  (pe.UnitProcess.EmissionUnit.StatusCode.ToUpper() == "OP") && pe.UnitProcess.EmissionUnit.StatusEffectiveDate.Value.Year > report.Number)
+								  (pe.UnitProcess.EmissionUnit.StatusCode.ToUpper() == "OP") && pe.UnitProcess.EmissionUnit.StatusEffectiveDate.Value.Year < report.Number)
 							   && (!pe.UnitProcess.LastEmissionsYear.HasValue || pe.UnitProcess.LastEmissionsYear.Value >= report.Number);
 
 				return ProcessEmissionData.Get<AgencyProcessEmissionListItem>(query, o => o.Asc(p => p.UnitProcess.EmissionUnit.Identifier, d => d.UnitProcess.Identifier), pageNum, pageSize).ToList<ProcessEmissionListItem>();
