@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Eltatra.Tests
@@ -69,16 +70,26 @@ namespace Eltatra.Tests
             Assert.Equal(0, Scalar("SELECT published_ind FROM m_agn_rpt WHERE agn_rpt_id = @p0", r));
         }
 
+        /// <summary>The agency's report home offers Start until the agency copy exists, whoever else started, and its links after.</summary>
         [Fact]
         public void StartedReportCopiesTheMasterInventory()
         {
-            int f = Facility(), r = Site.NewReport(f, 2031);
-            Assert.Equal($"/Facility/Home/{r}?facilityId={f}", new Browser().Go($"/Report/Start?reportId={r}&facilityId={f}"));
+            int f = Facility(), r = Site.NewReport(f, 2031), agencyOnly = Site.NewReport(f, 2032);
+            string home = $"/Facility/Report/{r}?facilityId={f}";
+            Assert.Equal(home, new Browser(Site.NewUser("Facility", f, "FacilityEditor")).Go($"/Report/Start?reportId={r}&facilityId={f}"));
+            Assert.Equal(1L, Scalar("SELECT count(*) FROM p_rel_pt p JOIN p_fac_site s USING (fac_site_id) JOIN p_fac_emis_rpt e USING (fac_emis_rpt_id) WHERE e.agn_rpt_id = @p0", r));
+
+            var b = new Browser();
+            Assert.DoesNotContain("report-parts", b.Go(home));
+            Assert.Equal($"/Facility/Home/{r}?facilityId={f}", b.Go($"/Report/Start?reportId={r}&facilityId={f}"));
             Assert.Equal(1L, Scalar("SELECT count(*) FROM m_rel_pt p JOIN m_fac_site s USING (fac_site_id) WHERE s.agn_rpt_id = @p0 AND p.mstr_rel_pt_id IS NOT NULL", r));
             Assert.Equal(1L, Scalar("SELECT count(*) FROM m_emis_unit e JOIN m_fac_site s USING (fac_site_id) WHERE s.agn_rpt_id = @p0 AND e.mstr_emis_unit_id IS NOT NULL", r));
+            string page = b.Go(home);
+            foreach (Match link in Regex.Matches(page.Substring(page.IndexOf("report-parts")), "href=\"([^\"]+)\""))
+                Assert.Equal(HttpStatusCode.OK, b.Send(WebUtility.HtmlDecode(link.Groups[1].Value), new (string, string)[0]).StatusCode);
 
-            Assert.Equal($"/Facility/Report/{r}?facilityId={f}", new Browser(Site.NewUser("Facility", f, "FacilityEditor")).Go($"/Report/Start?reportId={r}&facilityId={f}"));
-            Assert.Equal(1L, Scalar("SELECT count(*) FROM p_rel_pt p JOIN p_fac_site s USING (fac_site_id) JOIN p_fac_emis_rpt e USING (fac_emis_rpt_id) WHERE e.agn_rpt_id = @p0", r));
+            b.Go($"/Report/Start?reportId={agencyOnly}&facilityId={f}");
+            Assert.Contains("report-parts", b.Go($"/Facility/Report/{agencyOnly}?facilityId={f}"));
         }
 
         [Fact]

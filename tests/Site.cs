@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using Npgsql;
 using Xunit;
 
@@ -54,6 +55,28 @@ namespace Eltatra.Tests
         {
             Last = client.PostAsync(path, content).Result;
             return Last.Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>What a browser posts from the page's form whose action starts with the given one: every input (checkboxes
+        /// and radios when checked), the selected or else first option of each select and every textarea, the given values in
+        /// place of theirs.</summary>
+        public static (string Key, string Value)[] Fields(string page, string action, params (string Key, string Value)[] values)
+        {
+            string form = Regex.Match(page, "<form action=\"" + Regex.Escape(action) + "[\\s\\S]*?</form>").Value;
+            var fields = new List<(string Key, string Value)>();
+            string Attr(string tag, string name) => WebUtility.HtmlDecode(Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"").Groups[1].Value);
+            foreach (Match m in Regex.Matches(form, "<select([^>]*)>([\\s\\S]*?)</select>|<textarea([^>]*)>\r?\n?([\\s\\S]*?)</textarea>|<input([^>]*)>"))
+            {
+                string tag = m.Groups[1].Value + m.Groups[3].Value + m.Groups[5].Value, type = Attr(tag, "type");
+                if (type == "submit" || type == "file" || (type == "checkbox" || type == "radio") && !tag.Contains("checked")) continue;
+                var option = Regex.Match(m.Groups[2].Value, "<option[^>]*selected[^>]*>");
+                string value = m.Groups[1].Success ? Attr(option.Success ? option.Value : Regex.Match(m.Groups[2].Value, "<option[^>]*>").Value, "value")
+                    : m.Groups[3].Success ? WebUtility.HtmlDecode(m.Groups[4].Value) : Attr(tag, "value");
+                fields.Add((Attr(tag, "name"), value));
+            }
+            foreach (var v in values) fields.RemoveAll(f => f.Key == v.Key);
+            fields.AddRange(values);
+            return fields.ToArray();
         }
 
         /// <summary>The path the last request ended on, after redirects.</summary>

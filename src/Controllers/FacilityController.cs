@@ -40,6 +40,29 @@ namespace Eltatra.Controllers
         }
 
         /// <summary>
+        /// The agency's master facilities found by categories and reporting years; the chosen ones go on to
+        /// Report/Generate through Session["SelectedFacilities"].
+        /// </summary>
+        [Authorize]
+        [AppRoleValidation(AppUserRoleType.AgencyAdmin, AppUserRoleType.AgencyEditor)]
+        [HttpGet]
+        public ActionResult Search(string[] categoryCodes, int[] years, bool hasNullCategoryCode = false, bool hasNoReportsSubmitted = false)
+        {
+            ViewBag.Categories = FacilityService.FacilityData.GetCategories();
+            ViewBag.Years = FacilityService.FacilityData.GetReportingYears();
+            return View(FacilityService.GetFacilitiesByCategoriesAndYears(categoryCodes, years ?? new int[0], hasNullCategoryCode, hasNoReportsSubmitted));
+        }
+
+        [Authorize]
+        [AppRoleValidation(AppUserRoleType.AgencyAdmin, AppUserRoleType.AgencyEditor)]
+        [HttpPost]
+        public ActionResult Search(FormCollection form)
+        {
+            Session["SelectedFacilities"] = form["selectedFacilities"];
+            return RedirectToAction("Generate", "Report");
+        }
+
+        /// <summary>
         /// The home of one report (id, or reportId as the process-emission import sends it).
         /// </summary>
         [Authorize]
@@ -52,6 +75,11 @@ namespace Eltatra.Controllers
 
             var vm = new FacilityView();
             vm.Report = FacilityService.GetFacilityEmissionReport(facilityId, id);
+            // An agency user works on the agency copy: not started until it exists, whatever the facility copy's state.
+            if (AppUser.User.IsAgencyUser() && FacilityService.FacilityData.GetReportFacility<AgencyFacilityModel>(id) == null)
+                vm.Report.Status = ReportStatus.NotStarted;
+            else if (AppUser.User.IsAgencyUser() && vm.Report.Status == ReportStatus.NotStarted)
+                vm.Report.Status = ReportStatus.InProcess;
             vm.User = AppUser;
             return View(vm);
         }

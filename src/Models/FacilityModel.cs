@@ -18,7 +18,9 @@ namespace Eltatra.Models
         public virtual string FacilityStatus { get; set; }
         public virtual DateTime? FacilityStatusAsOfDate { get; set; }
         public virtual string FacilityCategory { get; set; }
-        public virtual GeographicLocation Location { get; set; }
+        // NHibernate sets a location whose columns are all empty to null; it reads as an empty one.
+        private GeographicLocation location;
+        public virtual GeographicLocation Location { get { return location ?? (location = new GeographicLocation()); } set { location = value; } }
 
         public virtual SimpleLookupItem Status { get; set; }
         public virtual SimpleLookupItem Category { get; set; }
