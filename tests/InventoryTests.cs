@@ -1,5 +1,4 @@
 using System;
-using System.Net.Http;
 using Xunit;
 
 namespace Eltatra.Tests
@@ -92,11 +91,8 @@ namespace Eltatra.Tests
             foreach (var text in new[] { "10200602", "<td>STACK-A</td><td>60</td>", "<td>STACK-B</td><td>40</td>", "SCR system", "SCR-9" }) Assert.Contains(text, details);
 
             // Saved through the form as the page renders it, with its blank apportionment row.
-            var form = Site.Fields(site.Get($"/UnitProcess/Edit/{id}" + q), "/UnitProcess/Edit/");
-            form["Item.Description"] = "Oil firing";
-            form["Item.UnitProcessReleasePoints[0].AvgPctEmission"] = "25";
-            form["Item.UnitProcessReleasePoints[1].AvgPctEmission"] = "75";
-            site.Post($"/UnitProcess/Edit/{id}" + q, new FormUrlEncodedContent(form));
+            site.Post($"/UnitProcess/Edit/{id}" + q, Site.Fields(site.Get($"/UnitProcess/Edit/{id}" + q), "/UnitProcess/Edit/", ("Item.Description", "Oil firing"),
+                ("Item.UnitProcessReleasePoints[0].AvgPctEmission", "25"), ("Item.UnitProcessReleasePoints[1].AvgPctEmission", "75")));
             details = site.Get($"/UnitProcess/Details/{id}" + q);
             Assert.Contains("Oil firing", details);
             Assert.Contains("<td>STACK-B</td><td>75</td>", details);
@@ -114,9 +110,7 @@ namespace Eltatra.Tests
             Assert.Equal(0L, Site.Sql("SELECT count(*) FROM m_unit_proc WHERE emis_unit_id = @p0", unit));
 
             // The form shown again, mended, is saved as rendered.
-            var form = Site.Fields(refused, "/UnitProcess/Add");
-            form["Item.UnitProcessReleasePoints[1].AvgPctEmission"] = "30";
-            site.Post("/UnitProcess/Add" + q, new FormUrlEncodedContent(form));
+            site.Post("/UnitProcess/Add" + q, Site.Fields(refused, "/UnitProcess/Add", ("Item.UnitProcessReleasePoints[1].AvgPctEmission", "30")));
             Assert.Equal(1L, Site.Sql("SELECT count(*) FROM m_unit_proc WHERE emis_unit_id = @p0", unit));
         }
     }

@@ -57,27 +57,26 @@ namespace Eltatra.Tests
             return Last.Content.ReadAsStringAsync().Result;
         }
 
-        /// <summary>The fields that the page's form posting to the given action sends as rendered: inputs (boxes only when
-        /// checked), each select's chosen or first option, text areas; a name's first value wins, as MVC binds it.</summary>
-        public static Dictionary<string, string> Fields(string html, string action)
+        /// <summary>What a browser posts from the page's form whose action starts with the given one: every input (checkboxes
+        /// and radios when checked), the selected or else first option of each select and every textarea, the given values in
+        /// place of theirs.</summary>
+        public static (string Key, string Value)[] Fields(string page, string action, params (string Key, string Value)[] values)
         {
-            var fields = new Dictionary<string, string>();
+            string form = Regex.Match(page, "<form action=\"" + Regex.Escape(action) + "[\\s\\S]*?</form>").Value;
+            var fields = new List<(string Key, string Value)>();
             string Attr(string tag, string name) => WebUtility.HtmlDecode(Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"").Groups[1].Value);
-            string form = Regex.Match(html, "<form[^>]*action=\"[^\"]*" + Regex.Escape(action) + "[^>]*>.*?</form>", RegexOptions.Singleline).Value;
-            foreach (Match m in Regex.Matches(form, "<input[^>]*>|<select[^>]*>.*?</select>|<textarea[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
+            foreach (Match m in Regex.Matches(form, "<select([^>]*)>([\\s\\S]*?)</select>|<textarea([^>]*)>\r?\n?([\\s\\S]*?)</textarea>|<input([^>]*)>"))
             {
-                string tag = Regex.Match(m.Value, "^<[^>]*>").Value, name = Attr(tag, "name"), type = Attr(tag, "type");
-                if (name == "" || fields.ContainsKey(name) || type == "submit" || (type == "checkbox" || type == "radio") && !tag.Contains("checked")) continue;
-                if (tag.StartsWith("<select"))
-                {
-                    var options = Regex.Matches(m.Value, "<option[^>]*>");
-                    Match chosen = null;
-                    foreach (Match o in options) if (chosen == null && o.Value.Contains("selected")) chosen = o;
-                    fields[name] = Attr((chosen ?? (options.Count > 0 ? options[0] : null))?.Value ?? "", "value");
-                }
-                else fields[name] = tag.StartsWith("<textarea") ? WebUtility.HtmlDecode(m.Groups[1].Value.TrimStart('\r', '\n')) : Attr(tag, "value");
+                string tag = m.Groups[1].Value + m.Groups[3].Value + m.Groups[5].Value, type = Attr(tag, "type");
+                if (type == "submit" || type == "file" || (type == "checkbox" || type == "radio") && !tag.Contains("checked")) continue;
+                var option = Regex.Match(m.Groups[2].Value, "<option[^>]*selected[^>]*>");
+                string value = m.Groups[1].Success ? Attr(option.Success ? option.Value : Regex.Match(m.Groups[2].Value, "<option[^>]*>").Value, "value")
+                    : m.Groups[3].Success ? WebUtility.HtmlDecode(m.Groups[4].Value) : Attr(tag, "value");
+                fields.Add((Attr(tag, "name"), value));
             }
-            return fields;
+            foreach (var v in values) fields.RemoveAll(f => f.Key == v.Key);
+            fields.AddRange(values);
+            return fields.ToArray();
         }
 
         /// <summary>The path the last request ended on, after redirects.</summary>
