@@ -106,7 +106,7 @@ namespace Eltatra.Controllers
                                                       Facility = facility,
                                                       Question = questions[new Random().Next(0, questions.Count)].Question,
                                                       User = AppUser,
-                                                      FacilityId = facility.Facility.Id,
+                                                      FacilityId = facilityId,
                                                       ReportId = facility.Report.Id
                                                   };
 
@@ -208,7 +208,7 @@ namespace Eltatra.Controllers
                                                   {
                                                       Facility = facility,
                                                       User = AppUser,
-                                                      FacilityId = facility.Facility.Id,
+                                                      FacilityId = model.FacilityId,
                                                       ReportId = facility.Report.Id,
                                                       SignedOn = document.SignedOn,
                                                       ConfirmNumber = document.Number,
