@@ -505,6 +505,8 @@ namespace Eltatra.Controllers
                 profileUser.User.Roles = new List<AppUserRoleType>();
                 if (profileUser.MainRoles != null) profileUser.User.Roles.AddRange(profileUser.MainRoles);
                 if (profileUser.SubRoles != null) profileUser.User.Roles.AddRange(profileUser.SubRoles);
+                // Only an agency administrator verifies a signer; other saves keep the stored value.
+                if (!AppUser.User.Roles.Contains(AppUserRoleType.AgencyAdmin)) profileUser.User.IsElectronicSigVerified = UserService.GetUser(profileUser.User.Id).IsElectronicSigVerified;
                 UserModel updatedUser = UserService.UpdateFacilityUser(profileUser.User, facilityId);
 
                 // check and return...
