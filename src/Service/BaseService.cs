@@ -213,7 +213,8 @@ namespace Eltatra.Service
         }
 
         /// <summary>
-        /// Closes the request by the current user and mails the decision to the requester.
+        /// Closes the request by the current user, reopening the facility's report when approved, and
+        /// mails the decision to the requester.
         /// </summary>
         public bool CloseAmendment(AmendmentRequestModel amendment, bool approved, string comment)
         {
@@ -225,6 +226,13 @@ namespace Eltatra.Service
                     amendment.RequestApprovedIndicator = approved;
                     Close(amendment, comment);
                     AmendmentRequestData.Update(amendment, session);
+                    if (approved)
+                    {
+                        // An allowed amendment reopens the facility's report.
+                        var publicReport = AmendmentRequestData.GetSingle<PublicReportModel>(session, r => r.ReportId == amendment.ReportId);
+                        publicReport.SubmittedIndicator = 0;
+                        AmendmentRequestData.Update(publicReport, session);
+                    }
                     tx.Commit();
                 }
 
