@@ -79,6 +79,23 @@ namespace Eltatra.Tests
         }
 
         [Fact]
+        public void AnAllowedAmendmentReopensTheReportForTheFacilityToSubmitAgain()
+        {
+            var r = SubmissionTests.NewInventory("100");
+            var site = Site.SignedIn(SubmissionTests.NewSubmitter(r.Facility));
+            SubmissionTests.Sign(site, r.Facility, r.Report);
+            string report = $"/Facility/Report/{r.Report}?facilityId={r.Facility}";
+            Assert.Contains("Request an amendment", site.Get(report));
+            site.Post($"/Report/Amendment/{r.Report}?facilityId={r.Facility}", ("RequestReason", "CO total was wrong"));
+            var id = Site.Sql("SELECT amend_rqst_id FROM m_amend_rqst WHERE agn_rpt_id = @p0", r.Report);
+            Site.SignedIn().Post($"/Agency/ProcessRequest/{id}?type=amendment", ("comment", "go ahead"), ("action", "allow"));
+
+            Assert.Contains("Being Amended", site.Get(report));
+            Assert.Contains("was submitted", SubmissionTests.Sign(site, r.Facility, r.Report));
+            Assert.Equal(1, Site.Sql("SELECT rpt_subm_ind FROM p_fac_emis_rpt WHERE agn_rpt_id = @p0", r.Report));
+        }
+
+        [Fact]
         public void AdministrationMenuIsForAgencyAdminsAndEditors()
         {
             string menu = Site.SignedIn().Get("/Agency/Administration");

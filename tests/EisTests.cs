@@ -44,6 +44,7 @@ namespace Eltatra.Tests
             Assert.Equal("/Agency/EpaSubmissions", site.Path);
             string tid = (string)Site.Sql("SELECT transaction_iden FROM a_eis_subm WHERE rpt_year = @p0", year);
             Assert.Contains("\"Status\":\"Completed\"", site.Get("/Agency/GetSubmissions"));
+            Assert.DoesNotContain("GetEisXml", site.Get("/Agency/ViewSubmissionHistory"));
             Assert.Equal("Completed", Site.Sql("SELECT subm_status FROM a_eis_subm WHERE transaction_iden = @p0", tid));
 
             using (var documents = ZipFile.Read(new MemoryStream(site.GetBytes("/Agency/GetSubmissionDocument?transactionId=" + tid))))

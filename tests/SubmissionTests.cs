@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text.RegularExpressions;
 using Eltatra.Pdf;
 using Eltatra.Service;
@@ -29,11 +30,13 @@ namespace Eltatra.Tests
             return (fac, report);
         }
 
-        /// <summary>A facility submitter with a verified e-signature and five challenge answers "answer 1".."answer 5".</summary>
-        static string NewSubmitter(int facility)
+        /// <summary>A facility submitter whose e-signature an agency admin verified on ManageUser, with five challenge answers "answer 1".."answer 5".</summary>
+        internal static string NewSubmitter(int facility)
         {
             string email = Site.NewUser("Facility", facility, "FacilitySubmitter", "FacilityEditor");
-            Site.Sql("UPDATE sec_user SET verf_elec_sig_ind = true, user_full_name = 'Sam Signer' WHERE user_name = @p0", email);
+            int id = AccountTests.UserId(email);
+            Site.SignedIn().Post($"/User/ManageUser/{id}?facilityId={facility}", UserTests.Form(id, email, ("User.IsElectronicSigVerified", "true"),
+                ("User.IsElectronicSigVerified", "false"), ("MainRoles", "FacilityEditor"), ("SubRoles", "FacilitySubmitter")));
             var crypt = new EncryptionUtility { Key = "eltatra-local-token-and-answer-key" };
             for (int i = 1; i <= 5; i++)
                 Site.Sql("INSERT INTO sec_user_answer (sec_user_id, qstn_txt, answer_txt, seq_num) SELECT sec_user_id, @p1, @p2, @p3 FROM sec_user WHERE user_name = @p0",
@@ -61,40 +64,74 @@ namespace Eltatra.Tests
             site.Get("/Validation/SetReportReady" + q + "&isReady=1");
             Assert.Equal(1, Site.Sql("SELECT rpt_rdy_subm_ind FROM p_fac_emis_rpt WHERE agn_rpt_id = @p0", good.Report));
         }
-        /// <summary>The question the Auth page asks, and its answer.</summary>
-        static (string Question, string Answer) Asked(string page)
+        [Fact]
+        public void AProcessAddedAfterTheReportStartedGetsItsEmissionEnteredAndTheReportValidates()
         {
-            string question = Regex.Match(page, "name=\"Question\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
-            return (question, "answer " + question.Substring("Question ".Length));
+            var r = NewInventory("100");
+            var site = Site.SignedIn(NewSubmitter(r.Facility));
+            string q = $"?facilityId={r.Facility}&reportId={r.Report}", rpt = r.Report.ToString(), fac = r.Facility.ToString();
+            string Copy(string table, string where = "") => Site.Sql($"SELECT t.{table}_id FROM p_{table} t JOIN p_fac_site f USING (fac_site_id) JOIN p_fac_emis_rpt e USING (fac_emis_rpt_id) WHERE e.agn_rpt_id = @p0" + where, r.Report).ToString();
+            site.Post("/UnitProcess/Add" + q, ("Item.Id", "0"), ("ReportId", rpt), ("FacilityId", fac), ("Report.Id", rpt), ("Report.Number", "2012"), ("Item.EmissionUnitId", Copy("emis_unit")),
+                ("Item.Identifier", "P-2"), ("Item.Description", "Oil firing"), ("Item.UnitProcessClassCode.AutoComplete", "10200602"), ("Item.UnitProcessClassCode", "10200602"),
+                ("Item.LastEmissionsYear", ""), ("Item.Comment", ""), ("Item.UnitProcessReleasePoints[0].ReleasePointId", Copy("rel_pt")), ("Item.UnitProcessReleasePoints[0].AvgPctEmission", "100"),
+                ("Item.ControlApproach.Id", "0"), ("Item.ControlApproach.Description", ""), ("Item.ControlApproach.NotControlled", "false"), ("Item.ControlApproach.Efficency", ""),
+                ("Item.ControlApproach.Effect", ""), ("Item.ControlApproach.Year", ""), ("Item.ControlApproach.EntityControlDevices[0].ControlDeviceId", "0"), ("Item.ControlApproach.EntityControlDevices[0].SequenceNumber", "1"));
+            Assert.Contains("Unit Process:P-2", site.Get("/Validation/ValidateReport" + q));
+
+            string up = Site.Sql("SELECT unit_proc_id FROM p_unit_proc WHERE unit_proc_iden = 'P-2' AND emis_unit_id = @p0", int.Parse(Copy("emis_unit"))).ToString();
+            string pe = Site.Sql("SELECT rpt_prd_id FROM p_rpt_prd WHERE unit_proc_id = @p0", int.Parse(up)).ToString();
+            var form = new[] { ("reportId", rpt), ("facilityId", fac), ("ProcessEmission.Id", pe), ("ProcessEmission.UnitProcessId", up), ("ProcessEmission.UnitProcess.Identifier", "P-2"),
+                ("ProcessEmission.UnitProcess.EmissionIdentifier", "EU-1"), ("ProcessEmission.UnitProcess.UnitProcessClassCode", "10200602"), ("ProcessEmission.Duration.StartsOn", "2012-01-01"),
+                ("ProcessEmission.Duration.EndsOn", "2012-12-31"), ("ProcessEmission.IsReported", "true"), ("ProcessEmission.IsCbi", "false"), ("ProcessEmission.Value", "20"),
+                ("ProcessEmission.ValueUomCode", "E6FT3"), ("ProcessEmission.ValueTypeCode", "I"), ("ProcessEmission.MaterialTypeCode", "NG"),
+                ("ProcessEmission.Emissions[0].PollutantCode", "CO"), ("ProcessEmission.Emissions[0].CalculationMethodCode", "2"), ("ProcessEmission.Emissions[0].TotalEmissions", "2") }
+                .Concat(("HeatContent JanuaryVal FebruaryVal MarchVal AprilVal MayVal JuneVal JulyVal AugustVal SeptemberVal OctoberVal NovemberVal DecemberVal ActualHoursPerPeriod AvgHoursPerDay " +
+                    "AvgDaysPerWeek AvgWeeksPerPeriod WinterActivityPercent SpringActivityPercent SummerActivityPercent FallActivityPercent ActualSummerSeasonDays TotalOzoneSeasonDays TotalCoSeasonDays " +
+                    "AshContentPercent SulfurContentPercent Comment Emissions[0].Factor Emissions[0].FactorDenomenatorUomCode Emissions[0].SummerDayEmissions Emissions[0].OzoneSeasonEmissions Emissions[0].Comment")
+                    .Split(' ').Select(n => ("ProcessEmission." + n, ""))).ToArray();
+            Assert.Contains("Reporting period start", site.Get($"/ProcessEmission/Edit/{pe}{q}&unitProcessId={up}"));
+            site.Post($"/ProcessEmission/Edit/{pe}{q}&unitProcessId={up}", form);
+            Assert.Equal("/ProcessEmission/List", site.Path);
+            Assert.Contains("\"Count\":0", site.Get("/Validation/ValidateReport" + q));
+        }
+
+        static string Field(string page, string name) => WebUtility.HtmlDecode(Regex.Match(page, "name=\"" + name + "\"[^>]*value=\"([^\"]*)\"").Groups[1].Value);
+
+        /// <summary>Follows the signing pages from Start as a user would: the document (Make), Agree, Auth, then Sign with the answer
+        /// (the right one when null); returns the last page.</summary>
+        internal static string Sign(Site site, int facility, int report, string answer = null)
+        {
+            string start = site.Get($"/Document/Start?facilityId={facility}&reportId={report}");
+            string Link(string action) => WebUtility.HtmlDecode(Regex.Match(start, "href=\"(/Document/" + action + "[^\"]*)\"").Groups[1].Value);
+            Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(site.GetBytes(Link("Make")), 0, 4));
+            string agree = site.Get(Link("Agree"));
+            Assert.Contains("I certify", agree);
+            string auth = site.Get($"/Document/Auth?facilityId={Field(agree, "facilityId")}&reportId={Field(agree, "reportId")}" +
+                string.Concat(Regex.Matches(agree, "name=\"agree\" value=\"(\\d+)\"").Cast<Match>().Select(m => "&agree=" + m.Groups[1].Value)));
+            string question = Field(auth, "Question");
+            return site.Post("/Document/Sign", ("FacilityId", Field(auth, "FacilityId")), ("ReportId", Field(auth, "ReportId")), ("Question", question),
+                ("Password", Site.AdminPassword), ("Answer", answer ?? "answer " + question.Substring("Question ".Length)));
         }
 
         [Fact]
-        public void ASubmitterSignsAndSubmitsAReportAndAWrongAnswerIsRefused()
+        public void ASubmitterSignsAndSubmitsAFacilitysSecondReportAndAWrongAnswerIsRefused()
         {
-            var r = NewInventory("100");
+            var r = NewInventory("100", 2012, false);
+            foreach (int report in new[] { Site.NewReport(r.Facility, 2011), r.Report }) Site.Sql("SELECT * FROM p_start_pub_rpt(@p0, 1, 0)", report);
             string email = NewSubmitter(r.Facility);
             var site = Site.SignedIn(email);
-            string q = $"?facilityId={r.Facility}&reportId={r.Report}";
-            site.Get("/Validation/Report" + q + "&submitOnSuccess=1");
-            Assert.Contains("Agree", site.Get("/Document/Start" + q));
-            Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(site.GetBytes("/Document/Make" + q), 0, 4));
-            Assert.Contains("I certify", site.Get("/Document/Agree" + q));
-
-            var asked = Asked(site.Get("/Document/Auth" + q));
-            site.Post("/Document/Sign", ("FacilityId", r.Facility.ToString()), ("ReportId", r.Report.ToString()),
-                ("Password", Site.AdminPassword), ("Question", asked.Question), ("Answer", "wrong"));
+            site.Get($"/Validation/Report?facilityId={r.Facility}&reportId={r.Report}&submitOnSuccess=1");
+            Sign(site, r.Facility, r.Report, "wrong");
             Assert.Equal("/Document/Auth", site.Path);
             Assert.Equal(1, Site.Sql("SELECT failed_sec_ans_count FROM sec_user WHERE user_name = @p0", email));
 
-            asked = Asked(site.Get("/Document/Auth" + q));
-            string end = site.Post("/Document/Sign", ("FacilityId", r.Facility.ToString()), ("ReportId", r.Report.ToString()),
-                ("Password", Site.AdminPassword), ("Question", asked.Question), ("Answer", asked.Answer));
+            string end = Sign(site, r.Facility, r.Report);
             string number = Regex.Match(end, "S\\d{14}-F\\w+-R2012").Value;
             Assert.NotEmpty(number);
             Assert.Equal(1, Site.Sql("SELECT rpt_subm_ind FROM p_fac_emis_rpt WHERE agn_rpt_id = @p0", r.Report));
             Assert.Contains(Directory.GetFiles(Site.Mail), f => File.ReadAllText(f).Contains(email) && File.ReadAllText(f).Contains("application/pdf"));
 
-            var doc = Site.Sql("SELECT ser_subm_id FROM ser_subm WHERE subm_num = @p0", number);
+            string doc = Regex.Match(end, "documentId=(\\d+)").Groups[1].Value;
             byte[] pdf = site.GetBytes("/Document/View?documentId=" + doc);
             var cert = new FileSystemResource(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../src/App_Data/signer.p12"));
             var service = new DocumentService { PdfMaker = new PdfMaker { SignatureMaker = new PdfSignatureMaker { Cert = new SimpleCert(cert, "eltatra-signer") } } };

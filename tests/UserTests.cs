@@ -16,10 +16,11 @@ namespace Eltatra.Tests
             return form.ToArray();
         }
 
-        /// <summary>The user editor's form for a facility user (id 0 adds one) with the given roles.</summary>
-        static (string, string)[] Form(int id, string email, params (string, string)[] roles)
+        /// <summary>The user editor's form for a facility user (id 0 adds one) with the given roles (and other fields).</summary>
+        internal static (string, string)[] Form(int id, string email, params (string, string)[] roles)
         {
-            var form = new List<(string, string)> { ("User.Id", id.ToString()), ("User.Type", "Facility"), ("User.Email", email), ("User.FullName", "Facility User"),
+            var form = new List<(string, string)> { ("User.Id", id.ToString()), ("User.Type", "Facility"), ("User.LastLogin", ""), ("User.FailedPasswordAttemptCount", "0"),
+                ("User.FailedSecurityQuestionAnswerCount", "0"), ("User.Email", email), ("User.FullName", "Facility User"), ("User.Org", ""), ("User.Title", ""),
                 ("User.Status", "Active"), ("User.ContactPoints[0].Type", "Email"), ("User.ContactPoints[0].Value", email) };
             form.AddRange(roles);
             return form.ToArray();
@@ -31,7 +32,7 @@ namespace Eltatra.Tests
             int facility = Site.NewFacility("Invited plant");
             string email = System.Guid.NewGuid().ToString("N").Substring(0, 10) + "@eltatra.local";
             var admin = Site.SignedIn();
-            admin.Post("/User/Add?type=Facility&facilityId=" + facility, Form(0, email, ("MainRoles", "FacilityEditor"), ("SubRoles", "FacilityAdmin")));
+            admin.Post("/User/Add?type=Facility&facilityId=" + facility, Form(0, email, ("MainRoles", "FacilityEditor"), ("SubRoles", "FacilityAdmin"), ("User.IsElectronicSigVerified", "false")));
             // The Facility pages may be missing: then the error page names the address in its query.
             Assert.EndsWith("/Facility/FacilityUser/" + facility, admin.Last.RequestMessage.RequestUri.PathAndQuery);
 
