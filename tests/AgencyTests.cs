@@ -88,7 +88,11 @@ namespace Eltatra.Tests
             Assert.Contains("Request an amendment", site.Get(report));
             site.Post($"/Report/Amendment/{r.Report}?facilityId={r.Facility}", ("RequestReason", "CO total was wrong"));
             var id = Site.Sql("SELECT amend_rqst_id FROM m_amend_rqst WHERE agn_rpt_id = @p0", r.Report);
-            Site.SignedIn().Post($"/Agency/ProcessRequest/{id}?type=amendment", ("comment", "go ahead"), ("action", "allow"));
+            // The agency loads the submitted report before it allows the amendment.
+            var agency = Site.SignedIn();
+            agency.Post("/Report/Submissions", ("SelectedReports", r.Report.ToString()));
+            Assert.Contains("Under Review", site.Get(report));
+            agency.Post($"/Agency/ProcessRequest/{id}?type=amendment", ("comment", "go ahead"), ("action", "allow"));
 
             Assert.Contains("Being Amended", site.Get(report));
             Assert.Contains("was submitted", SubmissionTests.Sign(site, r.Facility, r.Report));

@@ -67,7 +67,9 @@ namespace Eltatra.Tests
             var site = Site.SignedIn(Site.NewUser("Agency", null, "AgencyEditor"));
             string q = $"?reportId={rpt}&facilityId={fac}";
 
-            string unitField = Regex.Match(site.Get("/ProcessEmission/List" + q), "data-field=\"ParameterUom\\.(\\w+)\">Unit<").Groups[1].Value;
+            // The templates, which only the facility's copy fills, are the facility's.
+            string page = site.Get("/ProcessEmission/List" + q), unitField = Regex.Match(page, "data-field=\"ParameterUom\\.(\\w+)\">Unit<").Groups[1].Value;
+            Assert.DoesNotContain("DownloadTemplate", page);
             string json = site.Get("/ProcessEmission/Get" + q);
             Assert.Contains("\"Identifier\":\"P2\"", json);
             Assert.Contains($"\"{unitField}\":\"E6FT3\"", json);

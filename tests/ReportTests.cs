@@ -110,6 +110,9 @@ namespace Eltatra.Tests
 
             Assert.Equal($"/Facility/Home/{r}?facilityId={f}", b.Go($"/Report/ReviewComplete?reportId={r}&facilityId={f}&promote=false"));
             Assert.Equal("Stack", Scalar(master, f));
+            // Only an agency editor is offered the reset, which only an editor may do.
+            Assert.Contains("ResetToUnderReview", b.Go($"/Facility/Report/{r}?facilityId={f}"));
+            Assert.DoesNotContain("ResetToUnderReview", new Browser(Site.NewUser("Agency", null, "AgencyAcceptor")).Go($"/Facility/Report/{r}?facilityId={f}"));
             Assert.Equal($"/Facility/Report/{r}?facilityId={f}", b.Go($"/Report/ResetToUnderReview?reportId={r}&facilityId={f}"));
             Assert.Equal(DBNull.Value, Scalar("SELECT rpt_complete_date FROM m_agn_rpt WHERE agn_rpt_id = @p0", r));
 

@@ -117,9 +117,15 @@ namespace Eltatra.Tests
         public void ASubmitterSignsAndSubmitsAFacilitysSecondReportAndAWrongAnswerIsRefused()
         {
             var r = NewInventory("100", 2012, false);
-            foreach (int report in new[] { Site.NewReport(r.Facility, 2011), r.Report }) Site.Sql("SELECT * FROM p_start_pub_rpt(@p0, 1, 0)", report);
+            int first = Site.NewReport(r.Facility, 2011);
+            foreach (int report in new[] { first, r.Report }) Site.Sql("SELECT * FROM p_start_pub_rpt(@p0, 1, 0)", report);
             string email = NewSubmitter(r.Facility);
             var site = Site.SignedIn(email);
+            // The document made for the first report is not what signing the second one signs.
+            site.GetBytes($"/Document/Make?facilityId={r.Facility}&reportId={first}");
+            site.Post("/Document/Sign", ("FacilityId", r.Facility.ToString()), ("ReportId", r.Report.ToString()), ("Question", "Question 1"), ("Password", Site.AdminPassword), ("Answer", "answer 1"));
+            Assert.Equal("/Document/Start", site.Path);
+            Assert.Equal(0, Site.Sql("SELECT rpt_subm_ind FROM p_fac_emis_rpt WHERE agn_rpt_id = @p0", first));
             site.Get($"/Validation/Report?facilityId={r.Facility}&reportId={r.Report}&submitOnSuccess=1");
             Sign(site, r.Facility, r.Report, "wrong");
             Assert.Equal("/Document/Auth", site.Path);

@@ -57,7 +57,7 @@ namespace Eltatra.Controllers
             {
                 SetSelectedFacility(facilityId);
                 var document = DocumentService.Make(facilityId, reportId, AppUser.User);
-                SessionUtility.SetSessionVar("LastDocumentId", document.Id);
+                SessionUtility.SetSessionVar("LastDocumentId" + reportId, document.Id);
                 return File(document.UnsignedContent, document.ContenType, document.Name);
             }
             catch (Exception ex)
@@ -128,7 +128,7 @@ namespace Eltatra.Controllers
 
             UserModel user = null;
 
-            int documentId = SessionUtility.Get<int>("LastDocumentId");
+            int documentId = SessionUtility.Get<int>("LastDocumentId" + model.ReportId);
 
             if (documentId < 1)
             {

@@ -228,10 +228,13 @@ namespace Eltatra.Service
                     AmendmentRequestData.Update(amendment, session);
                     if (approved)
                     {
-                        // An allowed amendment reopens the facility's report.
+                        // An allowed amendment reopens the facility's report, also when the agency has loaded it.
                         var publicReport = AmendmentRequestData.GetSingle<PublicReportModel>(session, r => r.ReportId == amendment.ReportId);
                         publicReport.SubmittedIndicator = 0;
                         AmendmentRequestData.Update(publicReport, session);
+                        var agencyReport = AmendmentRequestData.GetSingle<AgencyReport>(session, r => r.Id == amendment.ReportId);
+                        agencyReport.LoadDate = null;
+                        AmendmentRequestData.Update(agencyReport, session);
                     }
                     tx.Commit();
                 }

@@ -92,9 +92,9 @@ namespace Eltatra.Service
                 ReportData.Update(agencyReport, session);
             }
 
-            // The submission document id comes from the user's session, so this must run in the
-            // same web session that produced that document.
-            int documentId = SessionUtility.Get<int>("LastDocumentId");
+            // The submission document id of this report comes from the user's session, so this must
+            // run in the same web session that produced that document.
+            int documentId = SessionUtility.Get<int>("LastDocumentId" + reportId);
             SubmissionDocumentModel submission = PublicReportData.GetSingle<SubmissionDocumentModel>(x => x.Id == documentId);
             // Throws if no submission document or signed copy of record matches the session's
             // document id.
