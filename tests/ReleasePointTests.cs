@@ -65,6 +65,10 @@ namespace Eltatra.Tests
             string second = site.Get(new Uri(site.Last.RequestMessage.RequestUri, System.Net.WebUtility.HtmlDecode(next.Groups[1].Value)).PathAndQuery);
             Assert.Contains("<h1>Release Point TOGGLE-1</h1>", second);
             Assert.Contains("id=\"previousButton\"", second);
+
+            // The stepping stays with its list: a record of another kind opened on its own has none.
+            int unit = (int)Site.Sql("INSERT INTO m_emis_unit (fac_site_id, emis_unit_iden) VALUES (@p0, 'EU-T') RETURNING emis_unit_id", copy);
+            Assert.DoesNotContain("previousButton", site.Get($"/EmissionUnit/Details/{unit}?reportId={r}&facilityId={f}"));
         }
     }
 }
