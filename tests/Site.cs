@@ -58,8 +58,8 @@ namespace Eltatra.Tests
         }
 
         /// <summary>What a browser posts from the page's form whose action starts with the given one: every input (checkboxes
-        /// and radios when checked), the selected or else first option of each select and every textarea, the given values in
-        /// place of theirs.</summary>
+        /// and radios when checked), the selected or else first option of each select (its text when it has no value) and every
+        /// textarea, the given values in place of theirs.</summary>
         public static (string Key, string Value)[] Fields(string page, string action, params (string Key, string Value)[] values)
         {
             string form = Regex.Match(page, "<form action=\"" + Regex.Escape(action) + "[\\s\\S]*?</form>").Value;
@@ -69,8 +69,9 @@ namespace Eltatra.Tests
             {
                 string tag = m.Groups[1].Value + m.Groups[3].Value + m.Groups[5].Value, type = Attr(tag, "type");
                 if (type == "submit" || type == "file" || (type == "checkbox" || type == "radio") && !tag.Contains("checked")) continue;
-                var option = Regex.Match(m.Groups[2].Value, "<option[^>]*selected[^>]*>");
-                string value = m.Groups[1].Success ? Attr(option.Success ? option.Value : Regex.Match(m.Groups[2].Value, "<option[^>]*>").Value, "value")
+                var option = Regex.Match(m.Groups[2].Value, "<option[^>]*selected[^>]*>([^<]*)");
+                if (!option.Success) option = Regex.Match(m.Groups[2].Value, "<option[^>]*>([^<]*)");
+                string value = m.Groups[1].Success ? (option.Value.Contains(" value=") ? Attr(option.Value, "value") : WebUtility.HtmlDecode(option.Groups[1].Value))
                     : m.Groups[3].Success ? WebUtility.HtmlDecode(m.Groups[4].Value) : Attr(tag, "value");
                 fields.Add((Attr(tag, "name"), value));
             }

@@ -35,8 +35,9 @@ namespace Eltatra.Tests
         {
             string email = Site.NewUser("Facility", facility, "FacilitySubmitter", "FacilityEditor");
             int id = AccountTests.UserId(email);
-            Site.SignedIn().Post($"/User/ManageUser/{id}?facilityId={facility}", UserTests.Form(id, email, ("User.IsElectronicSigVerified", "true"),
-                ("User.IsElectronicSigVerified", "false"), ("MainRoles", "FacilityEditor"), ("SubRoles", "FacilitySubmitter")));
+            var admin = Site.SignedIn();
+            string manage = $"/User/ManageUser/{id}?facilityId={facility}";
+            admin.Post(manage, Site.Fields(admin.Get(manage), "/User/ManageUser", ("User.IsElectronicSigVerified", "true")));
             var crypt = new EncryptionUtility { Key = "eltatra-local-token-and-answer-key" };
             for (int i = 1; i <= 5; i++)
                 Site.Sql("INSERT INTO sec_user_answer (sec_user_id, qstn_txt, answer_txt, seq_num) SELECT sec_user_id, @p1, @p2, @p3 FROM sec_user WHERE user_name = @p0",
@@ -69,28 +70,21 @@ namespace Eltatra.Tests
         {
             var r = NewInventory("100");
             var site = Site.SignedIn(NewSubmitter(r.Facility));
-            string q = $"?facilityId={r.Facility}&reportId={r.Report}", rpt = r.Report.ToString(), fac = r.Facility.ToString();
-            string Copy(string table, string where = "") => Site.Sql($"SELECT t.{table}_id FROM p_{table} t JOIN p_fac_site f USING (fac_site_id) JOIN p_fac_emis_rpt e USING (fac_emis_rpt_id) WHERE e.agn_rpt_id = @p0" + where, r.Report).ToString();
-            site.Post("/UnitProcess/Add" + q, ("Item.Id", "0"), ("ReportId", rpt), ("FacilityId", fac), ("Report.Id", rpt), ("Report.Number", "2012"), ("Item.EmissionUnitId", Copy("emis_unit")),
-                ("Item.Identifier", "P-2"), ("Item.Description", "Oil firing"), ("Item.UnitProcessClassCode.AutoComplete", "10200602"), ("Item.UnitProcessClassCode", "10200602"),
-                ("Item.LastEmissionsYear", ""), ("Item.Comment", ""), ("Item.UnitProcessReleasePoints[0].ReleasePointId", Copy("rel_pt")), ("Item.UnitProcessReleasePoints[0].AvgPctEmission", "100"),
-                ("Item.ControlApproach.Id", "0"), ("Item.ControlApproach.Description", ""), ("Item.ControlApproach.NotControlled", "false"), ("Item.ControlApproach.Efficency", ""),
-                ("Item.ControlApproach.Effect", ""), ("Item.ControlApproach.Year", ""), ("Item.ControlApproach.EntityControlDevices[0].ControlDeviceId", "0"), ("Item.ControlApproach.EntityControlDevices[0].SequenceNumber", "1"));
+            string q = $"?facilityId={r.Facility}&reportId={r.Report}";
+            string Copy(string table) => Site.Sql($"SELECT t.{table}_id FROM p_{table} t JOIN p_fac_site f USING (fac_site_id) JOIN p_fac_emis_rpt e USING (fac_emis_rpt_id) WHERE e.agn_rpt_id = @p0", r.Report).ToString();
+            string add = "/UnitProcess/Add" + q;
+            site.Post(add, Site.Fields(site.Get(add), "/UnitProcess/Add", ("Item.EmissionUnitId", Copy("emis_unit")), ("Item.Identifier", "P-2"), ("Item.Description", "Oil firing"),
+                ("Item.UnitProcessClassCode.AutoComplete", "10200602"), ("Item.UnitProcessClassCode", "10200602"),
+                ("Item.UnitProcessReleasePoints[0].ReleasePointId", Copy("rel_pt")), ("Item.UnitProcessReleasePoints[0].AvgPctEmission", "100")));
             Assert.Contains("Unit Process:P-2", site.Get("/Validation/ValidateReport" + q));
 
             string up = Site.Sql("SELECT unit_proc_id FROM p_unit_proc WHERE unit_proc_iden = 'P-2' AND emis_unit_id = @p0", int.Parse(Copy("emis_unit"))).ToString();
             string pe = Site.Sql("SELECT rpt_prd_id FROM p_rpt_prd WHERE unit_proc_id = @p0", int.Parse(up)).ToString();
-            var form = new[] { ("reportId", rpt), ("facilityId", fac), ("ProcessEmission.Id", pe), ("ProcessEmission.UnitProcessId", up), ("ProcessEmission.UnitProcess.Identifier", "P-2"),
-                ("ProcessEmission.UnitProcess.EmissionIdentifier", "EU-1"), ("ProcessEmission.UnitProcess.UnitProcessClassCode", "10200602"), ("ProcessEmission.Duration.StartsOn", "2012-01-01"),
-                ("ProcessEmission.Duration.EndsOn", "2012-12-31"), ("ProcessEmission.IsReported", "true"), ("ProcessEmission.IsCbi", "false"), ("ProcessEmission.Value", "20"),
-                ("ProcessEmission.ValueUomCode", "E6FT3"), ("ProcessEmission.ValueTypeCode", "I"), ("ProcessEmission.MaterialTypeCode", "NG"),
-                ("ProcessEmission.Emissions[0].PollutantCode", "CO"), ("ProcessEmission.Emissions[0].CalculationMethodCode", "2"), ("ProcessEmission.Emissions[0].TotalEmissions", "2") }
-                .Concat(("HeatContent JanuaryVal FebruaryVal MarchVal AprilVal MayVal JuneVal JulyVal AugustVal SeptemberVal OctoberVal NovemberVal DecemberVal ActualHoursPerPeriod AvgHoursPerDay " +
-                    "AvgDaysPerWeek AvgWeeksPerPeriod WinterActivityPercent SpringActivityPercent SummerActivityPercent FallActivityPercent ActualSummerSeasonDays TotalOzoneSeasonDays TotalCoSeasonDays " +
-                    "AshContentPercent SulfurContentPercent Comment Emissions[0].Factor Emissions[0].FactorDenomenatorUomCode Emissions[0].SummerDayEmissions Emissions[0].OzoneSeasonEmissions Emissions[0].Comment")
-                    .Split(' ').Select(n => ("ProcessEmission." + n, ""))).ToArray();
-            Assert.Contains("Reporting period start", site.Get($"/ProcessEmission/Edit/{pe}{q}&unitProcessId={up}"));
-            site.Post($"/ProcessEmission/Edit/{pe}{q}&unitProcessId={up}", form);
+            string edit = $"/ProcessEmission/Edit/{pe}{q}&unitProcessId={up}", page = site.Get(edit);
+            Assert.Contains("Reporting period start", page);
+            site.Post(edit, Site.Fields(page, "/ProcessEmission/Edit", ("ProcessEmission.Duration.StartsOn", "2012-01-01"), ("ProcessEmission.Duration.EndsOn", "2012-12-31"),
+                ("ProcessEmission.Value", "20"), ("ProcessEmission.ValueUomCode", "E6FT3"), ("ProcessEmission.ValueTypeCode", "I"), ("ProcessEmission.MaterialTypeCode", "NG"),
+                ("ProcessEmission.Emissions[0].PollutantCode", "CO"), ("ProcessEmission.Emissions[0].CalculationMethodCode", "2"), ("ProcessEmission.Emissions[0].TotalEmissions", "2")));
             Assert.Equal("/ProcessEmission/List", site.Path);
             Assert.Contains("\"Count\":0", site.Get("/Validation/ValidateReport" + q));
         }

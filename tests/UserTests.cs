@@ -17,7 +17,7 @@ namespace Eltatra.Tests
         }
 
         /// <summary>The user editor's form for a facility user (id 0 adds one) with the given roles (and other fields).</summary>
-        internal static (string, string)[] Form(int id, string email, params (string, string)[] roles)
+        static (string, string)[] Form(int id, string email, params (string, string)[] roles)
         {
             var form = new List<(string, string)> { ("User.Id", id.ToString()), ("User.Type", "Facility"), ("User.LastLogin", ""), ("User.FailedPasswordAttemptCount", "0"),
                 ("User.FailedSecurityQuestionAnswerCount", "0"), ("User.Email", email), ("User.FullName", "Facility User"), ("User.Org", ""), ("User.Title", ""),

@@ -76,10 +76,13 @@ namespace Eltatra.Controllers
             var vm = new FacilityView();
             vm.Report = FacilityService.GetFacilityEmissionReport(facilityId, id);
             // An agency user works on the agency copy: not started until it exists, whatever the facility copy's state.
-            if (AppUser.User.IsAgencyUser() && FacilityService.FacilityData.GetReportFacility<AgencyFacilityModel>(id) == null)
-                vm.Report.Status = ReportStatus.NotStarted;
-            else if (AppUser.User.IsAgencyUser() && vm.Report.Status == ReportStatus.NotStarted)
-                vm.Report.Status = ReportStatus.InProcess;
+            if (AppUser.User.IsAgencyUser())
+            {
+                if (FacilityService.FacilityData.GetReportFacility<AgencyFacilityModel>(id) == null)
+                    vm.Report.Status = ReportStatus.NotStarted;
+                else if (vm.Report.Status == ReportStatus.NotStarted)
+                    vm.Report.Status = ReportStatus.InProcess;
+            }
             vm.User = AppUser;
             return View(vm);
         }
