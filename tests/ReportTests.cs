@@ -146,6 +146,11 @@ namespace Eltatra.Tests
             Assert.Contains("Renamed Plant", page);
             Assert.Contains("Dover", page);
             Assert.Contains("555-0100", page);
+
+            // Once a contact has no contact method, the page adds a blank row, and re-saving it as rendered is refused beside its value.
+            b.Go(form, Site.Fields(b.Go(form), "/Report/ManageFacility", ("PermitContact.Person.Name", "Joe Permit")));
+            string again = b.Go(form, Site.Fields(b.Go(form), "/Report/ManageFacility"));
+            Assert.Matches("name=\"PermitContact.Contacts\\[0\\].Value\"[^>]*/> <span class=\"field-validation-error\"[^>]*>This field is required.", again);
         }
 
         [Fact]

@@ -30,14 +30,19 @@ namespace Eltatra.Tests
             return (fac, report);
         }
 
-        /// <summary>A facility submitter whose e-signature an agency admin verified on ManageUser, with five challenge answers "answer 1".."answer 5".</summary>
-        internal static string NewSubmitter(int facility)
+        /// <summary>An agency admin marks the user's e-signature verified on ManageUser.</summary>
+        static void Verify(string email, int facility)
+        {
+            var admin = Site.SignedIn();
+            string manage = $"/User/ManageUser/{AccountTests.UserId(email)}?facilityId={facility}";
+            admin.Post(manage, Site.Fields(admin.Get(manage), "/User/ManageUser", ("User.IsElectronicSigVerified", "true")));
+        }
+
+        /// <summary>A facility submitter whose e-signature an agency admin verified on ManageUser (unless told not), with five challenge answers "answer 1".."answer 5".</summary>
+        internal static string NewSubmitter(int facility, bool verified = true)
         {
             string email = Site.NewUser("Facility", facility, "FacilitySubmitter", "FacilityEditor");
-            int id = AccountTests.UserId(email);
-            var admin = Site.SignedIn();
-            string manage = $"/User/ManageUser/{id}?facilityId={facility}";
-            admin.Post(manage, Site.Fields(admin.Get(manage), "/User/ManageUser", ("User.IsElectronicSigVerified", "true")));
+            if (verified) Verify(email, facility);
             var crypt = new EncryptionUtility { Key = "eltatra-local-token-and-answer-key" };
             for (int i = 1; i <= 5; i++)
                 Site.Sql("INSERT INTO sec_user_answer (sec_user_id, qstn_txt, answer_txt, seq_num) SELECT sec_user_id, @p1, @p2, @p3 FROM sec_user WHERE user_name = @p0",
@@ -113,14 +118,18 @@ namespace Eltatra.Tests
             var r = NewInventory("100", 2012, false);
             int first = Site.NewReport(r.Facility, 2011);
             foreach (int report in new[] { first, r.Report }) Site.Sql("SELECT * FROM p_start_pub_rpt(@p0, 1, 0)", report);
-            string email = NewSubmitter(r.Facility);
+            string email = NewSubmitter(r.Facility, false);
             var site = Site.SignedIn(email);
+            // Verified while signed in, the submitter saves the profile (as the submit page asks) and stays verified.
+            Verify(email, r.Facility);
+            Assert.Contains("The profile was saved.", site.Post("/User/Profile", Site.Fields(site.Get("/User/Profile"), "/User/Profile")));
             // The document made for the first report is not what signing the second one signs.
             site.GetBytes($"/Document/Make?facilityId={r.Facility}&reportId={first}");
             site.Post("/Document/Sign", ("FacilityId", r.Facility.ToString()), ("ReportId", r.Report.ToString()), ("Question", "Question 1"), ("Password", Site.AdminPassword), ("Answer", "answer 1"));
             Assert.Equal("/Document/Start", site.Path);
             Assert.Equal(0, Site.Sql("SELECT rpt_subm_ind FROM p_fac_emis_rpt WHERE agn_rpt_id = @p0", first));
             site.Get($"/Validation/Report?facilityId={r.Facility}&reportId={r.Report}&submitOnSuccess=1");
+            Assert.Equal("/Validation/Report", site.Path);
             Sign(site, r.Facility, r.Report, "wrong");
             Assert.Equal("/Document/Auth", site.Path);
             Assert.Equal(1, Site.Sql("SELECT failed_sec_ans_count FROM sec_user WHERE user_name = @p0", email));

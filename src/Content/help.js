@@ -17,6 +17,7 @@ document.addEventListener('DOMContentLoaded', function () {
     document.addEventListener('click', function (e) {
         var icon = e.target.closest && e.target.closest('.custom-field-help');
         if (!icon) return;
+        e.preventDefault(); // the icon sits in the field's label: a click shows help, it does not toggle the field
         var text = icon.nextElementSibling;
         if (text && text.className === 'field-help') return text.remove();
         help(icon.getAttribute('helpId'), function (field) {

@@ -218,7 +218,7 @@ namespace Eltatra.Controllers
 
             if (ModelState.IsValid)
             {
-                UserService.UpdateUserProfile(AppUser.User, user);
+                UserService.UpdateUserProfile(UserService.GetUser(AppUser.User.Id), user);
 
                 // update usercontext...
                 HttpContext.Session[UserModel.SESSION_USER_KEY] = ReloadUserContext(AppUser.User.Id);

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.DataAnnotations;
 
 namespace Eltatra.Models
 {
@@ -9,6 +10,8 @@ namespace Eltatra.Models
     {
         public virtual int UserId { get; set; }
         public virtual string Question { get; set; }
+        // A blank answer stays "", which marks where the answers end.
+        [DisplayFormat(ConvertEmptyStringToNull = false)]
         public virtual string Answer { get; set; }
         public virtual int Index { get; set; }
         public virtual DateTime? EndDate { get; set; }
