@@ -36,7 +36,7 @@ namespace Eltatra.Tests
             foreach (var (form, name) in new[] { ($"/ReleasePoint/Edit/{Copy("SELECT rel_pt_id FROM p_rel_pt")}{q}", "ReleasePoint"),
                 ($"/ProcessEmission/Edit/{pe}{q}&unitProcessId={up}", "ProcessEmission") })
             {
-                Assert.Contains(">Comment</", Regex.Match(user.Get(form), "helpId='Comment' class='custom-field-help' />[^<]*</").Value);
+                Assert.Contains("helpId='Comment' class='custom-field-help' />Comment</", user.Get(form));
                 string key = Id(user.Get("/Page/Help/" + name + "?act=Edit&key=Comment"));
                 string pageId = Regex.Match(admin.Get("/Page/ManageHelpContent"), "<option value=\"(\\d+)\">/" + name + "/Edit<").Groups[1].Value;
                 Assert.Matches("\"Id\":" + key + "\\D", admin.Get("/Page/GetAllPageFields?pageId=" + pageId));
