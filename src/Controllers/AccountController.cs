@@ -255,7 +255,7 @@ namespace Eltatra.Controllers
 															user.Id.ToString()); //arbitrary data, here the userId
 
 					string encTicket = FormsAuthentication.Encrypt(ticket);
-					this.Response.Cookies.Add(new HttpCookie(FormsAuthentication.FormsCookieName, encTicket));
+					this.Response.Cookies.Add(new HttpCookie(FormsAuthentication.FormsCookieName, encTicket) { HttpOnly = true, Secure = FormsAuthentication.RequireSSL });
 
 					//Store user membership records in session
 					this.HttpContext.Session.Add(UserModel.SESSION_USER_KEY, new UserView { User = user });
