@@ -266,7 +266,7 @@ namespace Eltatra.Controllers
             view.ReportId = reportId;
             view.FacilityId = facilityId;
             view.Item.Facility = (reportId > 0)? this.FacilityService.GetFacilityByReport(reportId): this.FacilityService.GetFacility(facilityId);
-            if (view.Item.Pollutants == null || view.Item.Pollutants.Count == 0)
+            if (view.Item.Pollutants != null && view.Item.Pollutants.Count == 0)
             {
     if (SessionUtility.CurrentUser.IsAgencyUser()) {
 
