@@ -35,9 +35,10 @@ namespace Eltatra.Tests
 
             admin.Post("/NewsItem/Manage", ("Id", "0"), ("Title", title), ("StartDate", Day(-1)), ("Text", "x"));
             int id = (int)Site.Sql("SELECT a_news_item_id FROM a_news_item WHERE news_item_title = @p0", title);
-            viewer.Get("/NewsItem/Delete/" + id);
-            Assert.Contains(title, new Site().Get("/"));
+            viewer.Post("/NewsItem/Delete/" + id);
             admin.Get("/NewsItem/Delete/" + id);
+            Assert.Contains(title, new Site().Get("/"));
+            admin.Post("/NewsItem/Delete/" + id);
             Assert.DoesNotContain(title, new Site().Get("/"));
         }
     }

@@ -1,5 +1,15 @@
 // Fills each <table data-grid="url"> with the rows of the JSON list that the url answers (a ListView's List,
-// or an array). Each <th data-field="A.B"> shows that value; data-link="/X/Details/{Id}" makes it a link.
+// or an array). Each <th data-field="A.B"> shows that value; data-link="/X/Details/{Id}" makes it a link,
+// which data-post sends as a POST. Any link with data-post is sent as a POST (deletes).
+document.addEventListener('click', function (e) {
+    var a = e.target.closest('a[data-post]');
+    if (!a || e.defaultPrevented) return;
+    e.preventDefault();
+    var form = document.body.appendChild(document.createElement('form'));
+    form.method = 'post';
+    form.action = a.href;
+    form.submit();
+});
 document.addEventListener('DOMContentLoaded', function () {
     document.querySelectorAll('table[data-grid]').forEach(function (table) {
         var cols = Array.prototype.slice.call(table.querySelectorAll('thead th'));
@@ -19,6 +29,7 @@ document.addEventListener('DOMContentLoaded', function () {
                             var a = td.appendChild(document.createElement('a'));
                             a.href = link.replace(/\{([\w.]+)\}/g, function (m, k) { return k.split('.').reduce(function (o, p) { return o == null ? '' : o[p]; }, item); });
                             a.textContent = text || th.textContent;
+                            if (th.hasAttribute('data-post')) a.setAttribute('data-post', '');
                         } else {
                             td.textContent = text;
                         }

@@ -127,6 +127,7 @@ namespace Eltatra.Controllers
 			return r;
         }
 		[Authorize]
+		[HttpPost]
 		[AppRoleValidation(AppUserRoleType.AgencyAdmin)]
         public ActionResult Delete(int id)
 		{
