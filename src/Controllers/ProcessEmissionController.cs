@@ -96,6 +96,7 @@ namespace Eltatra.Controllers
 
         [HttpGet]
         [Toggle]
+        [Authorize]
         public ActionResult Details(int id, int reportId, int facilityId, int? unitProcessId)
         {
             var model = new ProcessEmissionDetailView();
@@ -199,6 +200,7 @@ namespace Eltatra.Controllers
 
         }
 
+        [Authorize]
         public FileStreamResult DownloadTemplate(int reportId)
         {
             var memStream = new MemoryStream();
