@@ -99,7 +99,7 @@ namespace Eltatra.Tests
 
             // The unit and the release point that the process names are not deleted, so the process stays whole.
             site.Get($"/EmissionUnit/Delete/{unit}" + q);
-            site.Get($"/ReleasePoint/Delete/{Site.Sql("SELECT rel_pt_id FROM m_unit_proc_rel_pt WHERE unit_proc_id = @p0 LIMIT 1", id)}" + q);
+            site.Post($"/ReleasePoint/Delete/{Site.Sql("SELECT rel_pt_id FROM m_unit_proc_rel_pt WHERE unit_proc_id = @p0 LIMIT 1", id)}" + q);
             Assert.Contains("<td>STACK-B</td><td>75</td>", site.Get($"/UnitProcess/Details/{id}" + q));
 
             Assert.Contains("successfully deleted", site.Get($"/UnitProcess/Delete/{id}" + q));

@@ -28,7 +28,7 @@ namespace Eltatra.Tests
             Assert.Contains("successfully updated", site.Post($"/ReleasePoint/Edit/{id}" + q, Form(id, "RP-1", "Dryer stack")));
             Assert.Equal("Dryer stack", Site.Sql("SELECT rel_pt_desc FROM p_rel_pt WHERE rel_pt_id = @p0", id));
 
-            Assert.Contains("successfully deleted", site.Get($"/ReleasePoint/Delete/{id}" + q));
+            Assert.Contains("successfully deleted", site.Post($"/ReleasePoint/Delete/{id}" + q));
             Assert.Equal(0L, Site.Sql("SELECT count(*) FROM p_rel_pt WHERE rel_pt_id = @p0", id));
         }
 

@@ -219,7 +219,7 @@ namespace Eltatra.Controllers
             return View(rpvd);
         }
 
-        [Authorize, AppFacilityRoleValidation(
+        [HttpPost, Authorize, AppFacilityRoleValidation(
              AppUserRoleType.FacilityEditor,
              AppUserRoleType.AgencyEditor)]
         public ActionResult Delete(int id, int reportId, int facilityId)
