@@ -202,8 +202,8 @@ namespace Eltatra.Tests
             var agency = new Browser();
             Assert.Contains(reason, agency.Go("/Agency/GetOpenRepudiations"));
 
-            Assert.Equal("/Errors/AccessDenied", facility.Go($"/Report/AgencyRepudiate/{doc}?facilityId={f}"));
-            Assert.Contains("Submission Repudiated.", agency.Go($"/Report/AgencyRepudiate/{doc}?facilityId={f}"));
+            Assert.Equal("/Errors/AccessDenied", facility.Go($"/Report/AgencyRepudiate/{doc}?facilityId={f}", ("Id", doc.ToString())));
+            Assert.Contains("Submission Repudiated.", agency.Go($"/Report/AgencyRepudiate/{doc}?facilityId={f}", ("Id", doc.ToString())));
             Assert.Equal("Repudiated", Scalar("SELECT subm_status FROM ser_subm WHERE ser_subm_id = @p0", doc));
         }
 

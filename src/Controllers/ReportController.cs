@@ -242,7 +242,7 @@ namespace Eltatra.Controllers
 
         [Authorize]
         [AppFacilityRoleValidation(AppUserRoleType.Agency)]
-        [HttpGet]
+        [HttpPost]
         public JsonResult AgencyRepudiate(int Id)
         {
             object result;
@@ -301,6 +301,7 @@ namespace Eltatra.Controllers
             return View(vm);
         }
 
+        [Authorize]
         public ActionResult History(int Id, int facilityId)
         {
             var vm = GetFacilityReportViewModel(Id, facilityId);
@@ -445,6 +446,7 @@ namespace Eltatra.Controllers
         
         [Authorize]
         [HttpPost]
+        [AppRoleValidation(AppUserRoleType.AgencyAdmin, AppUserRoleType.AgencyEditor)]
         public ActionResult Generate(string selectedFacilities, bool repPublished, int repReportingYear, DateTime repDueDate)
         {
             DateTime startDate = new DateTime(repReportingYear, 1, 1);
