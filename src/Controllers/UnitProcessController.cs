@@ -56,6 +56,7 @@ namespace Eltatra.Controllers
 		}
 
 		[Authorize]
+		[AppFacilityRoleValidation(AppUserRoleType.FacilityEditor, AppUserRoleType.AgencyEditor, AppUserRoleType.AgencyViewer, AppUserRoleType.FacilityViewer)]
 		[HttpGet]
 		public JsonResult Get(int facilityId, int reportId = 0, int emissionUnitId = 0, int page = 0)
 		{
@@ -188,7 +189,7 @@ namespace Eltatra.Controllers
 			dv.Item.UnitProcessReleasePointSelectionList = BuildReleasePointSelectList(dv.Item, dv.Report, facilityId);
 			dv.EmissionUnits = reportId > 0 ? this.EmissionUnitService.GetEmissionUnitListItemsByReport(reportId)
 										  : this.EmissionUnitService.GetEmissionUnitListItemsByFacility(facilityId);
-			dv.Fields = PageService.GetPageFields(GetPageContext(PageDisplayType.EmissionUnit.ToString(), "Edit"));
+			dv.Fields = PageService.GetPageFields(GetPageContext(PageDisplayType.UnitProcess.ToString(), "Edit"));
 
 			return ManageLoad(dv);
 		}
