@@ -55,8 +55,8 @@ namespace Eltatra.Tests
             Assert.Contains("Answers must be 5 characters or more", page);
             Assert.Contains("Answers must be unique in your profile", page);
 
-            // A row left without an answer ends the answers: the rows before it are saved.
-            Assert.Contains("The profile was saved.", site.Post("/User/Profile", Profile("(555) 555-1234", null, "Answer 0", "Answer 1", "Answer 2", "", "Answer 4")));
+            // A row left without an answer ends the answers: the rows before it are saved, and blank rows are no duplicates.
+            Assert.Contains("The profile was saved.", site.Post("/User/Profile", Profile("(555) 555-1234", null, "Answer 0", "Answer 1", "Answer 2", "", "")));
             Assert.Equal("(555) 555-1234", Site.Sql("SELECT cntct_val FROM sec_user_cntct c JOIN sec_user u USING (sec_user_id) WHERE u.user_name = @p0 AND c.cntct_mthd_type = 'Phone'", email));
             Assert.Equal(3L, Site.Sql("SELECT count(*) FROM sec_user_answer a JOIN sec_user u USING (sec_user_id) WHERE u.user_name = @p0", email));
 

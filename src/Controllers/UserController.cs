@@ -198,6 +198,7 @@ namespace Eltatra.Controllers
                 }
             }
 
+            var answers = user.ContactSecAnswers.Select(x => x.Answer).ToList();
             for (int i = 0; i < user.ContactSecAnswers.Count; i++)
             {
                 if (!string.IsNullOrWhiteSpace(user.ContactSecAnswers[i].Answer) && user.ContactSecAnswers[i].Answer.Length < SecurityQuestionAnswerMinLength)
@@ -207,7 +208,7 @@ namespace Eltatra.Controllers
                         "Electronic Signature Challenge Question Answers must be " + SecurityQuestionAnswerMinLength + " characters or more.");
                     user.InvalidateSecurityQuestions();
                 }
-                if (user.ContactSecAnswers.Count(x => x.Answer == user.ContactSecAnswers[i].Answer) > 1)
+                if (!string.IsNullOrWhiteSpace(answers[i]) && answers.Count(x => x == answers[i]) > 1)
                 {
                     ModelState.AddModelError(
                         "ContactSecAnswers[" + i + "].Answer",
@@ -225,7 +226,7 @@ namespace Eltatra.Controllers
 
                 TempData["GlobalMessage"] = new SimpleMessage(this.ProfileUpdatedConfirmationMessage, false);
 
-                if (String.IsNullOrEmpty(returnUrl))
+                if (String.IsNullOrEmpty(returnUrl) || !IsLocalReturnUrl(returnUrl))
                 {
                     act = RedirectToAction("Home", "Public");
                 }
@@ -653,6 +654,7 @@ namespace Eltatra.Controllers
         /// <param name="facilityId">The facility id.</param>
         /// <returns></returns>
         [Authorize]
+        [AppRoleValidation(AppUserRoleType.FacilityAdmin, AppUserRoleType.AgencyAdmin)]
         [HttpGet]
         public ActionResult Remove(int id, int facilityId)
         {
@@ -688,6 +690,20 @@ namespace Eltatra.Controllers
             user.ContactPoints = UserService.UserContactData.GetByUserId(userId);
             LoadProfileLookups(user);
             return user;
+        }
+
+        /// <summary>
+        /// Determines whether the return url points to this site.
+        /// </summary>
+        /// <param name="url">The url.</param>
+        /// <returns>True when the url is relative or on the current host</returns>
+        private bool IsLocalReturnUrl(string url)
+        {
+            Uri uri;
+            return Url.IsLocalUrl(url)
+                || (Uri.TryCreate(url, UriKind.Absolute, out uri)
+                    && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)
+                    && string.Equals(uri.Host, Request.Url.Host, StringComparison.OrdinalIgnoreCase));
         }
 
         private Regex _phoneNumberRegex = new Regex(@"^([\(]{1}[2-9]{1}[0-9]{2}[\)]{1}[ ]{1}[1-9]{1}[0-9]{2}[\-]{1}[0-9]{4})$", RegexOptions.Compiled);
