@@ -52,6 +52,7 @@ namespace Eltatra.Controllers
         }
 
         [Authorize]
+        [AppFacilityRoleValidation(AppUserRoleType.FacilitySubmitter, AppUserRoleType.FacilityAdmin, AppUserRoleType.FacilityEditor)]
         [HttpGet]
         public JsonResult SetReportReady(int reportId, int facilityId, int isReady)
         {
@@ -93,6 +94,8 @@ namespace Eltatra.Controllers
             return Json(errors, JsonRequestBehavior.AllowGet);
         }
 
+        [Authorize]
+        [AppFacilityRoleValidation(AppUserRoleType.FacilitySubmitter, AppUserRoleType.FacilityAdmin, AppUserRoleType.FacilityEditor)]
         public ActionResult GetValidationReportDocument(int facilityId, int reportId) 
         {
                 AgencyReport rpt = ReportService.GetAgencyReport(facilityId, reportId);
