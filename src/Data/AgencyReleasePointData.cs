@@ -18,7 +18,10 @@ namespace Eltatra.Data
         {
             // SingleOrDefault throws if more than one row has this id, and returns null if none
             // does.
-            return GetSession().Query<AgencyReleasePoint>().SingleOrDefault(r => r.Id == id);
+            using (var session = this.GetSession())
+            {
+                return session.Query<AgencyReleasePoint>().SingleOrDefault(r => r.Id == id);
+            }
         }
 
         public List<ReleasePoint> GetReleasePointsByFacility(int facilityId)
