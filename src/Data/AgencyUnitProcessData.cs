@@ -43,11 +43,13 @@ namespace Eltatra.Data
         /// </returns>
         public List<string> GetUnitProcessIdentifiers(int emissionUnitId)
         {
-            // This session is not disposed here, unlike the others in this class. Distinct
-            // collapses repeated identifiers within the unit into one entry.
-            return
-                GetSession().Query<AgencyUnitProcess>().Where(d => d.EmissionUnitId == emissionUnitId).Select(
-                    d => d.Identifier).Distinct().ToList();
+            // Distinct collapses repeated identifiers within the unit into one entry.
+            using (var session = GetSession())
+            {
+                return
+                    session.Query<AgencyUnitProcess>().Where(d => d.EmissionUnitId == emissionUnitId).Select(
+                        d => d.Identifier).Distinct().ToList();
+            }
         }
 
         /// <summary>
@@ -63,9 +65,12 @@ namespace Eltatra.Data
         {
             // The result is copied into a List of the base type UnitProcess, so callers see agency
             // processes only through that type.
-            return
-                GetSession().Query<AgencyUnitProcess>().Where(d => d.EmissionUnitId == emissionUnitId).Distinct().
-                    ToList<UnitProcess>();
+            using (var session = GetSession())
+            {
+                return
+                    session.Query<AgencyUnitProcess>().Where(d => d.EmissionUnitId == emissionUnitId).Distinct().
+                        ToList<UnitProcess>();
+            }
         }
 
         /// <summary>
@@ -85,7 +90,7 @@ namespace Eltatra.Data
         {
             using (var session = GetSession())
             {
-                // The join on M_RPT_PRD limits matches to processes that have a reporting period
+                // The check on M_RPT_PRD limits matches to processes that have a reporting period
                 // in this report.
                 var query =
                     session.CreateSQLQuery(
@@ -100,15 +105,15 @@ namespace Eltatra.Data
                                                                 INNER JOIN M_EMIS_UNIT eu ON up.EMIS_UNIT_ID = eu.EMIS_UNIT_ID
                                                                 INNER JOIN M_FAC_SITE fs ON eu.FAC_SITE_ID = fs.FAC_SITE_ID
                                                                 INNER JOIN M_AGN_RPT ar ON fs.AGN_RPT_ID = ar.AGN_RPT_ID
-                                                                INNER JOIN M_RPT_PRD rp ON up.UNIT_PROC_ID = rp.UNIT_PROC_ID
                                                             WHERE
-                                                                eu.EMIS_UNIT_IDEN = :emissionUnitIdentifier AND up.UNIT_PROC_IDEN = :unitProcessIden AND rp.REPORT_ID = :reportId");
+                                                                eu.EMIS_UNIT_IDEN = :emissionUnitIdentifier AND up.UNIT_PROC_IDEN = :unitProcessIden
+                                                                AND EXISTS (SELECT 1 FROM M_RPT_PRD rp WHERE rp.UNIT_PROC_ID = up.UNIT_PROC_ID AND rp.REPORT_ID = :reportId)");
                 query.SetString("emissionUnitIdentifier", emissionUnitIdentifier);
                 query.SetString("unitProcessIden", identifier);
                 query.SetInt32("reportId", agencyReportId);
                 query.AddEntity(typeof(AgencyUnitProcess));
-                // UniqueResult expects at most one row. If the process has several
-                // reporting-period rows for the report, the join repeats it and this call fails.
+                // UniqueResult expects at most one row. Several reporting-period rows for the
+                // report do not repeat the process, since they are only tested for existence.
                 return query.UniqueResult<UnitProcess>();
             }
         }
