@@ -76,10 +76,9 @@ namespace Eltatra.Data
         public T Create(T obj)
         {
             using (var session = GetSession()) {
-                // Without a transaction or Flush, whether the row is written before the session
-                // closes depends on the session's flush settings; SaveOrUpdate(T) below flushes
-                // explicitly.
+                // Flush makes sure the write reaches the database before the session is disposed.
                 session.SaveOrUpdate(obj);
+                session.Flush();
                 return obj;
             }
         }
