@@ -43,16 +43,15 @@ namespace Eltatra.Data
 
         public Orderable<T> Asc<TKey1, TKey2>(Expression<Func<T, TKey1>> keySelector1, Expression<Func<T, TKey2>> keySelector2)
         {
-            // The second selector is applied last and so becomes the primary key; the first is
-            // only kept as a tie-break where the provider keeps a stable order.
-            _queryable = _queryable.OrderBy(keySelector1).OrderBy(keySelector2);
+            // The first selector is the primary key; the second breaks ties.
+            _queryable = _queryable.OrderBy(keySelector1).ThenBy(keySelector2);
             return this;
         }
 
         public Orderable<T> Asc<TKey1, TKey2, TKey3>(Expression<Func<T, TKey1>> keySelector1, Expression<Func<T, TKey2>> keySelector2, Expression<Func<T, TKey3>> keySelector3)
         {
-            // Ordering priority runs from the third selector back to the first.
-            _queryable = _queryable.OrderBy(keySelector1).OrderBy(keySelector2).OrderBy(keySelector3);
+            // Ordering priority runs from the first selector to the third.
+            _queryable = _queryable.OrderBy(keySelector1).ThenBy(keySelector2).ThenBy(keySelector3);
             return this;
         }
 
@@ -64,14 +63,14 @@ namespace Eltatra.Data
 
         public Orderable<T> Desc<TKey1, TKey2>(Expression<Func<T, TKey1>> keySelector1, Expression<Func<T, TKey2>> keySelector2)
         {
-            // As in Asc, the last selector given dominates the ordering.
-            _queryable = _queryable.OrderByDescending(keySelector1).OrderByDescending(keySelector2);
+            // As in Asc, the first selector given is the primary key.
+            _queryable = _queryable.OrderByDescending(keySelector1).ThenByDescending(keySelector2);
             return this;
         }
 
         public Orderable<T> Desc<TKey1, TKey2, TKey3>(Expression<Func<T, TKey1>> keySelector1, Expression<Func<T, TKey2>> keySelector2, Expression<Func<T, TKey3>> keySelector3)
         {
-            _queryable = _queryable.OrderByDescending(keySelector1).OrderByDescending(keySelector2).OrderByDescending(keySelector3);
+            _queryable = _queryable.OrderByDescending(keySelector1).ThenByDescending(keySelector2).ThenByDescending(keySelector3);
             return this;
         }
     }
