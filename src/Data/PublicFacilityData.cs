@@ -54,7 +54,7 @@ namespace Eltatra.Data
 		public T GetById<T>(int id, bool isMaster) 
             where T : AgencyFacilityModel 
         {
-            return GetSession().Query<T>().SingleOrDefault(f => f.Id == id && f.IsMaster);
+            return GetSession().Query<T>().SingleOrDefault(f => f.Id == id && f.IsMaster == isMaster);
 		}
 
         public T GetReportFacility<T>(int reportId)
