@@ -155,7 +155,7 @@ namespace Eltatra.Data
 
             // A null output leads to 0, so a missing result and a true zero efficiency cannot be
             // told apart by the caller.
-            if (overallEfficiency != null)
+            if (overallEfficiency != null && overallEfficiency != DBNull.Value)
             {
                 return Convert.ToDecimal(overallEfficiency);
             }
@@ -281,6 +281,7 @@ namespace Eltatra.Data
                                                                 ,rp.PCT_SUMMER_ACT
                                                                 ,rp.PCT_FALL_ACT
                                                                 ,rp.ACTL_OZONE_SEAS_DAYS
+                                                                ,rp.ACTL_SUMMER_SEAS_DAYS
                                                                 ,rp.ACTL_CO_SEAS_DAYS
                                                                 ,rp.PCT_ASH_CONT
                                                                 ,rp.PCT_SULFUR_CONT
@@ -299,7 +300,7 @@ namespace Eltatra.Data
                                                                 ar.AGN_RPT_ID = :reportId");
                 sqlQuery.SetInt32("reportId", reportId);
                 // This query maps onto ProcessEmission, not PublicProcessEmission as the other
-                // queries do, and its column list omits ACTL_SUMMER_SEAS_DAYS.
+                // queries do.
                 sqlQuery.AddEntity(typeof(ProcessEmission));
 
                 return sqlQuery.List<ProcessEmission>().ToList<ProcessEmission>();
