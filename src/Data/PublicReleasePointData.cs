@@ -28,10 +28,13 @@ namespace Eltatra.Data
 
 		public ReleasePoint GetReleasePoint(int id)
 		{
-			// This session is not disposed here, unlike the other lookups. SingleOrDefault throws
+			// This session is disposed here, like the other lookups. SingleOrDefault throws
 			// if more than one row has the id.
-			return GetSession().Query<PublicReleasePoint>()
-							.SingleOrDefault(r => r.Id == id);
+			using (var session = GetSession())
+			{
+				return session.Query<PublicReleasePoint>()
+								.SingleOrDefault(r => r.Id == id);
+			}
 		}
 
 		public List<ReleasePoint> GetReleasePointsByUnitProcess(int unitProcessId)
