@@ -57,12 +57,19 @@ namespace Eltatra.Data
         {
             // Returns each identifier under the emission unit once, even if several unit processes
             // share it.
-            return GetSession().Query<PublicUnitProcess>().Where(d => d.EmissionUnitId == emissionUnitId).Select(d=> d.Identifier).Distinct().ToList<string>();
+            using (var session = GetSession())
+            {
+                return session.Query<PublicUnitProcess>().Where(d => d.EmissionUnitId == emissionUnitId).Select(d=> d.Identifier).Distinct().ToList<string>();
+            }
         }
 
         public List<UnitProcess> GetUnitProcessesByEmissionUnit(int emissionUnitId)
         {
-            var unitProcessList = GetSession().Query<PublicUnitProcess>().Where( d => d.EmissionUnitId == emissionUnitId).Distinct().ToList<UnitProcess>();
+            List<UnitProcess> unitProcessList;
+            using (var session = GetSession())
+            {
+                unitProcessList = session.Query<PublicUnitProcess>().Where( d => d.EmissionUnitId == emissionUnitId).Distinct().ToList<UnitProcess>();
+            }
                         
             return unitProcessList;
         }
