@@ -76,11 +76,14 @@ namespace Eltatra.Data
             // merges, the user's roles.
             var sql = "DELETE FROM SEC_USER_ROLE WHERE SEC_USER_ID=:userId";
 
-            // A null or non-positive facility id widens the delete to every role of the user, not
-            // just agency roles.
+            // A null or non-positive facility id limits the delete to the user's agency roles.
             if (facilityId.HasValue && facilityId > 0)
             {
                 sql += " AND FAC_SITE_ID=:facId";
+            }
+            else
+            {
+                sql += " AND FAC_SITE_ID IS NULL";
             }
 
 
