@@ -77,7 +77,7 @@ namespace Eltatra.Models
         /// <summary>
         /// regular expression string representation for integers
         /// </summary>
-        public const string IntegerFormatRegEx = @"^?\d*\.?\d*$";
+        public const string IntegerFormatRegEx = @"^[-]?\d+$";
 
         /// <summary>
         /// String to display count of filtered records 
