@@ -150,7 +150,7 @@ namespace Eltatra.Models
         public override void SetContext(string parentContext)
         {
             ValidationContxt = string.Format("{0} Emission Unit: {1}, Process: {2}", parentContext,
-                UnitProcess.EmissionIdentifier, UnitProcess.Identifier);
+                UnitProcess != null ? UnitProcess.EmissionIdentifier : null, Identifier);
 
             if (UnitProcess != null)
                 UnitProcess.SetContext(ValidationContxt);
