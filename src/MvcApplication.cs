@@ -162,6 +162,7 @@ namespace Eltatra
                     redirect = "https://" + Request.Url.Host + Request.Url.PathAndQuery;
                     Response.Status = "301 Moved Permanently";
                     Response.AddHeader("Location", redirect);
+                    CompleteRequest();
                     break;
             }
 
