@@ -317,6 +317,11 @@ namespace Eltatra.Pdf
                 {
                     writer.CopyAcroForm(reader);
                 }
+                if (writer != null)
+                {
+                    writer.FreeReader(reader);
+                }
+                reader.Close();
                 i++;
             }
             // Outlines are set only when at least one file had bookmarks.
