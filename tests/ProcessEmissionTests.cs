@@ -19,7 +19,7 @@ namespace Eltatra.Tests
             Site.Sql("UPDATE m_fac_site SET lat_meas = 40, long_meas = -80 WHERE fac_site_id = @p0", fac);
             var eu = (int)Site.Sql("INSERT INTO m_emis_unit (fac_site_id, emis_unit_iden, unit_desc, e_unit_stat_cd, unit_stat_cd_date) VALUES (@p0, 'EU-1', 'Boiler', 'OP', '2000-01-01') RETURNING emis_unit_id", fac);
             var up = (int)Site.Sql("INSERT INTO m_unit_proc (emis_unit_id, unit_proc_iden, proc_desc, e_src_class_cd) VALUES (@p0, 'P1', 'Gas', '10200602') RETURNING unit_proc_id", eu);
-            Site.Sql("INSERT INTO m_unit_proc (emis_unit_id, unit_proc_iden, proc_desc, e_src_class_cd) VALUES (@p0, 'P2', 'Gas, uncontrolled', '10200602')", eu);
+            Site.Sql("INSERT INTO m_unit_proc (emis_unit_id, unit_proc_iden, proc_desc, e_src_class_cd) VALUES (@p0, 'P2', 'Gas, non contrôlé', '10200602')", eu);
             var cd = (int)Site.Sql("INSERT INTO m_ctrl_devc (fac_site_id, ctrl_devc_iden, ctrl_devc_desc, e_ctrl_meas_cd, a_ctrl_devc_stat_cd) VALUES (@p0, 'CD-1', 'SCR', '139', 'OP') RETURNING ctrl_devc_id", fac);
             Site.Sql("INSERT INTO m_ctrl_devc_pollutant (ctrl_devc_id, e_pollutant_cd, pct_ctrl_meas_redc_efcy) VALUES (@p0, 'NOX', 80)", cd);
             var ap = (int)Site.Sql("INSERT INTO m_unit_proc_ctrl_apch (unit_proc_id, pct_ctrl_apch_cap_efcy, pct_ctrl_apch_efct, no_ctrl_ind) VALUES (@p0, 100, 100, false) RETURNING unit_proc_ctrl_apch_id", up);

@@ -61,8 +61,8 @@ namespace Eltatra.Tests
                 zip.EntryFileNames.OrderBy(n => n, StringComparer.Ordinal));
             var ms = new MemoryStream();
             zip["Processes.csv"].Extract(ms);
-            var lines = Encoding.ASCII.GetString(ms.ToArray()).Trim().Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
-            Assert.Equal(new[] { "EmissionUnitId,ProcessId,Description,SCC", "EU-1,P1,Gas,10200602", "EU-1,P2,\"Gas, uncontrolled\",10200602" }, lines);
+            var lines = Encoding.UTF8.GetString(ms.ToArray()).Trim().Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+            Assert.Equal(new[] { "EmissionUnitId,ProcessId,Description,SCC", "EU-1,P1,Gas,10200602", "EU-1,P2,\"Gas, non contrôlé\",10200602" }, lines);
         }
     }
 }

@@ -80,8 +80,8 @@ namespace Eltatra.Service
                 }
             }
 
-            // ASCII encoding turns any non-ASCII character into a question mark.
-            return Encoding.ASCII.GetBytes(sb.ToString());
+            // UTF-8 encoding keeps non-ASCII characters intact.
+            return Encoding.UTF8.GetBytes(sb.ToString());
         }
     }
 }
