@@ -123,7 +123,7 @@ namespace Eltatra.Service
 
             // The check runs outside the transaction below, so two saves with the same identifier
             // at the same time can both pass it.
-            if (temp != null && temp.Id > 0)
+            if (temp != null && temp.Id > 0 && temp.Id != facility.Id)
             {
                 throw new UniqueIdentifierException("Facility Identifier must be unique.");
             }
