@@ -114,9 +114,10 @@ namespace Eltatra.Tests
             Assert.Equal("CO=3,NOX=1", Emissions(rpt));
             Assert.Equal(20.0, Process(rpt, "P1", "rp.calc_parm_val"));
 
-            string summary = site.Post(url, Files(processes.Replace(",20,", ",30,"), head + "EU-1,P1,SO2,2,,,1,\nEU-1,P1,XYZ,2,,,1,\n"));
+            string summary = site.Post(url, Files(processes.Replace(",20,", ",30,"), head + "EU-1,P1,SO2,2,,,lots,\nEU-1,P1,XYZ,2,,,1,\n"));
             Assert.Contains("<h1>Import Summary</h1>", summary);
             Assert.Matches("Line \\d, PollutantCode: Invalid code.", summary);
+            Assert.Matches("Line \\d, EmissionQty: Value is not a valid number.", summary);
             Assert.Equal("CO=3,NOX=1", Emissions(rpt));
             Assert.Equal(20.0, Process(rpt, "P1", "rp.calc_parm_val"));
             Assert.Contains("PollutantCode: Invalid code.", site.Get($"/ProcessEmission/GetValidationReportDocument?facilityId={fac}&reportId={rpt}"));

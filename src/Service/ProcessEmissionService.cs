@@ -954,7 +954,7 @@ namespace Eltatra.Service
             try
             {
                 // Decimal columns go through double.TryParse. A blank cell gives null, and text
-                // that TryParse rejects gives 0 with no line error. Passing through double can
+                // that TryParse rejects is recorded as a line error. Passing through double can
                 // also drop precision beyond about 15 significant digits.
                 if (typeof(T) == typeof(decimal?))
                 {
@@ -962,7 +962,10 @@ namespace Eltatra.Service
                     if (!string.IsNullOrEmpty(str))
                     {
                         var db = 0.0;
-                        double.TryParse(str, out db);
+                        if (!double.TryParse(str, out db))
+                        {
+                            throw new FormatException("Value is not a valid number.");
+                        }
                         return ConversionUtility.ConvertTo<T>(db);
                     }
                     else
