@@ -93,12 +93,12 @@ namespace Eltatra.Service
 
             //Get the contact data
             //Get the list of contacts.
-            List<FacilityContactModel> list = FacilityContactData.GetAllFacilityContacts<AgencyFacilityContact>(id).ToList<FacilityContactModel>();
+            List<FacilityContactModel> list = FacilityContactData.GetAllFacilityContacts<PublicFacilityContactModel>(id).ToList<FacilityContactModel>();
 
             //We need to hydrate the facility contact model with facility contact method info.
             facility.Contacts = new List<FacilityContact>();
-            // The contact list is built from AgencyFacilityContact rows, while GetFacilityByReport
-            // uses PublicFacilityContactModel.
+            // The contact list is built from PublicFacilityContactModel rows, as in
+            // GetFacilityByReport.
             foreach (FacilityContactModel f in list)
             {
                 // A contact without data stays in the list with no methods, so its position in the
