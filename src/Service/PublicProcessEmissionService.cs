@@ -362,8 +362,8 @@ namespace Eltatra.Service
                     tx.Begin();
                     // The record and its emissions are deleted inside one transaction, so both
                     // deletes are committed together or not at all.
-                    ProcessEmissionData.Delete<PublicProcessEmission>(id);
                     EmissionData.DeleteAllByProcessEmission(id, session);
+                    session.Delete(session.Load<PublicProcessEmission>(id));
                     tx.Commit();
                 }
             }
