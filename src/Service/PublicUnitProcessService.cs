@@ -210,6 +210,7 @@ namespace Eltatra.Service {
                         EntityControlDeviceData.DeleteAllUnitProcessRelatedByControlApproach(detail.ControlApproach.Id, session);
                         foreach(PublicUnitProcessControlDevice device in detail.ControlApproach.EntityControlDevices) {
                             device.ControlApproachId = detail.ControlApproach.Id;
+                            device.Id = 0;
                             if(device.ControlDeviceId > 0) { // Only save a new entity if a control device was selected.
                                 EntityControlDeviceData.SaveOrUpdate<PublicUnitProcessControlDevice>(device, session);
                             }
