@@ -67,6 +67,8 @@ namespace Eltatra.Tests
             int unit = (int)Site.Sql("INSERT INTO m_emis_unit (emis_unit_iden, fac_site_id, e_unit_type_cd, e_unit_stat_cd) VALUES ('EU-1', @p0, '100', 'OP') RETURNING emis_unit_id", r.AgnFac);
             int rp1 = (int)Site.Sql("INSERT INTO m_rel_pt (fac_site_id, rel_pt_iden, e_rel_pt_stat_cd, fac_site_loc_ind) VALUES (@p0, 'STACK-A', 'OP', false) RETURNING rel_pt_id", r.AgnFac);
             int rp2 = (int)Site.Sql("INSERT INTO m_rel_pt (fac_site_id, rel_pt_iden, e_rel_pt_stat_cd, fac_site_loc_ind) VALUES (@p0, 'STACK-B', 'OP', false) RETURNING rel_pt_id", r.AgnFac);
+            // A shut-down point with no status date is simply not offered.
+            Site.Sql("INSERT INTO m_rel_pt (fac_site_id, rel_pt_iden, e_rel_pt_stat_cd, fac_site_loc_ind) VALUES (@p0, 'STACK-C', 'PS', false)", r.AgnFac);
             int device = (int)Site.Sql("INSERT INTO m_ctrl_devc (fac_site_id, ctrl_devc_iden, e_ctrl_meas_cd) VALUES (@p0, 'SCR-9', '139') RETURNING ctrl_devc_id", r.AgnFac);
             var site = Site.SignedIn(Site.NewUser("Agency", null, "AgencyEditor"));
             string q = $"?facilityId={r.Fac}&reportId={r.Rpt}";

@@ -70,10 +70,9 @@ namespace Eltatra.Service
         {
             // Keeps release points whose status code is "OP" in any letter case, plus those whose
             // status-as-of date falls after the report year. For example, a point with status "PS"
-            // dated 2019 stays in a 2018 list. A non-OP point with no status date throws, because
-            // Value is read on an empty nullable.
+            // dated 2019 stays in a 2018 list. A non-OP point with no status date is left out.
             var rp = this.ReleasePointData.GetReleasePointsByReport(reportId)
-                .Where(x=> x.StatusCode.ToUpper() == "OP" || x.StatusAsOfDate.Value.Year > reportYear).ToList();
+                .Where(x=> x.StatusCode.ToUpper() == "OP" || (x.StatusAsOfDate.HasValue && x.StatusAsOfDate.Value.Year > reportYear)).ToList();
             return rp;
 
         }
@@ -134,6 +133,7 @@ namespace Eltatra.Service
 
         public void Update(UnitProcessDetailView dv)
         {
+            ValidateRules(dv);
             Update(dv.Item, dv.CustomFields);
         }
 
@@ -150,7 +150,7 @@ namespace Eltatra.Service
             if (dv.Item.Id == 0)
             {
                 //this is new UP so equals 0
-                var currentUnitProcessList = this.UnitProcessData.GetUnitProcessesByFacility(dv.Report.FacilityId).As<List<PublicUnitProcess>>(); //list of current UPs for the facility
+                var currentUnitProcessList = this.UnitProcessData.GetUnitProcessesByFacility(dv.Item.Facility.Id); //list of current UPs for the facility
                 // Identifiers are compared with exact, case-sensitive string equality. This check
                 // runs only for new unit processes (Id 0), so an edited process is not checked
                 // against its siblings here.
@@ -168,7 +168,7 @@ namespace Eltatra.Service
             // Every code that is already in the set goes into the duplicate list, so a code
             // entered three times is listed twice in the message.
             HashSet<string> hashset = new HashSet<string>();
-            foreach (var t in dv.Item.RegulationPrograms)
+            foreach (var t in (dv.Item.RegulationPrograms ?? new List<UnitProcessRegulationProgram>()).Where(p => !string.IsNullOrEmpty(p.ProgramCode)))
             {
                 if (hashset.Contains(t.ProgramCode))
                 {
@@ -193,15 +193,15 @@ namespace Eltatra.Service
             duplicates = new List<string>();
             hashset = new HashSet<string>();
             // Control devices are keyed by the string form of their Id.
-            foreach (var t in dv.Item.EntityControlDevice.ControlDevices)
+            foreach (var t in (dv.Item.ControlApproach?.EntityControlDevices ?? new List<EntityControlDevice>()).Where(d => d.ControlDeviceId > 0))
             {
-                if (hashset.Contains(t.Id.ToString()))
+                if (hashset.Contains(t.ControlDeviceId.ToString()))
                 {
-                    duplicates.Add(t.Id.ToString());
+                    duplicates.Add(t.ControlDeviceId.ToString());
                 }
                 else
                 {
-                    hashset.Add(t.Id.ToString());
+                    hashset.Add(t.ControlDeviceId.ToString());
                 }
             }
 
@@ -217,7 +217,7 @@ namespace Eltatra.Service
             hashset = new HashSet<string>();
             // Release points are keyed by ReleasePointId, not by the Id of the link row, so two
             // links to the same point count as duplicates.
-            foreach (var t in dv.Item.UnitProcessReleasePoints)
+            foreach (var t in (dv.Item.UnitProcessReleasePoints ?? new List<UnitProcessReleasePoint>()).Where(r => r.ReleasePointId > 0))
             {
                 if (hashset.Contains(t.ReleasePointId.ToString()))
                 {
