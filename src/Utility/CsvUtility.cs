@@ -59,10 +59,11 @@ namespace Eltatra.Utility{
 				return ChangeType<T>(columnString);
 		}
 		protected override T ChangeType<T>(string strValue) {
-			if (typeof(T).IsEnum) {
+			Type enumType = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+			if (enumType.IsEnum) {
 				// Enum.Parse accepts a member name or a numeric string and matches names
 				// case-sensitively. Any other text throws ArgumentException.
-				return (T)Enum.Parse(typeof(T), strValue);
+				return (T)Enum.Parse(enumType, strValue);
 			}
 			else {
 				return strValue.ConvertTo<T>();
