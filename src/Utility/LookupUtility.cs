@@ -112,9 +112,9 @@ namespace Eltatra.Utility {
 
 		#region repository pattern was done wrong. hence expressions here
 		/// <summary>
-		/// Unlike Get&lt;T&gt;(), this always queries and then stores the filtered list under the
-		/// same key as the full list, so later unfiltered Get&lt;T&gt;() calls return only the
-		/// filtered rows until expiry.
+		/// Unlike Get&lt;T&gt;(), this always queries and then stores the filtered list under a
+		/// key built from the type name and the predicate, so the full list cached for the type
+		/// is left untouched.
 		/// </summary>
 		public static List<SimpleLookupItem> Get<T>(Expression<Func<T, bool>> predicate) where T : EpaBaseObject, new() {
 
@@ -131,7 +131,7 @@ namespace Eltatra.Utility {
 				}
 			}
 
-			CacheUtility.Add(cacheKey, lookupItems, CacheDuration);
+			CacheUtility.Add(cacheKey + "|" + predicate, lookupItems, CacheDuration);
 
 			return lookupItems;
 		}
@@ -174,12 +174,21 @@ namespace Eltatra.Utility {
 		public static SimpleLookupItem GetNotFromCache<T>(string code) where T : EpaBaseObject {
 
 			using(var session = SessionFactoryProvider.SessionFactory.OpenSession()) {
-				return (from d in session.Query<T>()
+				try {
+					return (from d in session.Query<T>()
 								where d.Code == code
 
 								orderby d.Description
 
 								select new SimpleLookupItem(d)).FirstOrDefault();
+				} catch( NHibernate.QueryException ) {
+					return (from d in session.Query<T>()
+								where d.Code == code
+
+								orderby d.Code
+
+								select new SimpleLookupItem(d)).FirstOrDefault();
+				}
 			}
 		}
 
