@@ -115,7 +115,7 @@ namespace Eltatra.Validation.Spring
 								errors.AddError(ProviderProperty, new ErrorMessage(this.MessageId, new object[] { _Provider==null?null:_Provider.ValidationContxt }));
 
 
-							}else if(CurValue.ToString() != ItemToMatchValue.ToString()) {
+							}else if(CurValue == null || CurValue.ToString() != ItemToMatchValue.ToString()) {
 
 								string ProviderProperty = CurrentPrefix + KeyValue.Value;
 								Log.DebugFormat("List Provider: {0}", ProviderProperty);
