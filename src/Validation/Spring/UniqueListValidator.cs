@@ -59,6 +59,10 @@ namespace Eltatra.Validation.Spring
 			{
 				Object _Object = EvaluateTest(validationContext, contextParams);
 				IEnumerable Enumerable = _Object as IEnumerable;
+				if (Enumerable == null)
+				{
+					return errors.IsEmpty;
+				}
 
 				IEnumerator Enumerator = Enumerable.GetEnumerator();
 
