@@ -105,7 +105,7 @@ namespace Eltatra.Data
 									OR (M_FAC_IDEN.FAC_SITE_IDEN like '%' + :term + '%')
 									OR (M_ALT_FAC_NAME.ALT_NAME like '%' + :term + '%')
 							) mfs
-							WHERE FAC_SITE_MSTR_IND = 1 AND A_PROG_SYS_CD = 'ELTATRA' AND EFF_DATE IS NOT NULL AND (END_DATE IS NULL OR END_DATE < :now)");
+							WHERE FAC_SITE_MSTR_IND = 1 AND A_PROG_SYS_CD = 'ELTATRA' AND EFF_DATE IS NOT NULL AND (END_DATE IS NULL OR END_DATE > :now)");
 
 				query.SetString("term", searchTerm);
 				query.SetDateTime("now", DateTime.Now);
