@@ -35,7 +35,7 @@ namespace Eltatra.Tests
             Assert.Equal("Filter", Site.Sql("SELECT ctrl_devc_desc FROM m_ctrl_devc WHERE ctrl_devc_id = @p0", id));
             Assert.Equal(80m, Site.Sql("SELECT pct_ctrl_meas_redc_efcy FROM m_ctrl_devc_pollutant WHERE ctrl_devc_id = @p0 AND e_pollutant_cd = 'CO'", id));
 
-            Assert.Contains("successfully deleted", site.Get($"/ControlDevice/Delete/{id}" + q));
+            Assert.Contains("successfully deleted", site.Post($"/ControlDevice/Delete/{id}" + q));
             Assert.Equal(0L, Site.Sql("SELECT count(*) FROM m_ctrl_devc_pollutant WHERE ctrl_devc_id = @p0", id));
         }
 

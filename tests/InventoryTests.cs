@@ -44,7 +44,7 @@ namespace Eltatra.Tests
             Assert.Contains("TITLEV", details);
             Assert.DoesNotContain("NSPS", details);
 
-            Assert.Contains("successfully deleted", site.Get($"/EmissionUnit/Delete/{id}" + q));
+            Assert.Contains("successfully deleted", site.Post($"/EmissionUnit/Delete/{id}" + q));
             Assert.Equal(0L, Site.Sql("SELECT count(*) FROM p_emis_unit WHERE fac_site_id = @p0", r.PubFac));
         }
 
@@ -100,11 +100,11 @@ namespace Eltatra.Tests
             Assert.Contains("<td>STACK-B</td><td>75</td>", details);
 
             // The unit and the release point that the process names are not deleted, so the process stays whole.
-            site.Get($"/EmissionUnit/Delete/{unit}" + q);
+            site.Post($"/EmissionUnit/Delete/{unit}" + q);
             site.Post($"/ReleasePoint/Delete/{Site.Sql("SELECT rel_pt_id FROM m_unit_proc_rel_pt WHERE unit_proc_id = @p0 LIMIT 1", id)}" + q);
             Assert.Contains("<td>STACK-B</td><td>75</td>", site.Get($"/UnitProcess/Details/{id}" + q));
 
-            Assert.Contains("successfully deleted", site.Get($"/UnitProcess/Delete/{id}" + q));
+            Assert.Contains("successfully deleted", site.Post($"/UnitProcess/Delete/{id}" + q));
             Assert.Equal(0L, Site.Sql("SELECT count(*) FROM m_unit_proc WHERE emis_unit_id = @p0", unit));
         }
 

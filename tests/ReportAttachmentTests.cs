@@ -38,7 +38,7 @@ namespace Eltatra.Tests
             Assert.Equal(bytes, site.GetBytes($"/ReportAttachment/Download/{id}?reportId={rpt}&facilityId={fac}"));
             Assert.Equal("application/pdf", site.Last.Content.Headers.ContentType.MediaType);
 
-            Assert.Contains("The report attachment was deleted successfully.", site.Get($"/ReportAttachment/Delete/{id}?reportId={rpt}&facilityId={fac}"));
+            Assert.Contains("The report attachment was deleted successfully.", site.Post($"/ReportAttachment/Delete/{id}?reportId={rpt}&facilityId={fac}"));
             Assert.DoesNotContain("permit.pdf", site.Get($"/ReportAttachment/Get/{rpt}?facilityId={fac}"));
         }
 

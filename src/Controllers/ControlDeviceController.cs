@@ -131,6 +131,7 @@ namespace Eltatra.Controllers
 
         [AppFacilityRoleValidation(AppUserRoleType.FacilityEditor, AppUserRoleType.AgencyEditor)]
 		[AuthorizeAttribute]
+		[HttpPost]
         public ActionResult Delete(int id, int reportId, int facilityId )
         {
             var controlDevice = this.GetControlDeviceDetailView(reportId, facilityId, id);            

@@ -95,6 +95,7 @@ namespace Eltatra.Controllers
         [AppFacilityRoleValidation(
              AppUserRoleType.FacilityEditor,
              AppUserRoleType.AgencyEditor)]
+        [HttpPost]
         public ActionResult Delete(int id, int facilityId, int reportId = 0)
         {
             ActionResult result;

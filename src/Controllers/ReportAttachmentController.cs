@@ -68,7 +68,7 @@ namespace Eltatra.Controllers
 
         #region Delete
 
-        [Authorize, AppFacilityRoleValidation(AppUserRoleType.FacilityEditor)]
+        [HttpPost, Authorize, AppFacilityRoleValidation(AppUserRoleType.FacilityEditor)]
         public ActionResult Delete(int id, int reportId = 0, int facilityId = 0)
         {
             try

@@ -162,6 +162,7 @@ namespace Eltatra.Controllers
 
 		[AppFacilityRoleValidation(AppUserRoleType.FacilityEditor, AppUserRoleType.AgencyEditor)]
 		[Authorize]
+		[HttpPost]
 		public ActionResult Delete(int id, int facilityId, int reportId = 0)
 		{
 			var dv = GetUnitProcessDetailView(reportId, facilityId, id);
