@@ -65,13 +65,10 @@ namespace Eltatra.Data
 
         public List<UnitProcess> GetUnitProcessesByEmissionUnit(int emissionUnitId)
         {
-            List<UnitProcess> unitProcessList;
             using (var session = GetSession())
             {
-                unitProcessList = session.Query<PublicUnitProcess>().Where( d => d.EmissionUnitId == emissionUnitId).Distinct().ToList<UnitProcess>();
+                return session.Query<PublicUnitProcess>().Where( d => d.EmissionUnitId == emissionUnitId).Distinct().ToList<UnitProcess>();
             }
-                        
-            return unitProcessList;
         }
 
         public UnitProcess GetByIdentifierAndEmissionUnitIdentifier(string identifier, string emissionUnitIdentifier, int agencyReportId)
