@@ -279,7 +279,7 @@ namespace Eltatra.Pdf
                 // after the pages are copied.
                 reader.ConsolidateNamedDestinations();
 
-                int i2 = reader.NumberOfPages;
+                int pageCount = reader.NumberOfPages;
                 var bookmarks = SimpleBookmark.GetBookmark(reader);
                 if (bookmarks != null)
                 {
@@ -292,7 +292,7 @@ namespace Eltatra.Pdf
                 }
                 // Running page total. With a 1-page cover, a bookmark to page 3 of the next file
                 // becomes page 4.
-                pageOffset += i2;
+                pageOffset += pageCount;
                 // The output document takes its size from the first file's first page.
                 if (i == 0)
                 {
@@ -300,15 +300,15 @@ namespace Eltatra.Pdf
                     writer = new PdfCopy(document, os = new FileStream(fileName, FileMode.Create));
                     document.Open();
                 }
-                int i3 = 0;
-                while (i3 < i2)
+                int pageNumber = 0;
+                while (pageNumber < pageCount)
                 {
                     // Page numbers are 1-based, so the counter is incremented before use, giving 1
-                    // through i2.
-                    i3++;
+                    // through pageCount.
+                    pageNumber++;
                     if (writer != null)
                     {
-                        var page = writer.GetImportedPage(reader, i3);
+                        var page = writer.GetImportedPage(reader, pageNumber);
                         writer.AddPage(page);
                     }
                 }
