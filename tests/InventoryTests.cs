@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Eltatra.Tests
 {
-    /// <summary>Emission units (issue 15) and unit processes (issue 16) of a started report.</summary>
+    /// <summary>Emission units and unit processes of a started report.</summary>
     public class InventoryTests
     {
         // A started report of a new facility; returns (master facility, report, agency copy, facility copy).

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Eltatra.Tests
 {
-    /// <summary>A report's life (issue 11) and its facility section, totals, history and requests (issue 12).</summary>
+    /// <summary>A report's life and its facility section, totals, history and requests.</summary>
     public class ReportTests
     {
         /// <summary>A master facility with a located site, release point RP1, unit EU1 and process UP1 through RP1.</summary>
