@@ -1,6 +1,6 @@
 // Fills each <table data-grid="url"> with the rows of the JSON list that the url answers (a ListView's List,
-// or an array). Each <th data-field="A.B"> shows that value; data-link="/X/Details/{Id}" makes it a link,
-// which data-post sends as a POST. Any link with data-post is sent as a POST (deletes).
+// or an array). Each <th data-field="A.B"> shows that value; data-link="/X/Details/{Id}" makes it a link, and
+// data-post marks that link as one to POST. Any link marked data-post is sent as a POST (deletes).
 document.addEventListener('click', function (e) {
     var a = e.target.closest('a[data-post]');
     if (!a || e.defaultPrevented) return;

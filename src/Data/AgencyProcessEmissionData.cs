@@ -165,7 +165,7 @@ namespace Eltatra.Data
    // When the procedure leaves the output unset, the method returns 0 rather than null. Callers
    // cannot tell "no control" from "no value".
    var controlEfficiency = GetOutParamValue("p_overall_ctrl_pct", parms);
-   if (controlEfficiency != null && controlEfficiency != System.DBNull.Value)
+   if (controlEfficiency != null && controlEfficiency != DBNull.Value)
    {
     return Convert.ToDecimal(controlEfficiency);
    }

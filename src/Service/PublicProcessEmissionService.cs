@@ -363,7 +363,7 @@ namespace Eltatra.Service
                     // The record and its emissions are deleted inside one transaction, so both
                     // deletes are committed together or not at all.
                     EmissionData.DeleteAllByProcessEmission(id, session);
-                    session.Delete(session.Load<PublicProcessEmission>(id));
+                    ProcessEmissionData.Delete<PublicProcessEmission>(id, session);
                     tx.Commit();
                 }
             }

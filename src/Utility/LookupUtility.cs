@@ -112,9 +112,8 @@ namespace Eltatra.Utility {
 
 		#region repository pattern was done wrong. hence expressions here
 		/// <summary>
-		/// Unlike Get&lt;T&gt;(), this always queries and then stores the filtered list under a
-		/// key built from the type name and the predicate, so the full list cached for the type
-		/// is left untouched.
+		/// Unlike Get&lt;T&gt;(), this always queries, and the filtered list is not cached, so the
+		/// full list cached for the type is left untouched.
 		/// </summary>
 		public static List<SimpleLookupItem> Get<T>(Expression<Func<T, bool>> predicate) where T : EpaBaseObject, new() {
 
@@ -130,8 +129,6 @@ namespace Eltatra.Utility {
 					lookupItems = s.Query<T>().Where(predicate).OrderBy(d => d.Code).Select(x => new SimpleLookupItem(x)).ToList();
 				}
 			}
-
-			CacheUtility.Add(cacheKey + "|" + predicate, lookupItems, CacheDuration);
 
 			return lookupItems;
 		}
