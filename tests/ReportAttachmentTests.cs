@@ -43,11 +43,15 @@ namespace Eltatra.Tests
         }
 
         [Fact]
-        public void FileOfAnotherTypeIsRefused()
+        public void FileOfAnotherTypeOrFromAViewerIsRefused()
         {
             var (site, fac, rpt) = ProcessEmissionTests.StartedReport();
 
             Assert.Contains("Invalid file extension.", Upload(site, fac, rpt, "tool.exe", new byte[] { 77, 90 }));
+            var viewer = Site.SignedIn(Site.NewUser("Facility", fac, "FacilityViewer"));
+            viewer.Get($"/ReportAttachment/List/{rpt}?facilityId={fac}");
+            Upload(viewer, fac, rpt, "permit.pdf", new byte[] { 37, 80, 68, 70 });
+            Assert.Equal("/Errors/AccessDenied", viewer.Path);
             Assert.Equal(0L, Site.Sql("SELECT count(*) FROM p_rpt_attch a JOIN p_fac_emis_rpt r ON r.fac_emis_rpt_id = a.rpt_id WHERE r.agn_rpt_id = @p0", rpt));
         }
 

@@ -97,8 +97,8 @@ namespace Eltatra.Tests
         static string Field(string page, string name) => WebUtility.HtmlDecode(Regex.Match(page, "name=\"" + name + "\"[^>]*value=\"([^\"]*)\"").Groups[1].Value);
 
         /// <summary>Follows the signing pages from Start as a user would: the document (Make), Agree, Auth, then Sign with the answer
-        /// (the right one when null); returns the last page.</summary>
-        internal static string Sign(Site site, int facility, int report, string answer = null)
+        /// (the right one when null) to the question asked, or to another one; returns the last page.</summary>
+        internal static string Sign(Site site, int facility, int report, string answer = null, bool otherQuestion = false)
         {
             string start = site.Get($"/Document/Start?facilityId={facility}&reportId={report}");
             string Link(string action) => WebUtility.HtmlDecode(Regex.Match(start, "href=\"(/Document/" + action + "[^\"]*)\"").Groups[1].Value);
@@ -108,6 +108,7 @@ namespace Eltatra.Tests
             string auth = site.Get($"/Document/Auth?facilityId={Field(agree, "facilityId")}&reportId={Field(agree, "reportId")}" +
                 string.Concat(Regex.Matches(agree, "name=\"agree\" value=\"(\\d+)\"").Cast<Match>().Select(m => "&agree=" + m.Groups[1].Value)));
             string question = Field(auth, "Question");
+            if (otherQuestion) question = "Question " + (int.Parse(question.Substring("Question ".Length)) % 5 + 1);
             return site.Post("/Document/Sign", ("FacilityId", Field(auth, "FacilityId")), ("ReportId", Field(auth, "ReportId")), ("Question", question),
                 ("Password", Site.AdminPassword), ("Answer", answer ?? "answer " + question.Substring("Question ".Length)));
         }
@@ -133,6 +134,9 @@ namespace Eltatra.Tests
             Sign(site, r.Facility, r.Report, "wrong");
             Assert.Equal("/Document/Auth", site.Path);
             Assert.Equal(1, Site.Sql("SELECT failed_sec_ans_count FROM sec_user WHERE user_name = @p0", email));
+            // The right answer to another question than the one asked is refused too.
+            Sign(site, r.Facility, r.Report, otherQuestion: true);
+            Assert.Equal("/Document/Auth", site.Path);
 
             string end = Sign(site, r.Facility, r.Report);
             string number = Regex.Match(end, "S\\d{14}-F\\w+-R2012").Value;

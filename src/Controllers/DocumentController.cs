@@ -109,6 +109,7 @@ namespace Eltatra.Controllers
                                                       FacilityId = facilityId,
                                                       ReportId = facility.Report.Id
                                                   };
+                SessionUtility.SetSessionVar("AuthQuestion" + model.ReportId, model.Question);
 
                 return View("Auth", model);
             }
@@ -165,7 +166,7 @@ namespace Eltatra.Controllers
 
             try
             {
-                if (!UserService.ValidateUserSecurityQuestionAnswer(user, model.Question, model.Answer))
+                if (!UserService.ValidateUserSecurityQuestionAnswer(user, SessionUtility.Get<string>("AuthQuestion" + model.ReportId), model.Answer))
                     throw new ApplicationException("Invalid answer");
             }
             catch (AccountLockedException ex)

@@ -161,7 +161,7 @@ namespace Eltatra.Controllers
         }
 
 
-        [Authorize]
+        [Authorize, AppFacilityRoleValidation(AppUserRoleType.FacilityEditor)]
         public ActionResult Upload(int id, int reportId = 0, int facilityId = 0)
         {
             var view = new ReportAttachmentDetailView();
@@ -172,7 +172,7 @@ namespace Eltatra.Controllers
         }
 
 
-        [Authorize, HttpPost]
+        [Authorize, HttpPost, AppFacilityRoleValidation(AppUserRoleType.FacilityEditor)]
         public ActionResult Upload(int id, ReportAttachmentDetailView model, HttpPostedFileBase file)
         {
             if (String.IsNullOrWhiteSpace(model.Item.Attachment.Description))
